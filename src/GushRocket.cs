@@ -1,0 +1,16 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty behaviour.
+/// </summary>
+public class GushRocket : MonoBehaviour {
+	// Use this for initialization
+	void Start () {
+	
+	}
+	
+	// Update is called once per frame
+	void Update () {
+	
+	}
+}

@@ -1,0 +1,13 @@
+using UnityEngine;
+
+public class SecondSceneCameraControl : MonoBehaviour 
+{
+
+	void Start () 
+	{
+	}
+	
+	void Update () 
+	{
+	}
+}
