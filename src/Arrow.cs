@@ -170,7 +170,7 @@ public class Arrow : MonoBehaviour
                     myTransform.parent = parent;
                 }
 
-				if(GlobalInf.CurrentQuality >= GlobalInf.EnumQuality.HH)
+				if(GlobalInf.CurrentQuality >= Quality.Medium)
 				{
 					GameObject bloodEffect = senceData.gushBloodEffects.GetBloodEffects();
 
@@ -235,7 +235,7 @@ public class Arrow : MonoBehaviour
                     GetDamage();
                     GameVar.ChangeLife(-damage);
 					
-					if(GlobalInf.CurrentQuality >= GlobalInf.EnumQuality.HH)
+					if(GlobalInf.CurrentQuality >= Quality.Medium)
 					{
 	                    sceneUIManage.ShowDamage(other.transform, (int)damage, true);
 					}

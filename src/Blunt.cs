@@ -134,14 +134,14 @@ public class Blunt : MonoBehaviour {
 					preTime = Time.time;
 				}
 				
-				DispatchMessage.Instance().MessageDispatch((int)ReceiverID.Pig, (int)EntityID.PIGSTATE, Message.Stand_To_InAttack, 0.0, null);
+				DispatchMessage.Instance().MessageDispatch((int)EntityName.m_weapon, (int)EntityName.m_boss, Message.Stand_To_InAttack, 0.0, null);
 				// Damage must be read before ChangeLife and before the life-changed message.
 				GetDamage();
 				GameVar.ChangeLife(-damage);
-				DispatchMessage.Instance().MessageDispatch((int)ReceiverID.End, (int)ReceiverID.UI, Message.LIFE_IS_CHANGE, 0.0, null);
+				DispatchMessage.Instance().MessageDispatch((int)EntityName.m_weapon, (int)EntityName.m_uimanage, Message.LIFE_IS_CHANGE, 0.0, null);
 				
 				// Damage numbers, combo and jam effects only appear at Normal quality or above.
-				if (GlobalInf.CurrentQuality >= GlobalInf.QualityType.Normal)
+				if (GlobalInf.CurrentQuality >= Quality.Medium)
 				{
 					sceneUIManage.ShowDamage(collision.transform, (int)damage, true);
 					sceneUIManage.ShowComboCount(1);
@@ -160,7 +160,7 @@ public class Blunt : MonoBehaviour {
 				HelpStand.instance.StandHandle(1f, null, 0);
 				
 				senceData.gunShake.Play("GunScreenShake");
-				if (GlobalInf.CurrentQuality >= GlobalInf.QualityType.Normal)
+				if (GlobalInf.CurrentQuality >= Quality.Medium)
 				{
 					GameObject jamEffs = senceData.GetJamEff();
 					jamEffs.transform.parent = senceData.root;

@@ -70,7 +70,7 @@ public class BoardControl : MonoBehaviour {
 		// With no touch held, the hand is sent back to having no weapon.
 		if (Input.touchCount <= 0)
 		{
-			DispatchMessage.Instance().MessageDispatch((int)ReceiverID.End, (int)ReceiverID.PigHand, Message.TO_NULL_WEAPON, 0.0, null);
+			DispatchMessage.Instance().MessageDispatch((int)EntityName.m_weapon, (int)EntityName.m_weapon, Message.TO_NULL_WEAPON, 0.0, null);
 		}
 	}
 	

@@ -179,7 +179,7 @@ public class BombRocket : MonoBehaviour {
                 SoundManage.Instance.PlaySingle(clip);
 
                 /* 播放飞弹头的粒子效果 */
-				if(GlobalInf.CurrentQuality >= GlobalInf.EnumQuality.HH)
+				if(GlobalInf.CurrentQuality >= Quality.Medium)
 				{
 			        weaponData.BombParticleInstance.transform.position = this.transform.position;
 			        weaponData.BombParticleInstance.Play ();
@@ -256,7 +256,7 @@ public class BombRocket : MonoBehaviour {
                         senceData.gunShake.Play("GunScreenShake");
                     }
 					
-					if(GlobalInf.CurrentQuality >= GlobalInf.EnumQuality.HH)
+					if(GlobalInf.CurrentQuality >= Quality.Medium)
 					{
                 		// On lower quality settings damage is still applied; only the floating
                 		// number is skipped.
@@ -277,7 +277,7 @@ public class BombRocket : MonoBehaviour {
                     other.rigidbody.AddForce(-this.transform.forward * environmentForce,ForceMode.Impulse);
                 }
 				
-				if(GlobalInf.CurrentQuality >= GlobalInf.EnumQuality.HH)
+				if(GlobalInf.CurrentQuality >= Quality.Medium)
 				{
 	                GameObject bloodEffect = senceData.gushBloodEffects.GetBloodEffects();
 
@@ -312,7 +312,7 @@ public class BombRocket : MonoBehaviour {
     {
         // Lower quality permanently lowers this instance's speed to 10, and pooled reuse keeps
         // that value.
-        if (GlobalInf.CurrentQuality < GlobalInf.EnumQuality.HH)
+        if (GlobalInf.CurrentQuality < Quality.Medium)
         {
             speed = 10f;
         }
@@ -328,7 +328,7 @@ public class BombRocket : MonoBehaviour {
 
     void SecondStageMove()  //箭穿透，插到场景点
     {
-        if (GlobalInf.CurrentQuality < GlobalInf.EnumQuality.HH)
+        if (GlobalInf.CurrentQuality < Quality.Medium)
         {
             speed = 10f;
         }

@@ -22,7 +22,7 @@ public class BombRocketPool : RocketPool
         : base(null, null)
     {
         // Lower quality caps live rockets at 2 instead of 5.
-        if (GlobalInf.CurrentQuality < GlobalInf.EnumQuality.HH)
+        if (GlobalInf.CurrentQuality < Quality.Medium)
         {
             MAX_NUM = 2;
         }

@@ -95,7 +95,7 @@ public class BowControl : BowTypeBaseControl
 
             myTransform.FindChild("w48").localEulerAngles = new Vector3(90f, 0, 0);
         }
-        else if (WeaponVar.operateMode == WeaponOperateMode.Third_Person)
+        else if (WeaponVar.operateMode == WeaponOperateMode.Commond)
         {
             myTransform.rigidbody.isKinematic = false;
             myTransform.FindChild("w48").collider.isTrigger = false;
@@ -116,7 +116,7 @@ public class BowControl : BowTypeBaseControl
         {
             FirstPersonControl();
         }
-        else if (WeaponVar.operateMode == WeaponOperateMode.Third_Person)
+        else if (WeaponVar.operateMode == WeaponOperateMode.Commond)
         {
             ThirdPersonControl();
         }

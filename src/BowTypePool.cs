@@ -20,7 +20,7 @@ public class BowTypePool {
     int maxSize = 8;
     public BowTypePool(){
         // Low quality settings keep only 3 projectiles per id instead of 8.
-        if(GlobalInf.CurrentQuality < 200){
+        if((int)GlobalInf.CurrentQuality < 200){
             maxSize = 3;
         }
         

@@ -1,4 +1,3 @@
-using ValdaTra.Util;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

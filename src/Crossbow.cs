@@ -118,7 +118,7 @@ public  class Crossbow : BowTypeBaseControl {
             myTransform.localPosition = crossBowPos.localPosition;
             myTransform.localEulerAngles = crossBowPos.localEulerAngles;
         }
-        else if (WeaponVar.operateMode == WeaponOperateMode.Third_Person)
+        else if (WeaponVar.operateMode == WeaponOperateMode.Commond)
         {
             // In third person the bow is detached with physics on and placed at the hit point
             // stored in NullWeaponState<Weapon>.Hit.
@@ -141,7 +141,7 @@ public  class Crossbow : BowTypeBaseControl {
         {
             FirstPersonControl();
         }
-        else if (WeaponVar.operateMode == WeaponOperateMode.Third_Person)
+        else if (WeaponVar.operateMode == WeaponOperateMode.Commond)
         {
             ThirdPersonControl();
         }

@@ -28,7 +28,7 @@ public class DispatchMessage
 		receiver.HandleMessage(ref message);
 	}
 
-	public void MessageDispatch(int sender,int recevier,Message msg,double dispatchTime,string extroInfo)
+	public void MessageDispatch(int sender,int recevier,Message msg,double dispatchTime = 0,string extroInfo = null)
 	{
 		BaseEntity senderObject = EntityManager.Instance().GetGameEntityByID(sender);			
 		BaseEntity receiverObject = EntityManager.Instance().GetGameEntityByID(recevier);		

@@ -110,13 +110,13 @@ public class ExecuteEnter : MonoBehaviour, IClearInterface
 
     void Start()
     {
-        player = new Player((int)Entity_ID.Player, this);
+        player = new Player((int)EntityName.m_boss, this);
         EntityManager.Instance().RegisterEntity(player.GetID(), player);
 
-        weapon = new Weapon((int)Entity_ID.Weapon);
+        weapon = new Weapon((int)EntityName.m_weapon);
         EntityManager.Instance().RegisterEntity(weapon.GetID(), weapon);
 
-        myUIManage = new UIManage((int)Entity_ID.UI);
+        myUIManage = new UIManage((int)EntityName.m_uimanage);
         EntityManager.Instance().RegisterEntity(myUIManage.GetID(), myUIManage);
 
         Input.multiTouchEnabled = true;
@@ -165,7 +165,7 @@ public class ExecuteEnter : MonoBehaviour, IClearInterface
             inSmallGameMode = true;
             WeaponVar.operateMode = WeaponOperateMode.First_Person;
             weaponData.selectWeapon = PublicWeaponData.WeaponID.Bow_ID;
-            DispatchMessage.Instance().MessageDispatch(0, (int)Entity_ID.Player, Message.RUN_FORREST_RUN, 0.0, null);
+            DispatchMessage.Instance().MessageDispatch(0, (int)EntityName.m_boss, Message.RUN_FORREST_RUN, 0.0, null);
             PlayerPrefs.SetInt(GameVar.smallGameArr[0], 0);
             // The event is raised after the mode flags and weapon are set, so subscribers see the
             // mini-game state.
@@ -201,7 +201,7 @@ public class ExecuteEnter : MonoBehaviour, IClearInterface
             GameObject.Find("UI Root/Camera").GetComponent<GameRunUI>().SetCountDown(60, false);
         } else if (PlayerPrefs.GetInt(GameVar.smallGameArr[1], 0) > 0) {
             inSmallGameMode = true;
-            DispatchMessage.Instance().MessageDispatch(0, (int)Entity_ID.Player, Message.To_FaceHit, 0.0, null);
+            DispatchMessage.Instance().MessageDispatch(0, (int)EntityName.m_boss, Message.To_FaceHit, 0.0, null);
             PlayerPrefs.SetInt(GameVar.smallGameArr[1], 0);
 
             GameVar.SGameHitCount = 0;
@@ -215,7 +215,7 @@ public class ExecuteEnter : MonoBehaviour, IClearInterface
         }
         else
         {
-            DispatchMessage.Instance().MessageDispatch(0, (int)Entity_ID.Player, Message.StartAttack, 0.0, null);
+            DispatchMessage.Instance().MessageDispatch(0, (int)EntityName.m_boss, Message.StartAttack, 0.0, null);
         }
     }
 
@@ -238,8 +238,8 @@ public class ExecuteEnter : MonoBehaviour, IClearInterface
                 if (UICamera.hoveredObject != null && UICamera.hoveredObject.CompareTag("UI"))
                     return;
 
-                DispatchMessage.Instance().MessageDispatch(0, (int)Entity_ID.Player, Message.User_Input_Player, 0.0, null);
-                DispatchMessage.Instance().MessageDispatch(0, (int)Entity_ID.Weapon, Message.User_Input_Weapon, 0.0, null);
+                DispatchMessage.Instance().MessageDispatch(0, (int)EntityName.m_boss, Message.User_Input_Player, 0.0, null);
+                DispatchMessage.Instance().MessageDispatch(0, (int)EntityName.m_weapon, Message.User_Input_Weapon, 0.0, null);
 
             }
             else if (touchNumber == 2)

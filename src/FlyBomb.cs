@@ -137,7 +137,7 @@ public class FlyBomb: MonoBehaviour
 
             SoundManage.Instance.PlaySingle(clip);
 
-            if (GlobalInf.CurrentQuality >= QualityEffectParams.flyWeaponBomb)
+            if (GlobalInf.CurrentQuality >= Quality.Medium)
             {
                 weaponData.BombParticleInstance.transform.position = transform.position;
                 weaponData.BombParticleInstance.Play(true);
@@ -145,7 +145,7 @@ public class FlyBomb: MonoBehaviour
 
             if (!GameVar.UniqueSkillMode)
             {
-                DispatchMessage.Instance().MessageDispatch(1, (int)Entity_ID.Player, Message.Stand_To_InAttack, 0.0, null);
+                DispatchMessage.Instance().MessageDispatch(1, (int)EntityName.m_boss, Message.Stand_To_InAttack, 0.0, null);
                 HelpStand.instance.StandHandle(1.0f,null);
 
                 senceData.gunShake.Play("GunScreenShake");
@@ -200,14 +200,14 @@ public class FlyBomb: MonoBehaviour
                     senceData.gunShake.Play("GunScreenShake");
                 }
 
-                if (GlobalInf.CurrentQuality >= QualityEffectParams.battleLostBlood)
+                if (GlobalInf.CurrentQuality >= Quality.Medium)
                 {
                     sceneUIManage.ShowDamage(other.transform, (int)damage, false);
                 }
 
                 if (!ExecuteEnter.inSGameFPS)
                 {
-                    DispatchMessage.Instance().MessageDispatch(1, (int)Entity_ID.UI, Message.LIFE_IS_CHANGE, 0.0, null);
+                    DispatchMessage.Instance().MessageDispatch(1, (int)EntityName.m_uimanage, Message.LIFE_IS_CHANGE, 0.0, null);
                 }
             }
             sceneUIManage.ShowComboCount(1);
@@ -219,7 +219,7 @@ public class FlyBomb: MonoBehaviour
                 other.rigidbody.AddForce(-transform.forward * environmentForce, ForceMode.Impulse);
             }
 
-            if (GlobalInf.CurrentQuality >= QualityEffectParams.battleLostBlood)
+            if (GlobalInf.CurrentQuality >= Quality.Medium)
             {
                 GameObject bloodEffects = senceData.gushBloodEffects.GetBloodEffects();
                 // With a parent, blood is placed at the local hit point recorded by the raycast in
@@ -249,7 +249,7 @@ public class FlyBomb: MonoBehaviour
 
     void FirstStageMove()
     {
-        if (GlobalInf.CurrentQuality < QualityEffectParams.flyWeaponBomb)
+        if (GlobalInf.CurrentQuality < Quality.Medium)
         {
             speed = 10.0f;
         }
@@ -266,7 +266,7 @@ public class FlyBomb: MonoBehaviour
 
     void SecondStageMove()
     {
-        if (GlobalInf.CurrentQuality < QualityEffectParams.flyWeaponBomb)
+        if (GlobalInf.CurrentQuality < Quality.Medium)
         {
             speed = 10.0f;
         }

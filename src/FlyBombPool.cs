@@ -17,7 +17,7 @@ public class FlyBombPool : RocketPool
 
     public FlyBombPool(System.Action<RocketBase> ResetAction = null, System.Action<RocketBase> OneTimeInitAction = null) : base(null, null)
     {
-        if (GlobalInf.CurrentQuality < QualityEffectParams.flyWeaponBomb)
+        if (GlobalInf.CurrentQuality < Quality.Medium)
         {
             MAX_NUM = 2;
         }

@@ -1,6 +1,4 @@
 using UnityEngine;
-using Holoville.HOTween;
-using Holoville.HOTween.Plugins;
 
 /// <summary>
 /// A thrown blade: flies along dir, spins, and on hitting the enemy sticks to it, deals damage and
@@ -52,7 +50,7 @@ public class FlyCutterControl : MonoBehaviour
     {
         if (move)
         {
-            if (WeaponVar.operateMode == WeaponOperateMode.Third_Person)
+            if (WeaponVar.operateMode == WeaponOperateMode.Commond)
             {
                 Vector3 pos = myTransform.position;
                 // Third person pins the blade's z to the root's z, so it moves only in that plane.
@@ -133,8 +131,8 @@ public class FlyCutterControl : MonoBehaviour
 
     void OnTriggerEnter(Collider other)
     {
-        if (other.collider.CompareTag(Collider_Tag.collision.ToString()) ||
-            other.collider.CompareTag(Collider_Tag.root.ToString()))
+        if (other.collider.CompareTag("collision") ||
+            other.collider.CompareTag("root"))
         {
             // The move check lets the damage run only once per throw, since move is cleared
             // straight away.
@@ -142,7 +140,7 @@ public class FlyCutterControl : MonoBehaviour
             {
                 move = false;
 
-                if (WeaponVar.operateMode == WeaponOperateMode.Third_Person)
+                if (WeaponVar.operateMode == WeaponOperateMode.Commond)
                 {
                     if (weaponData.selectWeapon == PublicWeaponData.WeaponID.BombDart_ID)
                     {
@@ -167,7 +165,7 @@ public class FlyCutterControl : MonoBehaviour
                         senceData.root.rigidbody.AddForce(dir, ForceMode.Impulse);
                     }
 
-                    HelpStand.instance.StandHandle(standTime: 1);//攻击时候让怪卡一下 造成小停顿
+                    HelpStand.instance.StandHandle(1);//攻击时候让怪卡一下 造成小停顿
                 }
                 else
                 {
@@ -188,7 +186,7 @@ public class FlyCutterControl : MonoBehaviour
                         senceData.root.rigidbody.AddForce(dir, ForceMode.Impulse);
                     }
 
-                    HelpStand.instance.StandHandle(standTime: 2f, ic: this, layer: 5);//攻击时候让怪卡一下 造成小停顿
+                    HelpStand.instance.StandHandle(2f, this, 5);//攻击时候让怪卡一下 造成小停顿
                 }
 
                 GetDamage();
@@ -197,7 +195,7 @@ public class FlyCutterControl : MonoBehaviour
                 // so listeners read the new value.
                 GameVar.ChangeLife(-damage);
 
-                if (GlobalInf.CurrentQuality >= GameQuality.Level1)
+                if (GlobalInf.CurrentQuality >= Quality.Medium)
                 {
                     sceneUIManage.ShowComboCount(1);
                     sceneUIManage.ShowDamage(other.transform, (int)damage, true);
@@ -208,7 +206,7 @@ public class FlyCutterControl : MonoBehaviour
                 SoundManage.Instance.PlaySingle(attackClip);
 
                 //------------------------------------击中敌人 掉下血液  动态实例化--------------------------------------
-                if (GlobalInf.CurrentQuality >= GameQuality.Level1)
+                if (GlobalInf.CurrentQuality >= Quality.Medium)
                 {
                     GameObject bloodEF = senceData.gushBloodEffects.GetBloodEffects();
 
@@ -252,7 +250,7 @@ public class FlyCutterControl : MonoBehaviour
 
                 if (weaponData.selectWeapon == PublicWeaponData.WeaponID.BombDart_ID)
                 {
-                    if (GlobalInf.CurrentQuality >= GameQuality.Level1)
+                    if (GlobalInf.CurrentQuality >= Quality.Medium)
                     {
                         weaponData.BombParticleInstance.transform.position = transform.position;
                         weaponData.BombParticleInstance.Play(true);
@@ -264,7 +262,7 @@ public class FlyCutterControl : MonoBehaviour
 
                     FlyCutterState<Weapon>.Instance().flyCutterPool.Store(PublicWeaponData.WeaponID.BombDart_ID, myTransform);
                 }
-                else if (weaponData.selectWeapon == PublicWeaponData.WeaponID.Prick_ID && GlobalInf.CurrentQuality >= GameQuality.Level1)
+                else if (weaponData.selectWeapon == PublicWeaponData.WeaponID.Prick_ID && GlobalInf.CurrentQuality >= Quality.Medium)
                 {
                     GameObject gas = weaponData.GetGas();
                     gas.transform.position=other.transform.position;

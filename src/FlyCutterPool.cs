@@ -30,7 +30,7 @@ public class FlyCutterPool
 	{
         // maxSize's initializer runs before the constructor body, so this override sticks even
         // though the field is declared below.
-        if (GlobalInf.CurrentQuality < QualityEffectParams.flyWeaponBomb)
+        if (GlobalInf.CurrentQuality < Quality.Medium)
         {
             maxSize = 3;
         }

@@ -201,7 +201,7 @@ public class FlyCutterState<entity_type> : State<entity_type>
         }
         else
         {
-            if (WeaponVar.operateMode == WeaponOperateMode.Third_Person && Input.touchCount > 0)
+            if (WeaponVar.operateMode == WeaponOperateMode.Commond && Input.touchCount > 0)
             {
                 Touch tempTouch = Input.GetTouch(0);
 
@@ -342,7 +342,7 @@ public class FlyCutterState<entity_type> : State<entity_type>
         {
             return;
         }
-        if (WeaponVar.operateMode == WeaponOperateMode.Common)
+        if (WeaponVar.operateMode == WeaponOperateMode.Commond)
         {
             flyCutterPool.RecycleAll();
 

@@ -179,19 +179,19 @@ public class GameMainMissionUIMag : MonoBehaviour, IClearInterface
             GlobalVar.tutorial_count++;
             // Event id is the tutorial base plus the running tutorial count, e.g. count 2 gives
             // TUTORIAL_START + 2.
-            Platform.FlurryLogEvent((int)Flurry.TUTORIAL_START + GlobalVar.tutorial_count);
+            Platform.FlurryLogEvent((int)GlobalVar.FLURRY_TUTORIAL + GlobalVar.tutorial_count);
         }
 
         if (Application.loadedLevel == 2)
         {
-            Platform.FlurryLogEvent((int)Flurry.LEVEL_STAGE + GameVar.CurrentLevelNum);
+            Platform.FlurryLogEvent((int)GlobalVar.FLURRY_ENTER_LEVEL + GameVar.CurrentLevelNum);
             // One PlayerPrefs key per level, e.g. "firstEnterLevel5", marks that the first-start
             // event was already sent; LEVEL_STAGE is sent on every start.
             string key = enterLevelFir + GameVar.CurrentLevelNum;
             if (PlayerPrefs.GetInt(key, 0) == 0)
             {
                 PlayerPrefs.SetInt(key, 1);
-                Platform.FlurryLogEvent((int)Flurry.LEVEL_START + GameVar.CurrentLevelNum);
+                Platform.FlurryLogEvent((int)GlobalVar.FLURRY_FIRST_ENTER_LEVEL + GameVar.CurrentLevelNum);
             }
         }
 

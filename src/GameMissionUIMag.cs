@@ -209,7 +209,7 @@ public class GameMissionUIMag : MonoBehaviour, IClearInterface
             return;
         }
 
-        Platform.FlurryLogEvent((int)Flurry.LEVEL_RETRY + GameVar.CurrentLevelNum);
+        Platform.FlurryLogEvent((int)GlobalVar.FLURRY_RETRY_LEVEL + GameVar.CurrentLevelNum);
 
         int currentLevel = Application.loadedLevel;
         uiSceneManage.currentState = UIState.GameRunUI;

@@ -52,8 +52,8 @@ public class GameRunUI : MonoBehaviour
         {
             GameVar.exitGameRun = true;
             GameRunUIManage.Instance.CloseGameRunUI();
-            DispatchMessage.Instance().MessageDispatch((int)UnitID.Person, (int)UnitID.Person, Message.TO_NULL_WEAPON, 0, null);
-            DispatchMessage.Instance().MessageDispatch((int)UnitID.Person, (int)UnitID.NullUnit, Message.GameEndState, 0, null);
+            DispatchMessage.Instance().MessageDispatch((int)EntityName.m_weapon, (int)EntityName.m_weapon, Message.TO_NULL_WEAPON, 0, null);
+            DispatchMessage.Instance().MessageDispatch((int)EntityName.m_weapon, (int)EntityName.m_boss, Message.GameEndState, 0, null);
 
             uiManage.OpenGameLose();
 
@@ -124,8 +124,8 @@ public class GameRunUI : MonoBehaviour
 
             GameVar.exitGameRun = true;
             GameRunUIManage.Instance.CloseGameRunUI();
-            DispatchMessage.Instance().MessageDispatch((int)UnitID.Person, (int)UnitID.Person, Message.TO_NULL_WEAPON, 0, null);
-            DispatchMessage.Instance().MessageDispatch((int)UnitID.Person, (int)UnitID.NullUnit, Message.GameEndState, 0, null);
+            DispatchMessage.Instance().MessageDispatch((int)EntityName.m_weapon, (int)EntityName.m_weapon, Message.TO_NULL_WEAPON, 0, null);
+            DispatchMessage.Instance().MessageDispatch((int)EntityName.m_weapon, (int)EntityName.m_boss, Message.GameEndState, 0, null);
 
             uiManage.OpenGameLose();
         }

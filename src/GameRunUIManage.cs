@@ -71,7 +71,7 @@ public class GameRunUIManage : MonoBehaviour,IClearInterface
 		
 		// In the face mini-game scene the small-game coin label is not updated; that scene tracks
 		// hits through SetSGameHit instead.
-		if(Application.loadedLevel!=(int)GameScene.SGame_Face){
+		if(Application.loadedLevel!=(int)SCENEID.Scene02){
 			GameVar.sGameCoinChangeEvent +=SetSmallGameCoin;	
 		}
 		
@@ -216,8 +216,8 @@ public class GameRunUIManage : MonoBehaviour,IClearInterface
 		uiManage.UnActiveDragDropSurface();
 		myTweenPos.PlayForward();
 		senceData.weaponPos.gameObject.active=false;
-		DispatchMessage.Instance().MessageDispatch(2,Const.Null_WeaponEntityID,Message.TO_NULL_WEAPON,0,null);
-		DispatchMessage.Instance().MessageDispatch(2,Const.PlayerEntityID,Message.STAND_TO_STANDUP,0.0f,null);
+		DispatchMessage.Instance().MessageDispatch(2,(int)EntityName.m_weapon,Message.TO_NULL_WEAPON,0,null);
+		DispatchMessage.Instance().MessageDispatch(2,(int)EntityName.m_boss,Message.STAND_TO_STANDUP,0.0f,null);
 	}
 	
 	public void OpenWeaponPackage()
@@ -343,10 +343,10 @@ public class GameRunUIManage : MonoBehaviour,IClearInterface
 
 				CloseGameRunUI();
 				senceData.weaponPos.gameObject.active=false;
-				DispatchMessage.Instance().MessageDispatch(2,Const.Null_WeaponEntityID,Message.TO_NULL_WEAPON,0,null);
+				DispatchMessage.Instance().MessageDispatch(2,(int)EntityName.m_weapon,Message.TO_NULL_WEAPON,0,null);
 				
 				weaponData.trapPool.RecycleAll();
-				DispatchMessage.Instance().MessageDispatch(2,Const.PlayerEntityID,Message.STAND_TO_STANDUP,0.0f,null);
+				DispatchMessage.Instance().MessageDispatch(2,(int)EntityName.m_boss,Message.STAND_TO_STANDUP,0.0f,null);
 			}
 		}
 		}
@@ -400,7 +400,7 @@ public class GameRunUIManage : MonoBehaviour,IClearInterface
 		myLifeContainer.gameObject.SetActiveRecursively(true);
 		myLifeEffect.gameObject.SetActiveRecursively(false);
 		
-		DispatchMessage.Instance().MessageDispatch(1,Const.PlayerEntityID,Message.Attack_To_StandUp,0,null);
+		DispatchMessage.Instance().MessageDispatch(1,(int)EntityName.m_boss,Message.Attack_To_StandUp,0,null);
 		UpdateGameRunUI();
 
         // The rebirth model is only shown at quality 200 or above; it is loaded once and
@@ -528,7 +528,7 @@ public class GameRunUIManage : MonoBehaviour,IClearInterface
 		GameVar.UniqueSkillMode=true;
 		CloseWeaponPackage();
 		
-		DispatchMessage.Instance().MessageDispatch(2,Const.Null_WeaponEntityID,Message.TO_NULL_WEAPON,0,null);
+		DispatchMessage.Instance().MessageDispatch(2,(int)EntityName.m_weapon,Message.TO_NULL_WEAPON,0,null);
 		
 		senceData.guideMagScp.slide.gameObject.active=false;
 		senceData.guideMagScp.touch.gameObject.active=false;
@@ -638,7 +638,7 @@ public class GameRunUIManage : MonoBehaviour,IClearInterface
 			}
 		}
 		
-		if(Application.loadedLevel==(int)GameScene.ThirdScene){
+		if(Application.loadedLevel==(int)SCENEID.Scene02){
 			ThirdGuideUI.firstPerson=true;	
 		}
 		
@@ -651,7 +651,7 @@ public class GameRunUIManage : MonoBehaviour,IClearInterface
 			break;
 		}
 		default:{
-			DispatchMessage.Instance().MessageDispatch(0,Const.PlayerEntityID,Message.RUN_FORREST_RUN,0,null);
+			DispatchMessage.Instance().MessageDispatch(0,(int)EntityName.m_boss,Message.RUN_FORREST_RUN,0,null);
 			operateFlag=true;
 			WeaponVar.ChangeOperateMode(WeaponOperateMode.First_Person);
 			showMode.spriteName="diyishijiao";
@@ -747,15 +747,15 @@ public class GameRunUIManage : MonoBehaviour,IClearInterface
 			sGameShow.parent=myTrans;
 			sGameShow.localScale=Vector3.one;
 			
-			if(Application.loadedLevel==(int)GameScene.SGame_BiYong){
+			if(Application.loadedLevel==(int)SCENEID.Scene03){
 				sGameShow.localPosition=new Vector3(-131,350,0) ;
 				sGameShow.name="SGameFps";
 			}
-			else if(Application.loadedLevel==(int)GameScene.SGame_Face){
+			else if(Application.loadedLevel==(int)SCENEID.Scene02){
 				sGameShow.localPosition=new Vector3(-153,368,0) ;
 				sGameShow.name="SmallGameShow";
 			}
-			else if(Application.loadedLevel==(int)GameScene.SGame_YiJi){
+			else if(Application.loadedLevel==(int)SCENEID.Scene01){
 				sGameShow.localPosition=new Vector3(-148,367,0) ;
 				sGameShow.name="SmallGameShow";
 			}

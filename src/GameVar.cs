@@ -589,7 +589,7 @@ public class GameVar
 		{
 			SetMisStarNum(GetMisStarNum() + 1);
 		}
-		Platform.FlurryLogEvent(FlurryEvent.FinishMission1 + index);
+		Platform.FlurryLogEvent(GlobalVar.FLURRY_FIN_TASK + index);
 		finishMissionCount[index] = 1;
 		PlayerPrefs.SetInt(str[27] + index, 1);
 	}

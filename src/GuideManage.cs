@@ -92,7 +92,7 @@ public class GuideManage : MonoBehaviour{
             {
                 val = firstGuides[id] > 0 ? true : false;
             }
-            else if (mode == WeaponOperateMode.Third_Person)
+            else if (mode == WeaponOperateMode.Commond)
             {
                 // Index 11 (weapon 2012) never shows a guide in third-person mode.
                 if (id == 11)
@@ -118,7 +118,7 @@ public class GuideManage : MonoBehaviour{
                 firstGuides[id] = 1;
                 PlayerPrefs.SetInt(firstStr + id, 1);
             }
-            else if (mode == WeaponOperateMode.Third_Person)
+            else if (mode == WeaponOperateMode.Commond)
             {
                 thirdGuides[id] = 1;
                 PlayerPrefs.SetInt(thirdStr + id, 1);
@@ -151,7 +151,7 @@ public class GuideManage : MonoBehaviour{
                     PlayerPrefs.SetInt(firstStr + id, 1); 
                 }
             }
-            else if (mode == WeaponOperateMode.Third_Person)
+            else if (mode == WeaponOperateMode.Commond)
             {
                 if (thirdGuides[id] < 1)
                 {

@@ -63,7 +63,7 @@ public class GunControlBase : MonoBehaviour
 		weaponData = Camera.main.GetComponent<PublicWeaponData>();
 		// The muzzle flash exists only at General quality or higher; every later use checks the
 		// same setting.
-		if(GlobalInf.CurrentQuality >= GlobalInf.QualityType.General)
+		if(GlobalInf.CurrentQuality >= Quality.Medium)
 		{
 			muzzleFlash = weaponData.ShootParticleInstance;
 			muzzleFlash.parent = transform;
@@ -92,7 +92,7 @@ public class GunControlBase : MonoBehaviour
 	{
 		//防止因太空人死亡而将muzzleFlash destory了
 		//会发生定位不准问题（旋转小武器，太空人不转动）
-		if(GlobalInf.CurrentQuality >= GlobalInf.QualityType.General
+		if(GlobalInf.CurrentQuality >= Quality.Medium
 		   && muzzleFlash.parent != myTransform)
 		{
 			muzzleFlash.parent = myTransform;
@@ -102,7 +102,7 @@ public class GunControlBase : MonoBehaviour
 		
 		if(DetectUIState.inUIState)
 		{
-			if(GlobalInf.CurrentQuality >= GlobalInf.QualityType.General
+			if(GlobalInf.CurrentQuality >= Quality.Medium
 			   && muzzleFlash != null)
 			    muzzleFlash.GetComponent<ParticleSystem>().Stop(true);
 			return;
@@ -227,7 +227,7 @@ public class GunControlBase : MonoBehaviour
 			timer = 0f;
 			
 			// 发射特效
-			if(GlobalInf.CurrentQuality >= GlobalInf.QualityType.General)
+			if(GlobalInf.CurrentQuality >= Quality.Medium)
 			{
 				// Cancels the pending StopEffect so rapid shots do not cut the new flash short.
 				CancelInvoke();
@@ -237,7 +237,7 @@ public class GunControlBase : MonoBehaviour
 			
 			//set effect
 			if(weaponData.selectWeapon != PublicWeaponData.WeaponID.NailGun_ID
-				&& GlobalInf.CurrentQuality >= GlobalInf.QualityType.General)
+				&& GlobalInf.CurrentQuality >= Quality.Medium)
 			{
 				muzzleFlash.GetComponent<ParticleSystem>().Play(true);
 			}
@@ -368,7 +368,7 @@ public class GunControlBase : MonoBehaviour
 					preTime = Time.time;
 					CancelInvoke();
 					if(weaponData.selectWeapon != PublicWeaponData.WeaponID.NailGun_ID
-						&& GlobalInf.CurrentQuality >= GlobalInf.QualityType.General
+						&& GlobalInf.CurrentQuality >= Quality.Medium
 						&& muzzleFlash != null)
 					{
 						NGUITools.SetActive(muzzleFlash.gameObject, true);
@@ -466,7 +466,7 @@ public class GunControlBase : MonoBehaviour
 					NGUITools.SetActive(childRocket.gameObject, false);
 					return returnVal;
 				}
-				if( GlobalInf.CurrentQuality >= GlobalInf.QualityType.General
+				if( GlobalInf.CurrentQuality >= Quality.Medium
 					&& muzzleFlash != null)
 				{
 						NGUITools.SetActive(muzzleFlash.gameObject, false);
@@ -475,7 +475,7 @@ public class GunControlBase : MonoBehaviour
 			}
 			else
 			{
-				if(GlobalInf.CurrentQuality >= GlobalInf.QualityType.General
+				if(GlobalInf.CurrentQuality >= Quality.Medium
 					&& muzzleFlash != null)
 					NGUITools.SetActive(muzzleFlash.gameObject, false);
 			}
@@ -496,7 +496,7 @@ public class GunControlBase : MonoBehaviour
 			return;
 		if(WeaponVar.operateMode == WeaponOperateMode.Commond)
 		{
-			if(GlobalInf.CurrentQuality >= GlobalInf.QualityType.General)
+			if(GlobalInf.CurrentQuality >= Quality.Medium)
 				NGUITools.SetActive(weaponData.ShootParticleInstance.gameObject, false);	
 		}
 		
@@ -505,7 +505,7 @@ public class GunControlBase : MonoBehaviour
 	
 	private void StopEffect()
 	{
-		if( GlobalInf.CurrentQuality >= GlobalInf.QualityType.General
+		if( GlobalInf.CurrentQuality >= Quality.Medium
 			&& muzzleFlash != null)
 		{
 			muzzleFlash.GetComponent<ParticleSystem>().Stop(true);

@@ -62,7 +62,7 @@ public class GunSniperControl : GunControlBase {
     {
 
         Rocket.SetDamage(damage);
-        if (WeaponVar.operateMode==WeaponOperateMode.Shoot)
+        if (WeaponVar.operateMode==WeaponOperateMode.Commond)
         {
 
             this.uiManage.ShowSniperAim(false);

@@ -208,7 +208,7 @@ public class LaserRocket : MonoBehaviour {
 
 
                 // Damage numbers and blood effects show only on high quality.
-                if (GlobalInf.CurrentQuality >= GameQuality.High)
+                if (GlobalInf.CurrentQuality >= Quality.Medium)
                 {
                     sceneUIManage.ShowDamage(other.transform, (int)damage);
                 }
@@ -218,7 +218,7 @@ public class LaserRocket : MonoBehaviour {
                     DispatchMessage.Instance().MessageDispatch(1, 2, Message.LIFE_IS_CHANGE, 0f, null);
                 }
             }
-			sceneUIManage.ShowComboCount();
+			sceneUIManage.ShowComboCount(1);
 
 			if (other.CompareTag("environment"))
 			{
@@ -227,7 +227,7 @@ public class LaserRocket : MonoBehaviour {
 			//播放特效
 
 
-			if (GlobalInf.CurrentQuality >= GameQuality.High)
+			if (GlobalInf.CurrentQuality >= Quality.Medium)
 			{
 				GameObject bloodEffects = senceData.gushBloodEffects.GetBloodEffects();
 				if (parent != null)

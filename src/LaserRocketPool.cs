@@ -19,7 +19,7 @@ public class LaserRocketPool : RocketPool
 	/// </summary>
 	public LaserRocketPool(Action<RocketBase> ResetAction = null, Action<RocketBase> OneTimeInitAction = null) : base(null,null)
 	{
-		if( GlobalInf.CurrentQuality < GameQuality.High)
+		if( GlobalInf.CurrentQuality < Quality.Medium)
 		{
 			MAX_NUM = 3;
 		}

@@ -8,7 +8,7 @@ public class LoadObject : MonoBehaviour {
 	void Awake () {
 		// Extra scenery loads only on high quality, for build indices 3 to 6; other scenes load
 		// nothing.
-		if (GlobalInf.CurrentQuality >= GameQuality.High) {
+		if (GlobalInf.CurrentQuality >= Quality.Medium) {
 			int index = Application.loadedLevel;
 			if (index == 3)
 			{

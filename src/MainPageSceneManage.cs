@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using Prime31;
 using System.Collections.Generic;
 
 /// <summary>
@@ -68,7 +67,7 @@ public class MainPageSceneManage : MonoBehaviour
         openDialy = false;                   
 
         // Low-quality devices get the alternate layout from anchors.
-        if(GlobalInf.CurrentQuality < 200)
+        if((int)GlobalInf.CurrentQuality < 200)
         {
             for (int i = 0; i < sprites.Length; i++)
             {
@@ -341,14 +340,14 @@ public class MainPageSceneManage : MonoBehaviour
     {
         // The loading scene reads loadLevelNum to find the scene to load next, so set it before
         // LoadNextScene.
-        PlayerPrefs.SetInt("loadLevelNum", (int)LevelEnum.levelScene);
+        PlayerPrefs.SetInt("loadLevelNum", (int)SCENEID.SelectLevel);
 
         StartCoroutine(LoadNextScene());
     }
 
     public void LoadNextSence()
     {
-        PlayerPrefs.SetInt("loadLevelNum", (int)LevelEnum.mainScene);
+        PlayerPrefs.SetInt("loadLevelNum", (int)SCENEID.SelectLevel);
       
         StartCoroutine(LoadNextScene());
     }
@@ -357,7 +356,7 @@ public class MainPageSceneManage : MonoBehaviour
 
     IEnumerator LoadNextScene()
     {
-        myOperation = Application.LoadLevelAsync((int)LevelEnum.loadingScene);
+        myOperation = Application.LoadLevelAsync((int)SCENEID.LoadingScene);
         yield return myOperation;
     }   
 
@@ -424,14 +423,14 @@ public class MainPageSceneManage : MonoBehaviour
 
     public void BossBtn()
     { 
-        Platform.FlurryLogEvent((int)FlurryEvents.MainPageGoToFitBtn);
+        Platform.FlurryLogEvent(GlobalVar.FLURRY_MAIN_PAGE + 10);
         LoadFitRoom();
     }
 
     public void LoadFitRoom()
     {
         // fitting_room is read by the loading scene the same way as the other targets.
-        PlayerPrefs.SetInt("loadLevelNum", (int)LevelEnum.fitting_room);
+        PlayerPrefs.SetInt("loadLevelNum", (int)SCENEID.Scene05);
 
         StartCoroutine(LoadNextScene());
     }

@@ -164,7 +164,7 @@ public class MissionManage : MonoBehaviour
     //完成获取BOSS任务
     public void FinishGainBoss()
     {
-        GameVar.FinishAchv((int)MissionEnum.GainBossMission);
+        GameVar.FinishAchv((int)AchvEnum.GainBoss);
     }
 
     //完成收集冷兵器任务
@@ -177,7 +177,7 @@ public class MissionManage : MonoBehaviour
 
         // Weapon config ids start at 2001, so index i matches config id i + 2001 and slot i of
         // weaponUnlocked.
-        for (int i = 0; i < (int)WeaponType.AttachmentMAX; i++)
+        for (int i = 0; i < (int)WeaponVar.WEAPON_COUNT; i++)
         {
             int id = i + WEAPON_ID_SWITCH_NUM;
             WeaponType type = (WeaponType)(ReadConfigTable.WeaponInfoDict[id].type);
@@ -213,22 +213,22 @@ public class MissionManage : MonoBehaviour
 
         if (gunFinish)
         {
-            GameVar.FinishAchv((int)MissionEnum.GainGunWeapon);
+            GameVar.FinishAchv((int)AchvEnum.AllGun);
         }
 
         if (swordFinish)
         {
-            GameVar.FinishAchv((int)MissionEnum.GainSwordWeapon);
+            GameVar.FinishAchv((int)AchvEnum.AllColdWeapon);
         }
 
         if (gloveFinish)
         {
-            GameVar.FinishAchv((int)MissionEnum.GainGloveWeapon);
+            GameVar.FinishAchv((int)AchvEnum.AllLiveWeapon);
         }
 
         if (carFinish)
         {
-            GameVar.FinishAchv((int)MissionEnum.GainCarWeapon);
+            GameVar.FinishAchv((int)AchvEnum.AllTrap);
         }
     }
 
@@ -238,7 +238,7 @@ public class MissionManage : MonoBehaviour
         // 10. The == checks below work the same way.
         if (GameVar.payUltimateCount == PAYULTIMATENUM)
         {
-            GameVar.FinishAchv((int)MissionEnum.PayUltimate);
+            GameVar.FinishAchv((int)AchvEnum.PayUlt);
         }
     }
    
@@ -246,7 +246,7 @@ public class MissionManage : MonoBehaviour
     public void FinishOwnWeapon()
     {
         int weaponSum = 0;
-        for (int i = 0; i < (int)WeaponType.AttachmentMAX; i++)
+        for (int i = 0; i < (int)WeaponVar.WEAPON_COUNT; i++)
         {
             if (WeaponVar.weaponUnlocked[i] > DEFAULT_USE_WEAPON_VAL)
             {
@@ -267,7 +267,7 @@ public class MissionManage : MonoBehaviour
 
         if (weaponSum == OWNWEAPONNUM)
         {
-            GameVar.FinishAchv((int)MissionEnum.OwnWeaponEveryone);
+            GameVar.FinishAchv((int)AchvEnum.OwnWeapon);
         }
     }
 
@@ -290,7 +290,7 @@ public class MissionManage : MonoBehaviour
 
         if (GameVar.sceneLevels > UNLOCKED_LEVEL_COUNT)
         {
-            GameVar.FinishAchv((int)MissionEnum.UnlockLevel);
+            GameVar.FinishAchv((int)AchvEnum.UnlockLevel);
         }
     }
 
@@ -314,7 +314,7 @@ public class MissionManage : MonoBehaviour
 
         if (GameVar.bossDressCount == BOSS_DRESS_COUNT)
         {  
-            GameVar.FinishAchv((int)MissionEnum.ChangeOutFit);
+            GameVar.FinishAchv((int)AchvEnum.Dress);
         }
     }
 
@@ -322,7 +322,7 @@ public class MissionManage : MonoBehaviour
     {
         if (GameVar.GetComboPointCount() == COMBO_BOSS_COUNT)
         {
-            GameVar.FinishAchv((int)MissionEnum.ComboBoss);
+            GameVar.FinishAchv((int)AchvEnum.HitCount);
         }
     }
 
@@ -342,7 +342,7 @@ public class MissionManage : MonoBehaviour
 
         if (GameVar.carHitCount == CAR_HIT_COUNT)
         {
-            GameVar.FinishAchv((int)MissionEnum.CarHitClock);
+            GameVar.FinishAchv((int)AchvEnum.CarHit);
         }
     }
 
@@ -361,7 +361,7 @@ public class MissionManage : MonoBehaviour
 
         if (GameVar.tornadoCount == TORNADO_COUNT)
         {
-            GameVar.FinishAchv((int)MissionEnum.TornadoCount);
+            GameVar.FinishAchv((int)AchvEnum.TorRoll);
         }
     }
 
@@ -369,7 +369,7 @@ public class MissionManage : MonoBehaviour
     {
         if (GameVar.coverCount == COVER_COUNT)
         {
-            GameVar.FinishAchv((int)MissionEnum.CoverCount);
+            GameVar.FinishAchv((int)AchvEnum.FallCover);
         }
     }
 
@@ -377,7 +377,7 @@ public class MissionManage : MonoBehaviour
     {
         if (GameVar.unlockedEndlessMode)
         {
-            GameVar.FinishAchv((int)MissionEnum.UnlockEndlessMode);
+            GameVar.FinishAchv((int)AchvEnum.OpenEndless);
         }
     }
 
@@ -386,7 +386,7 @@ public class MissionManage : MonoBehaviour
     {
         if (GameVar.dailyLandCount == DAILY_LAND_COUNT)
         {
-            GameVar.FinishAchv((int)MissionEnum.GetDailyLogInBonus);
+            GameVar.FinishAchv((int)AchvEnum.DailyLand);
         }
     }
 
@@ -394,7 +394,7 @@ public class MissionManage : MonoBehaviour
     {
         if (GameVar.lotteryCount == LOTTERY_COUNT)
         {
-            GameVar.FinishAchv((int)MissionEnum.LotteryCount);
+            GameVar.FinishAchv((int)AchvEnum.Lottery);
         }
     }
 
@@ -414,7 +414,7 @@ public class MissionManage : MonoBehaviour
 
         if (GameVar.combinCount == COMBIN_COUNT)
         {
-            GameVar.FinishAchv((int)MissionEnum.CombinCount);
+            GameVar.FinishAchv((int)AchvEnum.Combin);
         }
     }
 

@@ -97,7 +97,7 @@ public class MoneyShopUIManage : MonoBehaviour
 			}
 			
 			if(GameVar.exitGameRun)
-				DispatchMessage.Instance().MessageDispatch((int)GameObjUniqueID.GAMERUN_MAIN, 0, Message.ExitGameRun, 0, null);
+				DispatchMessage.Instance().MessageDispatch((int)EntityName.m_uimanage, 0, Message.ExitGameRun, 0, null);
 		}
 		
 		if(inSelectLevel)
@@ -208,7 +208,7 @@ public class MoneyShopUIManage : MonoBehaviour
 		if(Application.loadedLevel > 2)
 		{
 			if(GameVar.exitGameRun)
-				DispatchMessage.Instance().MessageDispatch((int)GameObjUniqueID.GAMERUN_MAIN, 0, Message.GameEndState, 0, null);
+				DispatchMessage.Instance().MessageDispatch((int)EntityName.m_uimanage, 0, Message.GameEndState, 0, null);
 		}
 	else if(Application.loadedLevel == 2)
 	{

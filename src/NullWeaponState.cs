@@ -198,7 +198,7 @@ public class NullWeaponState<entity_type> : State<entity_type> where entity_type
 			inTrapWall = true ;
 		}//扔陷阱墙
 		else if ( meg == Message.HandledWeapon ) {
-			if ( weaponData.selectWeapon != PublicWeaponData.WeaponID.NULL ) {
+			if ( weaponData.selectWeapon != PublicWeaponData.WeaponID.Null_weapon ) {
 				firstPerson.SetActiveRecursively( false ) ;
 			
 			}
@@ -334,7 +334,7 @@ public class NullWeaponState<entity_type> : State<entity_type> where entity_type
             }
                 
 		}//扔武器
-        else if (hit.collider.CompareTag("ground") && WeaponVar.operateMode == WeaponOperateMode.Modern)
+        else if (hit.collider.CompareTag("ground") && WeaponVar.operateMode == WeaponOperateMode.Commond)
         {
             OpenZaxisMove(senceData.player);
             DispatchMessage.Instance().MessageDispatch(0, 1, meg, 0, null);
@@ -412,7 +412,7 @@ public class NullWeaponState<entity_type> : State<entity_type> where entity_type
 	/// </summary>
 	public override bool OnMessage( entity_type player  , ref Telegram message )
 	{
-        if (useWeaponEvent != null && ! ExecuteEnter.inSmallGameMode && weaponData.selectWeapon != PublicWeaponData.WeaponID.NULL)
+        if (useWeaponEvent != null && ! ExecuteEnter.inSmallGameMode && weaponData.selectWeapon != PublicWeaponData.WeaponID.Null_weapon)
         {
             useWeaponEvent();
         }

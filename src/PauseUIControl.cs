@@ -1,5 +1,4 @@
 using UnityEngine;
-using Prime31;
 using Object = UnityEngine.Object;
 /// <summary>
 /// Pause popup: a scale-in tween, then pausing time; closing resumes time and scales out.
@@ -37,7 +36,7 @@ public class PauseUIControl : MonoBehaviour
     {
         System.GC.Collect();
         // Blur only on high quality and never in the fitting room, which matches ClosePauseUI.
-        if(GlobalInf.CurrentQuality >= 200 && Application.loadedLevel != (int)LevelEnum.fitting_room)
+        if((int)GlobalInf.CurrentQuality >= 200 && Application.loadedLevel != (int)SCENEID.Scene05)
         {
             Camera.main.GetComponent<BlurEffect>().enabled = true;            
         }
@@ -66,7 +65,7 @@ public class PauseUIControl : MonoBehaviour
     //关闭组件
     public void ClosePauseUI()
     {
-        if (GlobalInf.CurrentQuality >= 200 && Application.loadedLevel != (int)LevelEnum.fitting_room)
+        if ((int)GlobalInf.CurrentQuality >= 200 && Application.loadedLevel != (int)SCENEID.Scene05)
         {
             Camera.main.GetComponent<BlurEffect>().enabled = false;
         }  
@@ -144,11 +143,11 @@ public class PauseUIControl : MonoBehaviour
     //按钮事件响应
     public void Retry()
     {
-        LevelEnum thisLevel = (LevelEnum)Application.loadedLevel;
+        SCENEID thisLevel = (SCENEID)Application.loadedLevel;
 
         uiSceneManage.currentState = UIState.GameRunUI;
         SwitchToSelectSceneMag.Instance.LoadingScene((int)thisLevel);
-        Platform.FlurryLogEvent((int)FlurryEvents.retry + GameVar.CurrentLevelNum);
+        Platform.FlurryLogEvent((int)GlobalVar.FLURRY_RETRY_LEVEL + GameVar.CurrentLevelNum);
     }
 
     public void MenuBtn()
@@ -158,7 +157,7 @@ public class PauseUIControl : MonoBehaviour
             float time = Time.timeSinceLevelLoad;
             // Stage index counted from GangnamStyle in the build order; endless levels must come
             // after it.
-            int stage = Application.loadedLevel - (int)(LevelEnum.GangnamStyle);
+            int stage = Application.loadedLevel - (int)(SCENEID.Scene01);
             int duration = -1;
             // Time buckets 1 to 3 cover over 1, 5 and 10 minutes; a minute or less logs no event.
             if (time > 60 && time <= 300)
@@ -178,13 +177,13 @@ public class PauseUIControl : MonoBehaviour
             {
                 // Three buckets per stage; for example stage 2 at 400 s gives 2*3+2 = 8.
                 int plusEvt = stage * 3 + duration;
-                Platform.FlurryLogEvent((int)FlurryEvents.PrepareEndlessModeAchv + plusEvt);
+                Platform.FlurryLogEvent((int)GlobalVar.FLURRY_ENDLESS_TIME + plusEvt);
             }
 
             GameRunUIManage.Instance.ExitEndlessMode();
         }
 
 
-        SwitchToSelectSceneMag.Instance.LoadingScene((int)LevelEnum.mainScene);
+        SwitchToSelectSceneMag.Instance.LoadingScene((int)SCENEID.SelectLevel);
     }
 }

@@ -33,7 +33,7 @@ public class PlaneBomb : MonoBehaviour
 
         senceData = Camera.main.GetComponent<PublicSenceData>();
 
-        if(GlobalInf.CurrentQuality >= 200)
+        if((int)GlobalInf.CurrentQuality >= 200)
         {
             // The particle is a shared instance on the camera, fetched and hidden only on high
             // quality; bomb stays null otherwise.
@@ -49,14 +49,14 @@ public class PlaneBomb : MonoBehaviour
             SoundManage.Instance.PlayOneShot(clip);
 
             // Same quality check as in Start, so bomb is never used while null.
-            if(GlobalInf.CurrentQuality >= 200)
+            if((int)GlobalInf.CurrentQuality >= 200)
             {
                 NGUITools.SetActive(bomb, true);
                 bomb.transform.position = myTrans.position;
                 bomb.GetComponent<ParticleSystem>().Play();
             }
                        
-            DispatchMessage.Instance().MessageDispatch((int)GlobalBossStateEnum.PlaneBomb, (int)BSPriorityEnum.AerialBomb, Message.Stand_To_InAttack, 0, null);
+            DispatchMessage.Instance().MessageDispatch((int)EntityName.m_weapon, (int)EntityName.m_boss, Message.Stand_To_InAttack, 0, null);
 
             GlobalCameraManage.Instance.cameraFollow = true;
 
@@ -76,7 +76,7 @@ public class PlaneBomb : MonoBehaviour
             GameVar.ChangeLife(-damage);
 
             // Informs the player state machine that life changed, after ChangeLife.
-            DispatchMessage.Instance().MessageDispatch((int)GlobalStateEnum.Player, (int)StatePriorityEnum.InvalidBehavior, Message.LIFE_IS_CHANGE, 0, null);
+            DispatchMessage.Instance().MessageDispatch((int)EntityName.m_weapon, (int)EntityName.m_uimanage, Message.LIFE_IS_CHANGE, 0, null);
 
             NewCameraShake.shakeCamera();
 

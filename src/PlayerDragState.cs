@@ -121,7 +121,7 @@ public class PlayerDragState<entity_type> : State<entity_type> where entity_type
             return true;
         }
         // These two branches fall through and return false.
-        if (message.msg == Message.OpenExeCutionFlagInAttackState)
+        if (message.msg == Message.User_Input_Player)
         {
         	handleUserInput = true;
         }

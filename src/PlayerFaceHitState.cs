@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using PlayerAnimation;
 
 public class PlayerFaceHitState<entity_type> : State<entity_type> where entity_type : Player
 {

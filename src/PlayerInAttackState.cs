@@ -146,7 +146,7 @@ public class PlayerInAttackState<entity_type> : State<entity_type> where entity_
 			player.GetFSM().ChangeState(PlayerDragState<Player>.Instance());
 			return true;
 		}
-		else if (message.msg == Message.OpenExeCutionFlagInAttackState)
+		else if (message.msg == Message.User_Input_Player)
 		{
 			handleUserInput = true;
 		}

@@ -24,7 +24,7 @@ public class PlayerSmothAtkState<type>:State<type> where type:Player
 		{
 			instance=new PlayerSmothAtkState<type>();
 			
-			SwitchToSelectSceneMag.Instance.RegisterStaticReference(instance);
+			SwitchToSelectSceneMag.Instance.RegisterStaticReference(PlayerSmothAtkState<Player>.instance);
 		}
 		
 		return instance;
@@ -32,7 +32,7 @@ public class PlayerSmothAtkState<type>:State<type> where type:Player
 	
 	public override void Enter (type player)
 	{
-		if(GlobalInf.CurrentQuality>= GlobalQuality.HQ)
+		if(GlobalInf.CurrentQuality>= Quality.Medium)
 		{
 			// Counted only at HQ quality or above; every fourth entry skips the smooth blend and
 			// goes straight to the attack state.

@@ -160,7 +160,7 @@ public class PlayerStandUpState<entity_type>: State<entity_type> where entity_ty
 		{
 			instance=new PlayerStandUpState<entity_type>();
 			
-			SwitchToSelectSceneMag.Instance.RegisterStaticReference(instance);
+			SwitchToSelectSceneMag.Instance.RegisterStaticReference(PlayerStandUpState<Player>.instance);
 		}
 		
 		return instance;

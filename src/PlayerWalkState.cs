@@ -430,7 +430,7 @@ public class PlayerWalkState<entity_type>:State<entity_type>where entity_type:Pl
 		{
 			instance=new PlayerWalkState<entity_type>();
 			
-			SwitchToSelectSceneMag.Instance.RegisterStaticReference(instance);
+			SwitchToSelectSceneMag.Instance.RegisterStaticReference(PlayerWalkState<Player>.instance);
 		}
 		
 		return instance;
@@ -454,7 +454,7 @@ public class PlayerWalkState<entity_type>:State<entity_type>where entity_type:Pl
 				
 				return true;
 			}else
-			if(message.msg==Message.UserTap)
+			if(message.msg==Message.User_Input_Player)
 			{
 				handleUserInput=true;
 				touch=ExecuteEnter.FirstTouch;

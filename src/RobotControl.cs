@@ -40,7 +40,7 @@ public class RobotControl : MonoBehaviour {
         myTrans = transform;
         weaponData= Camera.main.GetComponent<PublicWeaponData>();
         senceData = Camera.main.GetComponent<PublicSenceData>();
-        if (GlobalInf.CurrentQuality >= QualityLevel.VERYHIGH) {
+        if (GlobalInf.CurrentQuality >= Quality.High) {
             leftEffect = Instantiate(weaponData.shotEffectPre) as GameObject;
             leftEffect.transform.parent = myTrans;
             leftEffect.transform.localPosition = leftPos.localPosition;

@@ -355,7 +355,7 @@ public class SGameUI : MonoBehaviour
 		{
 			GameGuideManage.touchSgame = false;
 			GlobalVar.tutorial_count = 14;
-			Platform.FlurryLogEvent((int)TutorialLogEvent.NameMap_start + GlobalVar.tutorial_count);
+			Platform.FlurryLogEvent((int)GlobalVar.FLURRY_TUTORIAL + GlobalVar.tutorial_count);
 		}
 		
 		// The order is: record the cooldown start, use up one play, remember the game, then reload

@@ -92,7 +92,7 @@ public class SawControl : MonoBehaviour
 				
 				attack = true;
 				
-				if(GlobalInf.CurrentQuality >= GlobalInf.QualityInfo.MIDDLE)
+				if(GlobalInf.CurrentQuality >= Quality.Medium)
 				{
 					GameObject blood = senceData.gushBloodEffects.GetBloodEffects();
     				blood.transform.position = other.transform.position;
@@ -118,7 +118,7 @@ public class SawControl : MonoBehaviour
 				DispatchMessage.Instance().MessageDispatch(1,
 					2,Message.LIFE_IS_CHANGE,0,null);
 					
-				if(GlobalInf.CurrentQuality >= GlobalInf.QualityInfo.MIDDLE)
+				if(GlobalInf.CurrentQuality >= Quality.Medium)
 				{
 					sceneUIManage.ShowDamage(other.transform,(int)damage,false);
 						

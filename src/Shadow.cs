@@ -21,7 +21,7 @@ public class Shadow : MonoBehaviour
     // Use this for initialization
     void Start()
     {
-        if (GlobalInf.CurrentQuality < QualityMark.Level_3)
+        if (GlobalInf.CurrentQuality < Quality.Medium)
         {
             myTrans.gameObject.SetActiveRecursively(false);
         }

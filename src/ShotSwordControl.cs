@@ -1,6 +1,4 @@
 using UnityEngine;
-using Holoville.HOTween;
-using Holoville.HOTween.Plugins;
 
 /// <summary>
 /// A sword that homes toward the spine target and plays an impact effect on the first hit.
@@ -73,8 +71,8 @@ public class ShotSwordControl : MonoBehaviour
 
     void OnTriggerEnter(Collider other)
     {
-        if (other.CompareTag(Collider_Tag.collision.ToString()) ||
-            other.CompareTag(Collider_Tag.root.ToString()))
+        if (other.CompareTag("collision") ||
+            other.CompareTag("root"))
         {
             // isFirst is never reset here, so sound, effect and shake play only on the first hit
             // of this instance.
@@ -82,7 +80,7 @@ public class ShotSwordControl : MonoBehaviour
             {
                 SoundManage.Instance.PlaySingle(atkClip);
 
-                if (GlobalInf.CurrentQuality >= GameQuality.Level1)
+                if (GlobalInf.CurrentQuality >= Quality.Medium)
                 {
                     GameObject jamEff = senceData.GetJamEff();
 

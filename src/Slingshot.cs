@@ -74,7 +74,7 @@ public class Slingshot : BowTypeBaseControl
             myTransform.localEulerAngles = slingshotPos.localEulerAngles;
 
         }
-        else if (WeaponVar.operateMode == WeaponOperateMode.Third_Person)
+        else if (WeaponVar.operateMode == WeaponOperateMode.Commond)
         {
             // Third person gives it physics again and places it at the point in NullWeaponState's
             // stored hit.
@@ -99,7 +99,7 @@ public class Slingshot : BowTypeBaseControl
             FirstPersonControl();
 
         }
-        else if (WeaponVar.operateMode == WeaponOperateMode.Third_Person)
+        else if (WeaponVar.operateMode == WeaponOperateMode.Commond)
         {
             ThirdPersonControl();
         }
@@ -199,7 +199,7 @@ public class Slingshot : BowTypeBaseControl
             // switch to the null weapon.
             StopCoroutine("ShotArrow");
             CancelInvoke();
-            DispatchMessage.Instance().MessageDispatch(1, ExcuteID.Delay_1, Message.TO_NULL_WEAPON, 0, null);
+            DispatchMessage.Instance().MessageDispatch(1, (int)EntityName.m_weapon, Message.TO_NULL_WEAPON, 0, null);
         }
     }
 

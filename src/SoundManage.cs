@@ -49,7 +49,7 @@ public class SoundManage : MonoBehaviour
         }
 
         // Low quality settings always save music as muted, overriding the player's choice.
-        if (GlobalInf.CurrentQuality < QualityMark.Level_3)
+        if (GlobalInf.CurrentQuality < Quality.Medium)
         {
             PlayerPrefs.SetInt(musicStr, 1);
         }

@@ -265,7 +265,7 @@ public class StandState<entity_type>:State<entity_type> where entity_type:Player
 		{
 			player.GetFSM().ChangeState(PlayerInAttackState<Player>.Instance());
 			return true;
-		}else if((int)message.msg==(int)Message.UPDATE_TOUCH)
+		}else if((int)message.msg==(int)Message.User_Input_Player)
 		{
 				handleUserInput=true;
 		}else if(message.msg==Message.GameEndState)

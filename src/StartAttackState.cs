@@ -192,7 +192,7 @@ public class StartAttackState<entity_type> : State<entity_type> where entity_typ
             player.GetFSM().ChangeState(PlayerInAttackState<Player>.Instance());
             return true;
         }
-        else if ((int)message.msg == (int)Message.UPDATE_TOUCH)
+        else if ((int)message.msg == (int)Message.User_Input_Player)
         {
             handleUserInput = true;
         }

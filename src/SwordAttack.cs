@@ -63,7 +63,7 @@ public class SwordAttack : MonoBehaviour
         weaponData = Camera.main.GetComponent<PublicWeaponData>();
         // The crush particle exists only for the board at medium quality or higher. Every later
         // use of crushIns is behind the same checks, because it stays null otherwise.
-        if (GlobalInf.CurrentQuality >= LoadQualityScene.Quality_MEDIUM && weaponData.selectWeapon == PublicWeaponData.WeaponID.Board_ID)
+        if (GlobalInf.CurrentQuality >= Quality.Medium && weaponData.selectWeapon == PublicWeaponData.WeaponID.Board_ID)
         {
             crushIns = Instantiate(crushPre) as GameObject;
             NGUITools.SetActive(crushIns, false);
@@ -166,7 +166,7 @@ public class SwordAttack : MonoBehaviour
                 {
                     preTime = Time.time;
                     senceData.gunShake.Play("GunShake");
-                    if (GlobalInf.CurrentQuality >= LoadQualityScene.Quality_MEDIUM)
+                    if (GlobalInf.CurrentQuality >= Quality.Medium)
                     {
                         // Damage is refreshed only at medium quality. At low quality the number
                         // from the last refresh, or 1, is used by Update.
@@ -176,7 +176,7 @@ public class SwordAttack : MonoBehaviour
                         sceneUIManage.ShowComboCount(1);
                     }
 
-                    DispatchMessage.Instance().MessageDispatch((int)SENDER_ID.PLAYER_ID, (int)SENDER_ID.ROOT_ID, Message.To_Smooth_Attack, 0, null);
+                    DispatchMessage.Instance().MessageDispatch((int)EntityName.m_weapon, (int)EntityName.m_boss, Message.To_Smooth_Attack, 0, null);
                     WeaponSwordState<Weapon>.Instance().SetAttackFlag(true);
                     
                    
@@ -193,7 +193,7 @@ public class SwordAttack : MonoBehaviour
                     }
                     if (weaponData.selectWeapon == PublicWeaponData.WeaponID.Board_ID)
                     {
-                        if (GlobalInf.CurrentQuality >= LoadQualityScene.Quality_MEDIUM)
+                        if (GlobalInf.CurrentQuality >= Quality.Medium)
                         {
                             NGUITools.SetActive(crushIns, true);
                             crushIns.GetComponent<ParticleSystem>().Stop();
@@ -220,7 +220,7 @@ public class SwordAttack : MonoBehaviour
                     sceneUIManage.ShowComboCount(1);
                     if (weaponData.selectWeapon == PublicWeaponData.WeaponID.Board_ID)
                     {
-                        if (GlobalInf.CurrentQuality >= LoadQualityScene.Quality_MEDIUM)
+                        if (GlobalInf.CurrentQuality >= Quality.Medium)
                         {
                             NGUITools.SetActive(crushIns, true);
                             crushIns.GetComponent<ParticleSystem>().Stop();
@@ -234,7 +234,7 @@ public class SwordAttack : MonoBehaviour
                         ShowBlood();
                     }
 
-                    DispatchMessage.Instance().MessageDispatch((int)SENDER_ID.PLAYER_ID, (int)SENDER_ID.ROOT_ID, Message.To_Smooth_Attack, 0, null);
+                    DispatchMessage.Instance().MessageDispatch((int)EntityName.m_weapon, (int)EntityName.m_boss, Message.To_Smooth_Attack, 0, null);
                     WeaponSwordState<Weapon>.Instance().SetAttackFlag(true);
 
                     senceData.root.rigidbody.AddForce(-myTransform.up * 10, ForceMode.VelocityChange);
@@ -263,7 +263,7 @@ public class SwordAttack : MonoBehaviour
                 {
                     preTime = Time.time;
                     senceData.gunShake.Play("GunShake");
-                    if (GlobalInf.CurrentQuality >= LoadQualityScene.Quality_MEDIUM)
+                    if (GlobalInf.CurrentQuality >= Quality.Medium)
                     {
                         // Unlike OnTriggerEnter, swordDamage is not refreshed here, so the shown
                         // number is the last one read.
@@ -271,7 +271,7 @@ public class SwordAttack : MonoBehaviour
                     }
                     sceneUIManage.ShowComboCount(1);
 
-                    DispatchMessage.Instance().MessageDispatch((int)SENDER_ID.PLAYER_ID, (int)SENDER_ID.ROOT_ID, Message.To_Smooth_Attack, 0, null);
+                    DispatchMessage.Instance().MessageDispatch((int)EntityName.m_weapon, (int)EntityName.m_boss, Message.To_Smooth_Attack, 0, null);
                     WeaponSwordState<Weapon>.Instance().SetAttackFlag(true);
 
 
@@ -286,7 +286,7 @@ public class SwordAttack : MonoBehaviour
                     }
                     if (weaponData.selectWeapon == PublicWeaponData.WeaponID.Board_ID)
                     {
-                        if (GlobalInf.CurrentQuality >= LoadQualityScene.Quality_MEDIUM)
+                        if (GlobalInf.CurrentQuality >= Quality.Medium)
                         {
                             NGUITools.SetActive(crushIns, true);
                             crushIns.GetComponent<ParticleSystem>().Stop();
@@ -311,7 +311,7 @@ public class SwordAttack : MonoBehaviour
                     sceneUIManage.ShowComboCount(1);
                     if (weaponData.selectWeapon == PublicWeaponData.WeaponID.Board_ID)
                     {
-                        if (GlobalInf.CurrentQuality >= LoadQualityScene.Quality_MEDIUM)
+                        if (GlobalInf.CurrentQuality >= Quality.Medium)
                         {
                             NGUITools.SetActive(crushIns, true);
                             crushIns.GetComponent<ParticleSystem>().Stop();
@@ -325,7 +325,7 @@ public class SwordAttack : MonoBehaviour
                         ShowBlood();
                     }
 
-                    DispatchMessage.Instance().MessageDispatch((int)SENDER_ID.PLAYER_ID, (int)SENDER_ID.ROOT_ID, Message.To_Smooth_Attack, 0, null);
+                    DispatchMessage.Instance().MessageDispatch((int)EntityName.m_weapon, (int)EntityName.m_boss, Message.To_Smooth_Attack, 0, null);
                     WeaponSwordState<Weapon>.Instance().SetAttackFlag(true);
 
                     senceData.root.rigidbody.AddForce(-myTransform.up * 10, ForceMode.VelocityChange);
@@ -340,7 +340,7 @@ public class SwordAttack : MonoBehaviour
     /// </summary>
     private void CloseParticle()
     {
-        if (GlobalInf.CurrentQuality >= LoadQualityScene.Quality_MEDIUM)
+        if (GlobalInf.CurrentQuality >= Quality.Medium)
         {
             NGUITools.SetActive(crushIns, false);
         }
@@ -355,7 +355,7 @@ public class SwordAttack : MonoBehaviour
     /// </summary>
     private void ShowBlood()
     {
-        if (GlobalInf.CurrentQuality >= LoadQualityScene.Quality_MEDIUM)
+        if (GlobalInf.CurrentQuality >= Quality.Medium)
         {
             GameObject eff = senceData.GetJamEff();
             eff.transform.parent = senceData.root;

@@ -134,7 +134,7 @@ public class ThirdGuideUI : MonoBehaviour
                     Platform.FlurryLogEvent(102);
 
 
-                    unlockFuncUI.GetComponent<UnlockGameFunc>().OpenUnlockGameFunc(FlurryOpenFuncEntityEnumType.diyishijiao.ToString());
+                    unlockFuncUI.GetComponent<UnlockGameFunc>().OpenUnlockGameFunc("diyishijiao");
 
 
                     GameVar.SetUnlockFunc(2);

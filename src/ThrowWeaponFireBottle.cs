@@ -123,7 +123,7 @@ public class ThrowWeaponFireBottle : ThrowWeaponControlBase {
 	/// 1.1 s of flight, which also returns the player to stand.
 	/// </summary>
 	void Update () {
-		if( WeaponOperateMode.Orthodox == WeaponVar.operateMode ) {
+		if( WeaponOperateMode.Commond == WeaponVar.operateMode ) {
 			timer += Time.deltaTime;
 			if( timer >= lifeTime ) {
 				if(  null != ThrowWeaponCreateState<Weapon>.Instance() )
@@ -141,7 +141,7 @@ public class ThrowWeaponFireBottle : ThrowWeaponControlBase {
 	}
 	
 	public override void Throw () {
-		if( WeaponOperateMode.Orthodox == WeaponVar.operateMode ) {
+		if( WeaponOperateMode.Commond == WeaponVar.operateMode ) {
 			// Orthodox throws use the base ballistic throw toward senceData.head; first person
 			// flies the scripted arc in FirstPersonThrow.
 			base.Throw(fireBottle,senceData.head,8F,10F,0.2F,0.1F);

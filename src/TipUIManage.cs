@@ -67,8 +67,8 @@ public class TipUIManage : MonoBehaviour
 		Time.timeScale=1;
 		CloseTipUI();
 		senceData.weaponPos.gameObject.active=false;
-		DispatchMessage.Instance().MessageDispatch((int)GameEntity.Player,(int)PlayerState.Stand_Up,Message.TO_NULL_WEAPON,0,null);
-		DispatchMessage.Instance().MessageDispatch((int)GameEntity.Player,(int)PlayerState.Stand,Message.STAND_TO_STANDUP,0,null);
+		DispatchMessage.Instance().MessageDispatch((int)EntityName.m_uimanage,(int)EntityName.m_weapon,Message.TO_NULL_WEAPON,0,null);
+		DispatchMessage.Instance().MessageDispatch((int)EntityName.m_uimanage,(int)EntityName.m_boss,Message.STAND_TO_STANDUP,0,null);
 	}
 	public void ContinueBtn()
 	{
@@ -77,7 +77,7 @@ public class TipUIManage : MonoBehaviour
 	}
 	public void MenuBtn()
 	{
-		SwitchToSelectSceneMag.Instance.LoadingScene((int)SenceEnum.SelectLevel);
+		SwitchToSelectSceneMag.Instance.LoadingScene((int)SCENEID.SelectLevel);
 		// Unpause, or the next scene would start with time stopped.
 		Time.timeScale=1;
 	}

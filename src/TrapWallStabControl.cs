@@ -100,7 +100,7 @@ public class TrapWallStabControl : MonoBehaviour
 				StartCoroutine(WaitReadyToAttack());
 				SoundManage.Instance.PlaySingle(atkClip);
 				// The particle effect only plays above medium quality.
-				if(GlobalInf.CurrentQuality>QualityType.MEDIUM)
+				if(GlobalInf.CurrentQuality>Quality.Medium)
 				{
 					GameObject jamEff=senceData.GetJamEff();
 					jamEff.transform.parent=senceData.root;

@@ -351,7 +351,7 @@ public class UIManageSelectLevel : MonoBehaviour
 		if (GameVar.GetUnlockedLevelNum() > 3)
 		{
 			bool isOpened = false;
-			int level = GameVar.GetLevels();
+			int level = (int)GameVar.GetLevels();
 			// The band starts at level/10 + 1 and covers two weapon levels, capped below 11. For
 			// example, level 25 checks weapon levels 3 and 4, while level 95 checks only 10.
 			int startIndex = level/10 + 1;

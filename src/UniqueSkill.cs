@@ -528,7 +528,7 @@ public class UniqueSkill : MonoBehaviour {
         }
         
         GameObject eff=null;
-        if (GlobalInf.CurrentQuality >= Quality.Mid)
+        if (GlobalInf.CurrentQuality >= Quality.Medium)
         {
             eff = senceData.GetJamEff();
         }
@@ -557,19 +557,19 @@ public class UniqueSkill : MonoBehaviour {
                 senceData.root.rigidbody.AddForce(force, ForceMode.VelocityChange);
                 if (slideHit.transform.CompareTag("collision")||slideHit.transform.CompareTag("root"))
                 {
-                    if (GlobalInf.CurrentQuality >= Quality.Mid)
+                    if (GlobalInf.CurrentQuality >= Quality.Medium)
                     {
                         eff.transform.parent = slideHit.transform;
                     }
                 }
                 else
                 {
-                    if (GlobalInf.CurrentQuality >= Quality.Mid)
+                    if (GlobalInf.CurrentQuality >= Quality.Medium)
                     {
                         eff.transform.parent = senceData.root;
                     }
                 }
-                if (GlobalInf.CurrentQuality >= Quality.Mid)
+                if (GlobalInf.CurrentQuality >= Quality.Medium)
                 {
                     eff.transform.localPosition = Vector3.zero;
                     eff.GetComponent<ParticleSystem>().Play(true);

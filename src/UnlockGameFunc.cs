@@ -23,7 +23,7 @@ public class UnlockGameFunc : MonoBehaviour
     {
         // Scenes built after the level-select scene use UIManageScene; the others go through
         // UIManageSelectLevel and its state stack.
-        if (Application.loadedLevel > (int)GameLevel.SceneSelectLevel)
+        if (Application.loadedLevel > (int)SCENEID.SelectLevel)
         {
             if (uiManageScene == null)
             {
@@ -49,7 +49,7 @@ public class UnlockGameFunc : MonoBehaviour
     /// </summary>
     public void CloseUnlockGameFunc()
     {
-        if (Application.loadedLevel > (int)GameLevel.SceneSelectLevel)
+        if (Application.loadedLevel > (int)SCENEID.SelectLevel)
         {
             if (uiManageScene == null)
             {

@@ -195,7 +195,7 @@ public class WaterSpearControl : BowTypeBaseControl {
 			
 			// Damage numbers and hit effects show only at quality 200 or above; life is reduced at
 			// every quality.
-			if(GlobalInf.CurrentQuality >= 200){
+			if((int)GlobalInf.CurrentQuality >= 200){
 				uiManage.ShowDamage(other.transform , (int)damage , true);
 
 				

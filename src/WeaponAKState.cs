@@ -71,7 +71,7 @@ where entity_type : Weapon
         // In Commond mode the gun lasts only as long as a touch does.
         if (WeaponVar.operateMode == WeaponOperateMode.Commond && Input.touchCount <= 0)
         {
-            DispatchMessage.Instance().MessageDispatch((int)SENDER_ID.PLAYER_ID, (int)SENDER_ID.PLAYER_ID, Message.TO_NULL_WEAPON, 0, null);
+            DispatchMessage.Instance().MessageDispatch((int)EntityName.m_weapon, (int)EntityName.m_weapon, Message.TO_NULL_WEAPON, 0, null);
             return; 
         }
         if (WeaponVar.operateMode == WeaponOperateMode.First_Person)
@@ -85,7 +85,7 @@ where entity_type : Weapon
         {
             if (ExecuteEnter.CurrTouchPhase == TouchPhase.Ended || ExecuteEnter.CurrTouchPhase == TouchPhase.Canceled)
             {
-                DispatchMessage.Instance().MessageDispatch((int)SENDER_ID.PLAYER_ID, (int)SENDER_ID.PLAYER_ID, Message.TO_NULL_WEAPON, 0, null);
+                DispatchMessage.Instance().MessageDispatch((int)EntityName.m_weapon, (int)EntityName.m_weapon, Message.TO_NULL_WEAPON, 0, null);
                 HelpStand.instance.StandHandle(1, null);
             }
         }
@@ -113,7 +113,7 @@ where entity_type : Weapon
     /// </summary>
     private void ModeChange()
     {
-        DispatchMessage.Instance().MessageDispatch((int)SENDER_ID.WEAPON_ID, (int)SENDER_ID.PLAYER_ID, Message.TO_NULL_WEAPON, 0, null);
+        DispatchMessage.Instance().MessageDispatch((int)EntityName.m_weapon, (int)EntityName.m_weapon, Message.TO_NULL_WEAPON, 0, null);
     }
     public static WeaponAKState<entity_type> Instance()
     {

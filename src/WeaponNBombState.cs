@@ -60,7 +60,7 @@ where entity_type : Weapon
         base.Execute(player);
         if (ExecuteEnter.CurrTouchPhase == TouchPhase.Ended || ExecuteEnter.CurrTouchPhase == TouchPhase.Canceled)
         {
-            DispatchMessage.Instance().MessageDispatch((int)SENDER_ID.PLAYER_ID, (int)SENDER_ID.PLAYER_ID, Message.TO_NULL_WEAPON, 0, null);
+            DispatchMessage.Instance().MessageDispatch((int)EntityName.m_weapon, (int)EntityName.m_weapon, Message.TO_NULL_WEAPON, 0, null);
         }
     }
     public override void Exit(entity_type player)

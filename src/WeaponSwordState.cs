@@ -159,7 +159,7 @@ where entity_type : Weapon
             // Releasing the touch puts non-board weapons away at once. The board stays out, which
             // is why Exit skips it too.
             weaponData.RecycleWeapon(sword);
-            DispatchMessage.Instance().MessageDispatch((int)SENDER_ID.PLAYER_ID, (int)SENDER_ID.PLAYER_ID, Message.TO_NULL_WEAPON, 0, null);
+            DispatchMessage.Instance().MessageDispatch((int)EntityName.m_weapon, (int)EntityName.m_weapon, Message.TO_NULL_WEAPON, 0, null);
             handleUserInput = false;
 
             if (hasAttack)

@@ -80,7 +80,7 @@ public class WeaponToggleManage : MonoBehaviour
 	
 	public void ActiveBgs()
 	{
-		if(GlobalInf.CurrentQuality<GameQuality.Level1)
+		if(GlobalInf.CurrentQuality<Quality.Medium)
 		{
 			System.GC.Collect();
 		}

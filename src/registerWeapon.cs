@@ -218,7 +218,7 @@ public class RegisterWeapon : MonoBehaviour {
         switch (meg)
         {
             case Message.NULL_TO_AK:
-                if (WeaponVar.operateMode == WeaponOperateMode.Modern)
+                if (WeaponVar.operateMode == WeaponOperateMode.Commond)
                 {
                     senceData.guideMagScp.SetTouchPos(new Vector3(-90, 160, 0));
                 }
@@ -240,7 +240,7 @@ public class RegisterWeapon : MonoBehaviour {
                 }
                 break;
             case Message.To_ThrowWeapon:
-                if (WeaponVar.operateMode == WeaponOperateMode.Modern)
+                if (WeaponVar.operateMode == WeaponOperateMode.Commond)
                 {
                     senceData.guideMagScp.SetTouchPos(new Vector3(-90, 160, 0));
                 }
@@ -251,7 +251,7 @@ public class RegisterWeapon : MonoBehaviour {
                 senceData.guideMagScp.Tap();
                 break;
             case Message.HandledWeapon:
-                if (weaponData.selectWeapon != PublicWeaponData.WeaponID.NULL)
+                if (weaponData.selectWeapon != PublicWeaponData.WeaponID.Null_weapon)
                 {
                     if (weaponData.selectWeapon != PublicWeaponData.WeaponID.LandMine_id)
                     {
@@ -265,7 +265,7 @@ public class RegisterWeapon : MonoBehaviour {
                 }
                 break;
             case Message.FlyCutterState:
-                if (WeaponVar.operateMode == WeaponOperateMode.Modern)
+                if (WeaponVar.operateMode == WeaponOperateMode.Commond)
                 {
                     senceData.guideMagScp.FlyWeaponSlide();
                 }
@@ -275,7 +275,7 @@ public class RegisterWeapon : MonoBehaviour {
                 }
                 break;
             case Message.BowArrowState:
-                if (WeaponVar.operateMode == WeaponOperateMode.Modern)
+                if (WeaponVar.operateMode == WeaponOperateMode.Commond)
                 {
                     if (weaponData.selectWeapon != PublicWeaponData.WeaponID.WaterSpear_ID)
                     {

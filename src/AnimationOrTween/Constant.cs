@@ -226,6 +226,8 @@ public struct TaskInfo
     public int skipPrice;
 }
 
+public enum WeaponType { Sword = 1, Gun, Glove, Car }
+
 public struct WeaponInfo
 {
     public int id;

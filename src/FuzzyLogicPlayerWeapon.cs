@@ -1,0 +1,4 @@
+// 模糊逻辑选武器（未实现）
+public class FuzzyLogicPlayerWeapon
+{
+}
