@@ -173,13 +173,13 @@ public class UISlider : MonoBehaviour
 
 public class UIScrollBar : UISlider { }
 
-public class MouseOrTouch
-{
-    public GameObject current, dragged;
-}
-
 public class UICamera : MonoBehaviour
 {
+    public class MouseOrTouch
+    {
+        public GameObject current, dragged;
+    }
+
     public static GameObject hoveredObject;
     public static Camera currentCamera;
     public static MouseOrTouch currentTouch;
