@@ -79,6 +79,7 @@ public class WeaponShopItem : MonoBehaviour
             else
             {//不可合成
                 if (combinLabel != null) { combinLabel.gameObject.SetActiveRecursively(false); }
+                this.price.gameObject.active = true; this.priceType.gameObject.active = true;
             }
         }
         UpdateInfo();

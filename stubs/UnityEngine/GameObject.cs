@@ -202,10 +202,11 @@ namespace UnityEngine
         {
             if (name.Contains("/"))
             {
+                // "/a/b" starts at a root; "a/b" may start at any object named a, as in Unity.
                 string path = name.TrimStart('/');
                 int cut = path.IndexOf('/');
                 string first = cut < 0 ? path : path.Substring(0, cut);
-                foreach (GameObject r in Roots())
+                foreach (GameObject r in name.StartsWith("/") ? Roots() : all.ToArray())
                 {
                     if (r.name != first || !r.activeInHierarchy) continue;
                     Transform t = cut < 0 ? r.transform : r.transform.Find(path.Substring(cut + 1));

@@ -10,7 +10,7 @@ namespace UnityEngine
         public static int width { get; private set; } = 1280;
         public static int height { get; private set; } = 720;
         public static void SetResolution(int w, int h, bool fullscreen) { width = w; height = h; }
-        internal static void Reset() { SetResolution(1280, 720, false); }
+        internal static void Reset() { SetResolution(1280, 720, false); SystemInfo.systemMemorySize = 8192; SystemInfo.graphicsMemorySize = 2048; }
     }
 
     public static class SystemInfo

@@ -35,7 +35,14 @@ public abstract class GameTest : IDisposable
             foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
         foreach (Type t in types)
-            try { t.TypeInitializer?.Invoke(null, null); } catch (TargetInvocationException) { }
+            if (t.TypeInitializer != null) // .NET 10 no longer re-runs a type initializer through Invoke: call it from IL
+            {
+                var dm = new System.Reflection.Emit.DynamicMethod("cctor", null, Type.EmptyTypes, t.Module, true);
+                var il = dm.GetILGenerator();
+                il.Emit(System.Reflection.Emit.OpCodes.Call, t.TypeInitializer);
+                il.Emit(System.Reflection.Emit.OpCodes.Ret);
+                try { ((Action)dm.CreateDelegate(typeof(Action)))(); } catch (Exception) { }
+            }
     }
 
     public virtual void Dispose() { Engine.Reset(); }

@@ -17,6 +17,16 @@ public class LevelMap
     public UIPool pool;
     public readonly List<int> loads = new List<int>();
     public Action<int> onLoad;
+
+    public UIButton Btn(string path) { return root.transform.Find(path).GetComponent<UIButton>(); }
+
+    // Clicks the map icon of `level` and lets the briefing open.
+    public void Pick(int level)
+    {
+        foreach (SelectLevelItem i in widget.GetComponentsInChildren<SelectLevelItem>())
+            if (i.transform.Find("LevelNum").GetComponent<UILabel>().text == level.ToString()) UICamera.Click(i.gameObject);
+        Engine.Run(0.5f);
+    }
 }
 
 public static class LevelMapScene
@@ -40,6 +50,7 @@ public static class LevelMapScene
     static void Make(LevelMap m)
     {
         Sound();
+        m.widget = new GameObject("SelectLevelUIWidget"); // made first: its Start runs before the UI Root's, whose unlock lights it must not clear
         m.root = new GameObject("UI Root");
         m.root.SetActive(false);
         m.slsm = m.root.AddComponent<SelectLevelSenceManage>();
@@ -67,7 +78,7 @@ public static class LevelMapScene
         u._gameTopUI = t;
 
         // The map: level groups in Scroll View/Grid, energy labels, feature buttons with their lights.
-        m.widget = Child(m.root, "SelectLevelUIWidget");
+        m.widget.transform.SetParent(m.root.transform, false);
         m.bottom = Child(m.root, "BottomContainer");
         m.bottom.AddComponent<BottomContainerManage>().uiManage = u;
         var g = m.gsl = m.widget.AddComponent<GameSelectLevelUIMag>();
@@ -157,6 +168,32 @@ public static class LevelMapScene
         gm.firstBigLevel = grid.transform.GetChild(0);
         m.guide = gm;
         m.root.SetActive(true);
+    }
+
+    // The mini-games and endless-mode panels (prefabs the map instantiates on first open).
+    public static void Panels(LevelMap m)
+    {
+        GameObject p = Prefab("SGame");
+        p.AddComponent<UIWidget>();
+        var s = p.AddComponent<SGameUI>();
+        s.myTweenScale = Tw<TweenScale>(p);
+        s.bg = Child(p, "Bg").transform;
+        s.firstSceneBtn = Button(p, "Archery", s.SwitchToSmallGame);
+        s.secondSceneBtn = Button(p, "Face", s.SwitchToSGameFace);
+        s.thirdSceneBtn = Button(p, "FPS", s.SwitchToSGameFPS);
+        s.firstTimeLable = Add<UILabel>(s.firstSceneBtn.gameObject, "Time"); s.firstRemainLable = Add<UILabel>(s.firstSceneBtn.gameObject, "Remain");
+        s.secondTimeLable = Add<UILabel>(s.secondSceneBtn.gameObject, "Time"); s.secondRemainLable = Add<UILabel>(s.secondSceneBtn.gameObject, "Remain");
+        s.thirdTimeLable = Add<UILabel>(s.thirdSceneBtn.gameObject, "Time"); s.thirdRemainLable = Add<UILabel>(s.thirdSceneBtn.gameObject, "Remain");
+        Button(p, "CloseBtn", s.CloseSGameUI);
+        m.usl.sGamePre = p;
+        GameObject e = Prefab("EndlessMode");
+        e.AddComponent<UIWidget>();
+        var em = e.AddComponent<EndlessModeUI>();
+        em.myTweenScale = Tw<TweenScale>(e);
+        em.bg = Child(e, "Bg").transform;
+        for (int i = 1; i <= 4; i++) Button(e, "Sence" + i + "Bg", em.SwitchToScene);
+        Button(e, "CloseBtn", em.CloseEndlessModeUI);
+        m.usl.endModePre = e;
     }
 
     static GameObject LevelItem(string name, Type item)

@@ -1,0 +1,284 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+using static BattleScene;
+
+public class BattleFlowTests : GameTest
+{
+    static string Label(string path) { return GameObject.Find(path).GetComponent<UILabel>().text; }
+    static State<Player> BossState() { return ExecuteEnter.Instance.GetCurrentState(); }
+
+    // A weapon's killing blow: the life change, then the message weapons send to the UI entity.
+    static void KillBoss()
+    {
+        GameVar.ChangeLife(-GameVar.GetLife());
+        DispatchMessage.Instance().MessageDispatch(1, 2, Message.LIFE_IS_CHANGE, 0, null);
+    }
+
+    static void WinLevel(int level)
+    {
+        BattleScene.Build(level);
+        Engine.Run(1f);
+        KillBoss();
+        Assert.Equal(UIState.Drops, BattleScene.Ui.currentState);
+        Click("Drops(Clone)/Bg/OkBtn");
+    }
+
+    [Theory]
+    [InlineData(null, "89", false)]
+    [InlineData("smallGameFace", "59", true)]
+    public void J01_StartingALevelRegistersTheEntitiesAndStartsTheClock(string flag, string clock, bool smallGame)
+    {
+        if (flag != null) PlayerPrefs.SetInt(flag, 1);
+        BattleScene.Build(2);
+
+        Assert.IsType<Player>(EntityManager.Instance().GetGameEntityByID(0));
+        Assert.IsType<Weapon>(EntityManager.Instance().GetGameEntityByID(1));
+        Assert.IsType<UIManage>(EntityManager.Instance().GetGameEntityByID(2));
+        Assert.Equal(clock, BattleScene.Run.timeShowLabel.text);
+        Assert.Equal(smallGame, ExecuteEnter.inSmallGameMode);
+        foreach (string f in GameVar.smallGameArr) Assert.Equal(0, PlayerPrefs.GetInt(f));
+        Assert.Equal(1090f, GameVar.GetLife());
+        Assert.Equal("100/100", BattleScene.RunMag.myLifeNumber.text);
+        foreach (var e in Engine.Errors) System.Console.WriteLine("ERR " + e);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void J02_TheCountdownTicksAndRunningOutOpensTheLoseScreen()
+    {
+        BattleScene.Build(2);
+        BattleScene.Run.SetCountDown(3f);
+        Engine.Run(1f);
+        Assert.Equal("2", BattleScene.Run.timeShowLabel.text);
+        Assert.False(GameLoseUIManage.gamelose);
+
+        Engine.Run(3f);
+        Assert.True(GameLoseUIManage.gamelose);
+        Assert.True(GameObject.Find("GameLose(Clone)").activeSelf);
+        Assert.Equal(UIState.GameLoseUI, BattleScene.Ui.currentState);
+        Assert.IsType<GameEndState<Player>>(BossState());
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void J03_KillingTheBossShowsTheDropThenTheWinScreenSavesTheResultAndNextGoesToTheMap()
+    {
+        BattleScene.Build(2);
+        Engine.Run(5f);
+        int coins = GameVar.GetCoins();
+        KillBoss();
+        GameObject drops = GameObject.Find("Drops(Clone)");
+        string[] dropImgs = { "1004", "1005", "1006" };
+        Assert.Contains(drops.transform.Find("Bg/Drop").GetComponent<UISprite>().spriteName,
+            System.Array.ConvertAll(dropImgs, id => ReadConfigTable.PropInfoDict[int.Parse(id)].img));
+        Assert.Equal(1, PlayerPrefs.GetInt("KillCount"));
+
+        Click("Drops(Clone)/Bg/OkBtn");
+        Engine.Run(3f);
+        Assert.False(drops.activeSelf);
+        Assert.Equal(UIState.GameWinUI, BattleScene.Ui.currentState);
+        Assert.Equal(3, PlayerPrefs.GetInt("LevelStar2"));
+        Assert.True(PlayerPrefs.GetInt("LevelScore2") > 1090 + 8400);
+        Assert.Equal(3, PlayerPrefs.GetInt("UnlockedLevel"));
+        Assert.Equal(coins + 100, PlayerPrefs.GetInt("PlayerCoins"));
+        Assert.Equal(1, PlayerPrefs.GetInt("firstWinLevel2"));
+        Assert.Equal("100", Label("GameWin(Clone)/Gold"));
+        Assert.IsType<GameEndState<Player>>(BossState());
+
+        Click("GameWin(Clone)/MainBg/NextBtn");
+        Engine.Step(3);
+        Assert.True(GameVar.nextLevel);
+        Assert.Equal(1, GameVar.GetWeaponRecommCount());
+        Assert.Equal(new List<int> { 4, 0, 2 }, BattleScene.Loaded);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void J04_TheBossHitsBackUntilTheUserDiesThenLoseMenuGoesToTheMap()
+    {
+        BattleScene.Build(2);
+        var hits = new HashSet<string>();
+        for (int i = 0; i < 240 && !GameLoseUIManage.gamelose; i++)
+        {
+            Engine.Run(0.5f);
+            hits.Add(BattleScene.RunMag.myLifeEffect.text);
+            System.Console.WriteLine($"DBG {Time.time} {BossState()} {GameVar.GetMyLife()} {GameVar.GetMyLifeTarget()}");
+        }
+        Assert.True(GameLoseUIManage.gamelose);
+        Engine.Run(0.5f);
+        Assert.Contains(hits, h => h != null && System.Text.RegularExpressions.Regex.IsMatch(h, @"^-(1[5-9]|2[0-4])hp$"));
+        Assert.True(GameVar.GetMyLife() <= 0);
+        Assert.False(BattleScene.RunMag.myLifeContainer.gameObject.activeSelf);
+        Assert.Equal(UIState.GameLoseUI, BattleScene.Ui.currentState);
+
+        Click("GameLose(Clone)/Bg/MenuBtn");
+        Engine.Step(3);
+        Assert.Equal(2, PlayerPrefs.GetInt("loadLevelNum"));
+        Assert.Equal(new List<int> { 4, 0, 2 }, BattleScene.Loaded);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void J05_G1_PauseRetryClearsTheStaticsAndRestartsTheLevel()
+    {
+        BattleScene.Build(2);
+        Engine.Run(1f);
+        Player before = Player.instance;
+        float energy = GameVar.GetEnergy();
+        Click("GameRunUI/LeftTopContent/PauseBtn");
+        Engine.Run(0.5f);
+        Assert.Equal(0f, Time.timeScale);
+        Assert.Equal(UIState.GameTipUI, BattleScene.Ui.currentState);
+
+        Click("Pause/Bg/RetryBtn");
+        Assert.True(ExecuteEnter.IsStopRun);
+        Assert.Null(SwitchToSelectSceneMag.Instance);
+        Assert.Null(UIPool.Instance);
+        Engine.Step(3);
+        Assert.Equal(new List<int> { 4, 0, 4 }, BattleScene.Loaded);
+        Assert.Equal(1f, Time.timeScale);
+        Assert.False(ExecuteEnter.IsStopRun);
+        Assert.NotSame(before, Player.instance);
+        Assert.Same(Player.instance, EntityManager.Instance().GetGameEntityByID(0));
+        Engine.Run(1f);
+        Assert.Equal("88", BattleScene.Run.timeShowLabel.text);
+        Assert.Equal(energy, GameVar.GetEnergy());
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void G1_J34_PauseResumesWithEscapeAndMenuLeavesForTheMap()
+    {
+        BattleScene.Build(3);
+        Engine.Run(1f);
+        Input.SetKey(KeyCode.Escape, true);
+        Engine.Step();
+        Input.SetKey(KeyCode.Escape, false);
+        Engine.Run(0.5f);
+        Assert.Equal(0f, Time.timeScale);
+        Assert.True(Camera.main.GetComponent<BlurEffect>().enabled);
+        string frozen = BattleScene.Run.timeShowLabel.text;
+        Engine.Run(2f);
+        Assert.Equal(frozen, BattleScene.Run.timeShowLabel.text);
+
+        Input.SetKey(KeyCode.Escape, true);
+        Engine.Step();
+        Input.SetKey(KeyCode.Escape, false);
+        Assert.Equal(1f, Time.timeScale);
+        Assert.Equal(UIState.GameRunUI, BattleScene.Ui.currentState);
+        Assert.False(Camera.main.GetComponent<BlurEffect>().enabled);
+        Engine.Run(1f);
+        Assert.False(GameObject.Find("Pause").transform.Find("Bg").gameObject.activeSelf);
+        Assert.NotEqual(frozen, BattleScene.Run.timeShowLabel.text);
+
+        Click("GameRunUI/LeftTopContent/PauseBtn");
+        Engine.Run(0.5f);
+        Click("Pause/Bg/MenuBtn");
+        Engine.Step(3);
+        Assert.Equal(new List<int> { 5, 0, 2 }, BattleScene.Loaded);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void G12_TheTimeButtonStopsTheClockAndTheTipPanelResetsTheBoss()
+    {
+        BattleScene.Build(2);
+        Engine.Run(1f);
+        Click("GameRunUI/LeftTopContent/TimeBtn");
+        Assert.Equal(0f, Time.timeScale);
+        Engine.Run(2f);
+        Assert.Equal("88", BattleScene.Run.timeShowLabel.text);
+        Click("GameRunUI/LeftTopContent/TimeBtn");
+        Engine.Run(1f);
+        Assert.Equal("87", BattleScene.Run.timeShowLabel.text);
+
+        Click("TipUI/Bg/ResetBtn");
+        Assert.Equal(1f, Time.timeScale);
+        Assert.IsType<NullWeaponState<Weapon>>(((Weapon)EntityManager.Instance().GetGameEntityByID(1)).GetFSM().GetCurrentState());
+        Assert.False(Camera.main.GetComponent<PublicSenceData>().weaponPos.gameObject.activeSelf);
+        Assert.False(GameObject.Find("TipUI").transform.Find("Bg").gameObject.activeSelf);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void G7_AgainOpensTheMissionPopupWhoseGoCostsEnergyOrOffersEnergy()
+    {
+        WinLevel(2);
+        Engine.Run(3f);
+        Click("GameWin(Clone)/MainBg/AgainBtn");
+        Assert.Equal(UIState.GameMissionUI, BattleScene.Ui.currentState);
+        Assert.Equal("90s", Label("Mission(Clone)/MainMission/Time"));
+
+        GameVar.SetEnergy(0);
+        Click("Mission(Clone)/MainMission/GoBtn");
+        Engine.Step(3);
+        Assert.True(GameObject.Find("Mission(Clone)/Energy(Clone)").activeSelf);
+        Assert.Equal(new List<int> { 4 }, BattleScene.Loaded);
+
+        GameVar.SetEnergy(15);
+        Click("Mission(Clone)/MainMission/GoBtn");
+        Engine.Step(3);
+        Assert.Equal(14f, PlayerPrefs.GetFloat("PlayerEnergy"));
+        Assert.Equal(new List<int> { 4, 0, 4 }, BattleScene.Loaded);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void G8_ALevelUpAtTheWinShowsThePopupWhoseCloseFinishesTheWinScreen()
+    {
+        GameVar.SetLevels(90);
+        WinLevel(2);
+        Engine.Step();
+        Assert.Equal(UIState.LevelUpUI, BattleScene.Ui.currentState);
+        Assert.Equal("lv.2", Label("LevelUp(Clone)/Bg/Level"));
+        Assert.Equal(0, PlayerPrefs.GetInt("LevelUP"));
+        Engine.Run(2f);
+        Assert.Equal("", Label("GameWin(Clone)/Gold"));
+
+        Click("LevelUp(Clone)/Bg/OkBtn");
+        Engine.Run(3f);
+        Assert.False(GameObject.Find("LevelUp(Clone)")?.activeSelf ?? false);
+        Assert.Equal("100", Label("GameWin(Clone)/Gold"));
+        Assert.IsType<GameEndState<Player>>(BossState());
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void G9_TheFirstWinOfLevelOneAsksForARatingThenFinishesTheWinScreen()
+    {
+        WinLevel(1);
+        Engine.Run(1f);
+        Assert.Equal(1, PlayerPrefs.GetInt("firstWinGame"));
+        Assert.Equal(UIState.RateUI, BattleScene.Ui.currentState);
+        Assert.Equal("", Label("GameWin(Clone)/Gold"));
+
+        Click("Rate(Clone)/Bg/RateBtn");
+        Engine.Run(3f);
+        Assert.False(GameObject.Find("Rate(Clone)")?.activeSelf ?? false);
+        Assert.Equal("50", Label("GameWin(Clone)/Gold"));
+        Assert.IsType<GameEndState<Player>>(BossState());
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void G11_TheMoneyShopInBattleStopsTimeUntilItCloses()
+    {
+        BattleScene.Build(2);
+        Engine.Run(1f);
+        Click("GameRunUI/RightTopContent/AddBtn");
+        Engine.Run(0.6f);
+        Assert.Equal(UIState.MoneyShopUI, BattleScene.Ui.currentState);
+        Assert.Equal(0f, Time.timeScale);
+        Assert.Equal("$" + ReadConfigTable.CoinInfoDict[6007].price, Label("MoneyShop(Clone)/MoneyShopUI/Center/ItemBg1/Btn/Label"));
+        string frozen = BattleScene.Run.timeShowLabel.text;
+        Engine.Run(2f);
+        Assert.Equal(frozen, BattleScene.Run.timeShowLabel.text);
+
+        Click("MoneyShop(Clone)/BackBtn");
+        Assert.Equal(1f, Time.timeScale);
+        Assert.Equal(UIState.GameRunUI, BattleScene.Ui.currentState);
+        Assert.False(GameObject.Find("MoneyShop(Clone)")?.activeSelf ?? false);
+        Assert.Empty(Engine.Errors);
+    }
+}

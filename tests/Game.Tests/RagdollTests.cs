@@ -1,0 +1,201 @@
+using System;
+using UnityEngine;
+using Xunit;
+using static BattleScene;
+
+// Issue 14: the ragdoll boss (J06 idle/walk, J07 drag, J08 stand up), damage/score/stars (J24), combo and
+// damage labels (J25), coins earned in battle (J26). Scene: BattleScene; weapons: WeaponPrefabs.
+public class RagdollTests : GameTest
+{
+    static State<Player> BossState() { return ExecuteEnter.Instance.GetCurrentState(); }
+    static PublicSenceData Sd { get { return Cam.GetComponent<PublicSenceData>(); } }
+    static Animation Anim { get { return Sd.player_animation; } }
+    static bool Limp { get { return !Root.rigidbody.isKinematic && Boss.rigidbody.isKinematic; } }
+    static string Label(string path) { return GameObject.Find("UI Root/GameRunUI/" + path).GetComponent<UILabel>().text; }
+    static readonly Vector3 Hand = new Vector3(0.8f, 1.3f, 0);
+    static GameObject blade;
+
+    // Level 1 with the left forearm held out of the body's capsule, where a finger lands on the limb itself.
+    static void Level(Action<int> more = null)
+    {
+        Build(1, s => { WeaponPrefabs.Arm(s); more?.Invoke(s); });
+        GameObject.Find("Bip001 L Forearm").transform.position = Hand;
+    }
+
+    // Level 1 with the sword on the bar at `swordLevel`, held ready (as WeaponSwordState takes it from the pool).
+    static void SwordLevel(int swordLevel)
+    {
+        PlayerPrefs.SetInt("Swordlevel", swordLevel);
+        PlayerPrefs.SetInt("firstGet", 1);
+        PlayerPrefs.SetString("weaponStoreSprite0", "68");
+        Level(s => WeaponPrefabs.Blade(2068));
+        blade = Cam.GetComponent<PublicWeaponData>().GetWeapon().Find("Blade").gameObject;
+        Engine.Run(0.6f);
+    }
+
+    // The blade cuts into the boss's chest; the damage lands on the next 0.2 s tick.
+    static void Slash(float after = 0.6f)
+    {
+        blade.SendMessage("OnTriggerEnter", Sd.spine2.collider);
+        Engine.Run(after);
+    }
+
+    static void Finger(Vector3 world, TouchPhase phase = TouchPhase.Began)
+    {
+        Vector3 s = Camera.main.WorldToScreenPoint(world);
+        Input.SetMousePosition(s);
+        Input.SetTouches(new Touch { position = s, phase = phase, deltaPosition = phase == TouchPhase.Moved ? new Vector2(20, 20) : Vector2.zero });
+    }
+
+    // A ground spike strikes the boss's root (GroundStab: knock-down message, damage, HelpStand sampling).
+    static void KnockDown()
+    {
+        GameObject stab = N("Stab");
+        stab.A<GroundStab>();
+        stab.SetActive(true);
+        Engine.Step();
+        stab.SendMessage("OnCollisionEnter", new Collision { collider = Root.collider });
+    }
+
+    // What gravity would do to the limp body: it lies on the ground.
+    static void Fall() { Root.transform.position = new Vector3(0, 0.3f, 0); }
+
+    [Fact]
+    public void J06_TheBossPunchesIdlesThenWalksTheWaypointsAndComesBackAfterSevenSeconds()
+    {
+        Level();
+        Assert.IsType<StartAttackState<Player>>(BossState());
+        Assert.True(Anim.IsPlaying("Attack"));
+        Engine.Run(1f);
+        Assert.IsType<StandState<Player>>(BossState());
+        Assert.True(Anim.IsPlaying("impatient") || Anim.IsPlaying("tour"));
+        Engine.Run(1f);
+        Assert.IsType<PlayerWalkState<Player>>(BossState());
+        Assert.True(Anim.IsPlaying("walk_on"));
+        Engine.Step(5);
+        Assert.True(Boss.rigidbody.velocity.x > 0.5f);
+        Boss.transform.position = new Vector3(3, 0, 0);
+        Engine.Step(10);
+        Assert.True(Boss.rigidbody.velocity.x < -0.5f);
+        Engine.Run(6.5f);
+        Assert.IsType<PlayerWalkState<Player>>(BossState());
+        Engine.Run(0.5f);
+        Assert.IsNotType<PlayerWalkState<Player>>(BossState());
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Theory]
+    [InlineData("standing")]
+    [InlineData("walking")]
+    [InlineData("knocked down")]
+    public void J07_AFingerOnTheBossDragsTheRagdollUntilReleasedThenItLandsAndGetsUp(string from)
+    {
+        Level();
+        Engine.Run(from == "walking" ? 2.1f : 1.1f);
+        if (from == "knocked down") KnockDown();
+        Finger(Hand);
+        Engine.Step(2);
+        Assert.IsType<PlayerDragState<Player>>(BossState());
+        Assert.True(DragRigidbody.InDrag);
+        Assert.True(Limp);
+        SpringJoint dragger = GameObject.Find("Rigidbody dragger").GetComponent<SpringJoint>();
+        Assert.Equal("Bip001 L Forearm", dragger.connectedBody.name);
+
+        Finger(Hand + new Vector3(1, 1, 0), TouchPhase.Moved);
+        Engine.Step();
+        Console.WriteLine("DBG " + dragger.transform.position);
+        Assert.True(Vector3.Distance(Hand + new Vector3(1, 1, 0), dragger.transform.position) < 0.3f);
+        Finger(Hand + new Vector3(1, 1, 0), TouchPhase.Ended);
+        Engine.Step();
+        Assert.False(DragRigidbody.InDrag);
+        Fall();
+        Engine.Run(0.9f);
+        Assert.IsType<PlayerDragState<Player>>(BossState());
+        Engine.Run(0.2f);
+        Assert.IsType<PlayerStandUpState<Player>>(BossState());
+        foreach (var e in Engine.Errors) Console.WriteLine("ERR " + e);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void J08_AKnockedDownBossGetsUpOnlyOnceItLiesOnTheGroundThenBlendsBackOnItsFeet()
+    {
+        Level();
+        Engine.Run(1.1f);
+        KnockDown();
+        Assert.IsType<PlayerInAttackState<Player>>(BossState());
+        Assert.True(Limp);
+        Engine.Run(2f);
+        Assert.IsType<PlayerInAttackState<Player>>(BossState());
+        Fall();
+        Engine.Run(1.5f);
+        Assert.IsType<PlayerInAttackState<Player>>(BossState());
+        Engine.Run(0.3f);
+        Assert.IsType<PlayerStandUpState<Player>>(BossState());
+        Assert.True(Anim.IsPlaying("up_F"));
+        Assert.False(Limp);
+        Assert.False(PlayerStandUpState<Player>.canAttack);
+        Engine.Run(2f);
+        Assert.True(PlayerStandUpState<Player>.canAttack);
+        Assert.IsType<PlayerWalkState<Player>>(BossState());
+        foreach (var e in Engine.Errors) Console.WriteLine("ERR " + e);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void J24_SwordHitsAtItsSavedLevelTakeBossLifeAndScoreAndThreeStarsAreSaved()
+    {
+        SwordLevel(4);
+        for (int i = 0; i < 4; i++) Slash();
+        Assert.Equal(100f, GameVar.GetLife());
+        Assert.Equal("900", Label("LeftTopContent/Score"));
+        Assert.Equal(0.81f, RunMag.lifeSprite.fillAmount, 3);
+        Assert.Equal(3f, GameVar.GetStarNum());
+        Assert.Equal(3, PlayerPrefs.GetInt("LevelStar1"));
+        Assert.Equal(900, PlayerPrefs.GetInt("LevelScore1"));
+        Slash();
+        Assert.Equal(0f, GameVar.GetLife());
+        Assert.Equal("900", Label("LeftTopContent/Score"));
+        Assert.Equal(UIState.Drops, Ui.currentState);
+        foreach (var e in Engine.Errors) Console.WriteLine("ERR " + e);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void J25_EachHitAddsToTheComboAndFloatsItsDamageAndTheComboEndsAfterASecondIdle()
+    {
+        SwordLevel(1);
+        Slash(0.1f);
+        Assert.Equal("1\n", Label("Combo/comboLabel"));
+        UILabel damage = GameObject.Find("Critical(Clone)").GetComponent<UILabel>();
+        Assert.Equal("-90", damage.text);
+        Slash(0.1f);
+        Slash(0.5f);
+        Assert.Equal("3\n", Label("Combo/comboLabel"));
+        Engine.Run(1.1f);
+        Assert.Null(GameObject.Find("UI Root/GameRunUI/Combo"));
+        Assert.False(damage.gameObject.activeSelf);
+        Slash(0.1f);
+        Assert.Equal("1\n", Label("Combo/comboLabel"));
+        foreach (var e in Engine.Errors) Console.WriteLine("ERR " + e);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void J26_AnEndlessKillBurstsCoinsThatFlyToTheCounterThenAFifthOfTheBossLifeIsCredited()
+    {
+        GameVar.inEndlessMode = true;
+        SwordLevel(4);
+        int reward = (int)(GameVar.bossHealthy / 5f);
+        while (GameVar.GetLife() > 0) Slash();
+        Engine.Run(0.7f);
+        Console.WriteLine("DBG coins " + CoinGemsEffect.coinEffectNumber);
+        Assert.InRange(CoinGemsEffect.coinEffectNumber, 6, 10);
+        Engine.Run(2f);
+        Assert.Equal(0, CoinGemsEffect.coinEffectNumber);
+        Assert.Equal(reward, PlayerPrefs.GetInt("PlayerCoins"));
+        Assert.Equal(reward.ToString(), Label("RightTopContent/money"));
+        foreach (var e in Engine.Errors) Console.WriteLine("ERR " + e);
+        Assert.Empty(Engine.Errors);
+    }
+}

@@ -1,0 +1,80 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using static BattleScene;
+using WID = PublicWeaponData.WeaponID;
+
+// Issue 15: J09 select a weapon, J11 guns, J12 blades, J13 blunt weapons, J14 bombs (jobs-play.md §2).
+public class WeaponTests : GameTest
+{
+    static PublicWeaponData Wd { get { return Cam.GetComponent<PublicWeaponData>(); } }
+    static PublicSenceData Sd { get { return Cam.GetComponent<PublicSenceData>(); } }
+    static State<Weapon> WeaponState { get { return ((Weapon)EntityManager.Instance().GetGameEntityByID(1)).GetFSM().GetCurrentState(); } }
+
+    // A level with `img` (the weapon's bar icon) alone on the bar: WeaponBarManage.Start selects it.
+    static void Level(string img, Action<int> more = null)
+    {
+        PlayerPrefs.SetInt("firstGet", 1);
+        PlayerPrefs.SetString("weaponStoreSprite0", img);
+        Build(2, s => { WeaponPrefabs.Arm(s); more?.Invoke(s); });
+        Engine.Step();
+    }
+
+    // A finger put down on (and held at) a world point, as the touch screen and the mouse report it.
+    static void Touch(Vector3 world, TouchPhase phase = TouchPhase.Began)
+    {
+        Vector3 s = Camera.main.WorldToScreenPoint(world);
+        Input.SetMousePosition(s);
+        Input.SetTouches(new Touch { position = s, phase = phase });
+    }
+
+    [Fact]
+    public void AGunHeldOnTheGroundFiresAtTheBossUntilReleased()
+    {
+        Level("43", s => WeaponPrefabs.Gun<GunAKControl>(2043));
+        Vector3 tap = new Vector3(1.5f, 0, 1.5f);
+        Touch(tap);
+        Engine.Run(1);
+        Assert.IsType<WeaponAKState<Weapon>>(WeaponState);
+        Transform gun = UnityEngine.Object.FindObjectOfType<GunAKControl>().transform;
+        Assert.Equal(NullWeaponState<Weapon>.Hit.point, gun.position);
+        Assert.Equal("Ground", NullWeaponState<Weapon>.Hit.collider.name);
+        Rocket shot = UnityEngine.Object.FindObjectOfType<Rocket>();
+        Assert.NotNull(shot);
+
+        Console.WriteLine("DBG " + (Ui.AttackTypeShow == null) + " " + (GameObject.Find("UI Root").GetComponent<UIManageScene>() == Ui));
+        float life = GameVar.playerCurrentLife;
+        shot.SendMessage("OnTriggerEnter", Sd.spine2.collider);
+        Assert.Equal(life - 60, GameVar.playerCurrentLife);
+        Assert.False(shot.gameObject.activeSelf);
+
+        Input.SetTouches(new Touch { position = Input.mousePosition, phase = TouchPhase.Ended });
+        Engine.Step(2);
+        Assert.IsType<NullWeaponState<Weapon>>(WeaponState);
+        Assert.False(gun.gameObject.activeSelf);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void PickingAWeaponOnTheBarSelectsItAndKeepsTheSlots()
+    {
+        PlayerPrefs.SetString("weaponStoreSprite2", "68");
+        Build(2, WeaponPrefabs.Arm);
+        Engine.Step();
+        Assert.Equal(WID.GreenBlackGun_id, Wd.selectWeapon);
+
+        Click("UI Root/GameRunUI/BottomScrollView/WeaponBar/Grid/68");
+        Engine.Step();
+        Assert.Equal(WID.Sword_id, Wd.selectWeapon);
+        Assert.IsType<NullWeaponState<Weapon>>(WeaponState);
+        Assert.Equal("Bg3", GameObject.Find("WeaponCircle").transform.parent.name);
+        Assert.Equal(new[] { "17", "-1", "68", "-1" }, Enumerable.Range(0, 4).Select(i => PlayerPrefs.GetString("weaponStoreSprite" + i, "-1")));
+        Assert.True(PlayerPrefs.GetInt(ReadConfigTable.WeaponInfoDict[2048].name) > 0);
+        var map = NullWeaponState<Weapon>.Instance().weaponIDToMeg;
+        Assert.All(WeaponVar.weaponIDArr, id => Assert.True(map.ContainsKey(id), id + " has no message"));
+        Assert.Equal(new[] { Message.NULL_TO_AK, Message.TO_SWORD, Message.BluntState, Message.HandledWeapon, Message.To_NBOMB },
+            new[] { WID.AK_id, WID.Sword_id, WID.Maul_ID, WID.TimeBomb_id, WID.NBomb_id }.Select(w => map[w]));
+        Assert.Empty(Engine.Errors);
+    }
+}
