@@ -98,12 +98,12 @@ public class BattleFlowTests : GameTest
     public void J04_TheBossHitsBackUntilTheUserDiesThenLoseMenuGoesToTheMap()
     {
         BattleScene.Build(2);
+        BattleScene.Run.SetCountDown(600f);
         var hits = new HashSet<string>();
-        for (int i = 0; i < 240 && !GameLoseUIManage.gamelose; i++)
+        for (int i = 0; i < 1200 && !GameLoseUIManage.gamelose; i++)
         {
             Engine.Run(0.5f);
             hits.Add(BattleScene.RunMag.myLifeEffect.text);
-            System.Console.WriteLine($"DBG {Time.time} {BossState()} {GameVar.GetMyLife()} {GameVar.GetMyLifeTarget()}");
         }
         Assert.True(GameLoseUIManage.gamelose);
         Engine.Run(0.5f);

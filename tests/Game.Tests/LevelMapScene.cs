@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 
-// Scene 2 (level map) as the scene holds it, all under "UI Root"; Build() runs the Awakes, callers set more prefab fields on usl, then Engine.Step() runs the Starts.
+// Scene 2 (level map) as the scene holds it, under "UI Root" (the map widget made first, so its Start runs before the root's); Build() runs the Awakes and follows loads (0 = loader), callers add panels/prefab fields, then Engine.Step() runs the Starts.
 public class LevelMap
 {
     public GameObject root, widget, bottom;
@@ -20,7 +20,6 @@ public class LevelMap
 
     public UIButton Btn(string path) { return root.transform.Find(path).GetComponent<UIButton>(); }
 
-    // Clicks the map icon of `level` and lets the briefing open.
     public void Pick(int level)
     {
         foreach (SelectLevelItem i in widget.GetComponentsInChildren<SelectLevelItem>())
@@ -50,7 +49,7 @@ public static class LevelMapScene
     static void Make(LevelMap m)
     {
         Sound();
-        m.widget = new GameObject("SelectLevelUIWidget"); // made first: its Start runs before the UI Root's, whose unlock lights it must not clear
+        m.widget = new GameObject("SelectLevelUIWidget");
         m.root = new GameObject("UI Root");
         m.root.SetActive(false);
         m.slsm = m.root.AddComponent<SelectLevelSenceManage>();
@@ -61,7 +60,6 @@ public static class LevelMapScene
         m.pool.levelNextPre = Prefab("UnlockItem");
         Add<MissionManage>(m.root, "MissionManage");
 
-        // Top bar: coins, gems, energy, player level.
         GameObject topGo = Child(m.root, "TopContainer");
         var t = m.top = topGo.AddComponent<TopContainerUIManage>();
         t.moneyLabel = Add<UILabel>(Child(topGo, "MoneyCountBack"), "MoneyLabel");
@@ -77,7 +75,6 @@ public static class LevelMapScene
         Set(t, "gemTweenScale", Tw<TweenScale>(t.gemLabel.gameObject));
         u._gameTopUI = t;
 
-        // The map: level groups in Scroll View/Grid, energy labels, feature buttons with their lights.
         m.widget.transform.SetParent(m.root.transform, false);
         m.bottom = Child(m.root, "BottomContainer");
         m.bottom.AddComponent<BottomContainerManage>().uiManage = u;
@@ -107,7 +104,6 @@ public static class LevelMapScene
         u._selectLevelUI = m.widget;
         u._selectLevelBottomUI = m.bottom;
 
-        // Mission briefing (scene-2 popups are hosted by UI Root).
         GameObject mi = Child(m.root, "MissionUI");
         var mis = m.mission = mi.AddComponent<GameMissionUIMag>();
         mis.myAlpha = Tw<TweenAlpha>(mi);
@@ -130,7 +126,6 @@ public static class LevelMapScene
         Button(br, "CloseBtn", b.CloseMainMissionUI);
         u._missionUI = mi;
 
-        // Popups made from prefabs: energy refill and feature unlock; the tip.
         GameObject re = Prefab("RecoverEnergy");
         re.AddComponent<UIWidget>();
         var rec = re.AddComponent<RecoverEnergyUI>();
@@ -151,7 +146,6 @@ public static class LevelMapScene
         u.tipsUI = tip;
         u.coinGemsEffect = Child(m.root, "CoinGemsEffect").AddComponent<CoinGemsEffect>();
 
-        // First-run guide: the guide prefab's two panels with the masks and pointer it moves.
         GameObject gg = Child(m.root, "GameGuide");
         GameObject gp = Prefab("GuideUI");
         GameObject first = Child(gp, "First"), second = Child(gp, "Second");
@@ -170,7 +164,6 @@ public static class LevelMapScene
         m.root.SetActive(true);
     }
 
-    // The mini-games and endless-mode panels (prefabs the map instantiates on first open).
     public static void Panels(LevelMap m)
     {
         GameObject p = Prefab("SGame");
@@ -208,7 +201,6 @@ public static class LevelMapScene
         return p;
     }
 
-    // The persistent sound object (kept across loads, as the game's first scene makes it).
     public static SoundManage Sound()
     {
         if (SoundManage.Instance) return SoundManage.Instance;
@@ -221,7 +213,6 @@ public static class LevelMapScene
         return s;
     }
 
-    // A prefab-like asset: out of the scene until instantiated.
     public static GameObject Prefab(string name)
     {
         var go = new GameObject(name);
@@ -247,7 +238,6 @@ public static class LevelMapScene
         return b;
     }
 
-    // A scene tween: disabled until the game plays it.
     public static T Tw<T>(GameObject go) where T : UITweener
     {
         T t = go.AddComponent<T>();

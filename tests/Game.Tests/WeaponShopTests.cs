@@ -116,6 +116,7 @@ public class WeaponShopTests : GameTest
         Assert.False(WeaponVar.WeaponIsUnlock(2003));
         Assert.Equal(UIState.MoneyShopUI, UIManageSelectLevel.stateStack.Peek());
         Assert.True(GameObject.Find("MoneyShop(Clone)").activeInHierarchy);
+        Assert.Empty(Engine.Errors);
     }
 
     [Fact]
@@ -201,6 +202,7 @@ public class WeaponShopTests : GameTest
         Tap("GemsPriceUI/OkBtn");
         Assert.Equal(0, PropVar.GetPropNum(1003));
         Assert.Equal(UIState.MoneyShopUI, UIManageSelectLevel.stateStack.Peek());
+        Assert.Empty(Engine.Errors);
     }
 
     [Fact]
@@ -217,31 +219,6 @@ public class WeaponShopTests : GameTest
         Assert.Equal("Aerolite", m.usl.winLotteryUI.weaponNameLabel.text);
         Assert.Equal("ui_img_jinbi", Grid(Rows + "/0").GetChild(3).GetComponent<UISprite>().spriteName);
         Assert.Equal("[D31B1B]0[-]/3", Have(0, 2));
-        Assert.Empty(Engine.Errors);
-    }
-}
-public class WeaponShopScratch : GameTest
-{
-    [Fact]
-    public void CombineOnlyBuyGoesToCombine()
-    {
-        var m = LevelMapScene.Build();
-        WeaponShopPanels.Add(m);
-        Engine.Step();
-        UICamera.Click(WeaponShopPanels.shopBtn.gameObject); Engine.Run(1);
-        WeaponShopItem it = null;
-        foreach (Transform t in GameObject.Find("WeaponShopAndBg(Clone)/WeaponShopUI/Scroll View/Grid").transform)
-            if (t.gameObject.activeSelf && t.GetComponent<WeaponShopItem>().name.text == "Needle") it = t.GetComponent<WeaponShopItem>();
-        UICamera.Click(it.weaponSprite.gameObject); Engine.Run(1);
-        Assert.Equal("COMBINE", GameObject.Find("UI Root/WeaponInfo(Clone)").GetComponent<WeaponInfoUI>().descLabel.text);
-        UICamera.Click(GameObject.Find("UI Root/WeaponInfo(Clone)/Btn")); Engine.Run(1);
-        Assert.Equal(UIState.CombinUI, UIManageSelectLevel.stateStack.Peek());
-        Assert.Equal(2, UIManageSelectLevel.stateStack.Count);
-        Assert.NotNull(GameObject.Find("Combin(Clone)/CombinUI"));
-        Assert.Null(GameObject.Find("WeaponShopAndBg(Clone)"));
-        // escape
-        Input.SetKey(KeyCode.Escape, true); Engine.Step(); Input.SetKey(KeyCode.Escape, false); Engine.Run(1);
-        Assert.Equal(UIState.SelectLevelUI, UIManageSelectLevel.stateStack.Peek());
         Assert.Empty(Engine.Errors);
     }
 }
