@@ -407,7 +407,7 @@ public class ReadConfigTable
 				do{
 					prize = Random.Range(preMin,preMax);
 				}while(prize == previousPrize);	//新的大奖品不会和昨天的奖品相同
-//XX
+				GlobalVar.SetPreviousPrize(prize);
 
 				// For example, prize 2 gives rows 29 to 42. num 44 leaves those rows fully split.
 				readBegin = prize * prizeNumber + 1;

@@ -41,6 +41,7 @@ public abstract class UITweener : MonoBehaviour
             mFactor = Mathf.Clamp01(mFactor);
             Sample(mFactor);
             enabled = false;
+            if (current != null) return;
             UITweener prev = current;
             current = this;
             try { EventDelegate.Execute(onFinished); }

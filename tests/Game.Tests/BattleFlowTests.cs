@@ -281,4 +281,81 @@ public class BattleFlowTests : GameTest
         Assert.False(GameObject.Find("MoneyShop(Clone)")?.activeSelf ?? false);
         Assert.Empty(Engine.Errors);
     }
+
+    class Ent : BaseEntity
+    {
+        public readonly StateMachine<Ent> Fsm;
+        public Ent(int id) : base(id) { Fsm = new StateMachine<Ent>(this); }
+        public override bool HandleMessage(ref Telegram m) { return Fsm.HandleMessage(ref m); }
+    }
+    class Rec : State<Ent>
+    {
+        public string Log = "";
+        public Message Handles;
+        public override void Enter(Ent e) { Log += "enter "; }
+        public override void Exit(Ent e) { Log += "exit "; }
+        public override bool OnMessage(Ent e, ref Telegram m) { Log += m.msg + " "; return m.msg == Handles; }
+    }
+
+    [Fact]
+    public void EntitiesMessagesStatesAndPoolsFollowTheFrameworkRules()
+    {
+        Assert.Null(DispatchMessage.Instance());
+        N("Switch").A<SwitchToSelectSceneMag>().gameObject.SetActive(true);
+        var a = new Ent(0);
+        var skipped = new Ent(5);
+        var b = new Ent(1);
+        Assert.Equal(new[] { 0, 0, 1 }, new[] { a.GetID(), skipped.GetID(), b.GetID() });
+        EntityManager.Instance().RegisterEntity(0, a);
+        EntityManager.Instance().RegisterEntity(1, b);
+        Assert.Throws<System.ArgumentException>(() => EntityManager.Instance().RegisterEntity(1, skipped));
+
+        var first = new Rec { Handles = Message.RUN_TO_STAND };
+        var second = new Rec();
+        var global = new Rec();
+        b.Fsm.SetGlobalState(global);
+        b.Fsm.SetCurrentState(first);
+        DispatchMessage.Instance().MessageDispatch(0, 1, Message.RUN_TO_STAND, 0, null);
+        DispatchMessage.Instance().MessageDispatch(0, 1, Message.StartAttack, 0, null);
+        DispatchMessage.Instance().MessageDispatch(7, 1, Message.StartAttack, 0, null);
+        DispatchMessage.Instance().MessageDispatch(0, 7, Message.StartAttack, 0, null);
+        Assert.Equal("enter RUN_TO_STAND StartAttack ", first.Log);
+        Assert.Equal("enter StartAttack ", global.Log);
+
+        b.Fsm.ChangeState(second);
+        b.Fsm.RevertToPreviousState();
+        Assert.Equal("enter RUN_TO_STAND StartAttack exit enter ", first.Log);
+        Assert.Equal("enter exit ", second.Log);
+        Assert.Same(second, b.Fsm.GetPreviousState());
+
+        int made = 0, reset = 0;
+        var pool = new ObjectPool<List<int>>(2, l => reset++, l => made++);
+        List<int> x = pool.New(), y = pool.New();
+        pool.Store(x);
+        pool.Store(y);
+        Assert.Same(y, pool.New());
+        Assert.Same(x, pool.New());
+        Assert.NotSame(x, pool.New());
+        Assert.Equal((3, 2), (made, reset));
+    }
+
+    [Theory]
+    [InlineData(320, 240, 512, 100, Quality.Worst)]
+    [InlineData(320, 240, 512, 256, Quality.Low)]
+    [InlineData(480, 320, 512, 64, Quality.Worst)]
+    [InlineData(480, 320, 256, 256, Quality.Low)]
+    [InlineData(480, 320, 512, 256, Quality.Medium)]
+    [InlineData(1280, 720, 128, 128, Quality.Worst)]
+    [InlineData(1280, 720, 384, 128, Quality.Low)]
+    [InlineData(1280, 720, 1024, 476, Quality.Medium)]
+    [InlineData(1280, 720, 1024, 477, Quality.High)]
+    public void TheQualityIsDetectedOnceFromTheScreenAndTheMemory(int w, int h, int memory, int graphics, Quality expected)
+    {
+        Screen.SetResolution(w, h, true);
+        SystemInfo.systemMemorySize = memory;
+        SystemInfo.graphicsMemorySize = graphics;
+        Assert.Equal(expected, GlobalInf.CurrentQuality);
+        SystemInfo.systemMemorySize = 8192;
+        Assert.Equal(expected, GlobalInf.CurrentQuality);
+    }
 }

@@ -44,7 +44,7 @@ public class LevelMapTests : GameTest
         Engine.Step(3);
         Assert.Equal(14f, PlayerPrefs.GetFloat("PlayerEnergy"));
         Assert.Equal(1, PlayerPrefs.GetInt("firstEnterLevel1"));
-        Assert.True(Math.Abs(DateTime.Now.Ticks - GameVar.GetCurrentTime()) < TimeSpan.TicksPerMinute);
+        Assert.True(Math.Abs(DateTime.Now.Ticks - long.Parse(PlayerPrefs.GetString("EnergyTime"))) < TimeSpan.TicksPerMinute);
         Assert.Equal(new[] { 2, 0, 3 }, m.loads);
         Assert.Null(SelectLevelSenceManage.Instance);
         Assert.Empty(Engine.Errors);

@@ -26,13 +26,13 @@ public class PoolTests : GameTest
         RocketPool p = Pools[pool]();
         List<Transform> shots = Enumerable.Range(0, cap).Select(_ => p.New().GetRocket()).ToList();
         Assert.Equal(cap, shots.Distinct().Count());
-        Assert.Equal(shots[0], p.New().GetRocket());
-        Assert.Equal(shots[1], p.New().GetRocket());
+        Assert.Same(shots[0], p.New().GetRocket());
+        Assert.Same(shots[1], p.New().GetRocket());
         Transform last = shots[cap - 1];
         last.gameObject.SetActive(true);
         p.Store(Wrap[pool](last));
         Assert.False(last.gameObject.activeSelf);
-        Assert.Equal(last, p.New().GetRocket());
+        Assert.Same(last, p.New().GetRocket());
         Assert.Empty(Engine.Errors);
     }
 
@@ -47,7 +47,7 @@ public class PoolTests : GameTest
         wd.selectWeapon = WID.FireBottle_id;
         Transform a = pool.New(), b = pool.New();
         Assert.Equal("FireBottle(Clone)", a.name);
-        Assert.NotEqual(a, b);
+        Assert.NotSame(a, b);
         pool.Store(a);
         pool.Store(a);
         Assert.False(a.gameObject.activeSelf);
@@ -55,12 +55,12 @@ public class PoolTests : GameTest
         Transform egg = pool.New();
         Assert.Equal("Egg(Clone)", egg.name);
         wd.selectWeapon = WID.FireBottle_id;
-        Assert.Equal(a, pool.New());
+        Assert.Same(a, pool.New());
 
         Transform c = pool.New();
         pool.Recycle();
         Assert.All(new[] { a, b, c, egg }, t => Assert.False(t.gameObject.activeSelf));
-        Assert.Contains(pool.New(), new[] { a, b, c });
+        Assert.True(new[] { a, b, c }.Contains(pool.New()));
         Assert.Empty(Engine.Errors);
     }
 }

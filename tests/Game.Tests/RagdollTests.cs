@@ -169,10 +169,11 @@ public class RagdollTests : GameTest
         Assert.Equal("1\n", Label("Combo/comboLabel"));
         UILabel damage = GameObject.Find("Critical(Clone)").GetComponent<UILabel>();
         Assert.Equal("-90", damage.text);
-        Slash(0.1f);
-        Slash(0.5f);
+        Engine.Run(0.5f);
+        Slash();
+        Slash();
         Assert.Equal("3\n", Label("Combo/comboLabel"));
-        Engine.Run(1.1f);
+        Engine.Run(0.5f);
         Assert.Null(GameObject.Find("UI Root/GameRunUI/Combo"));
         Assert.False(damage.gameObject.activeSelf);
         Slash(0.1f);
@@ -186,15 +187,15 @@ public class RagdollTests : GameTest
     {
         GameVar.inEndlessMode = true;
         SwordLevel(4);
-        int reward = (int)(GameVar.bossHealthy / 5f);
+        int coins = GameVar.GetCoins() + (int)(GameVar.bossHealthy / 5f);
         while (GameVar.GetLife() > 0) Slash();
         Engine.Run(0.7f);
         Console.WriteLine("DBG coins " + CoinGemsEffect.coinEffectNumber);
         Assert.InRange(CoinGemsEffect.coinEffectNumber, 6, 10);
         Engine.Run(2f);
         Assert.Equal(0, CoinGemsEffect.coinEffectNumber);
-        Assert.Equal(reward, PlayerPrefs.GetInt("PlayerCoins"));
-        Assert.Equal(reward.ToString(), Label("RightTopContent/money"));
+        Assert.Equal(coins, PlayerPrefs.GetInt("PlayerCoins"));
+        Assert.Equal(coins.ToString(), Label("RightTopContent/money"));
         foreach (var e in Engine.Errors) Console.WriteLine("ERR " + e);
         Assert.Empty(Engine.Errors);
     }

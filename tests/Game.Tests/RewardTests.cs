@@ -119,6 +119,7 @@ public class RewardTests : GameTest
         Assert.Equal(0, PlayerPrefs.GetInt("lotteryCount"));
         Assert.Equal(UIState.MoneyShopUI, m.usl.currentState);
         Assert.False(LotteryUIManage.inLottery);
+        Assert.Empty(Engine.Errors);
     }
 
     [Fact]

@@ -62,7 +62,7 @@ public static class WeaponShopPanels
         ws.toggle = ws.toggleManage = tm;
         for (int i = 1; i <= 4; i++)
         {
-            var tab = Child(tm.gameObject, "Tab" + i).AddComponent<Tab>();
+            var tab = Child(tm.gameObject, "Tab" + i).AddComponent<WeaponTab>();
             tab.toggle = tm;
             Button(tab.gameObject, "Btn", tab.Click);
         }
@@ -160,7 +160,7 @@ public static class WeaponShopPanels
 }
 
 // A tab button's click as the scene binds it: WeaponSpriteShow with the tab object (named 1-4) as its argument.
-public class Tab : MonoBehaviour
+public class WeaponTab : MonoBehaviour
 {
     public WeaponToggleManage toggle;
     public void Click() { toggle.WeaponSpriteShow(gameObject); }

@@ -43,7 +43,6 @@ public class WeaponTests : GameTest
         Rocket shot = UnityEngine.Object.FindObjectOfType<Rocket>();
         Assert.NotNull(shot);
 
-        Console.WriteLine("DBG " + (Ui.AttackTypeShow == null) + " " + (GameObject.Find("UI Root").GetComponent<UIManageScene>() == Ui));
         float life = GameVar.playerCurrentLife;
         shot.SendMessage("OnTriggerEnter", Sd.spine2.collider);
         Assert.Equal(life - 60, GameVar.playerCurrentLife);
@@ -53,6 +52,56 @@ public class WeaponTests : GameTest
         Engine.Step(2);
         Assert.IsType<NullWeaponState<Weapon>>(WeaponState);
         Assert.False(gun.gameObject.activeSelf);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void ABladePutBesideTheBossCutsItEveryTickItTouches()
+    {
+        Level("68", s => WeaponPrefabs.Blade(2068));
+        Touch(new Vector3(1, 1.5f, 0));
+        Engine.Step(3);
+        Assert.IsType<WeaponSwordState<Weapon>>(WeaponState);
+        SwordAttack blade = UnityEngine.Object.FindObjectOfType<SwordAttack>();
+        Assert.True(Vector3.Distance(new Vector3(1, 1.5f, 0), blade.transform.parent.position) < 0.15f);
+
+        float life = GameVar.playerCurrentLife;
+        blade.SendMessage("OnTriggerEnter", Sd.spine.collider);
+        Engine.Run(0.25f);
+        Assert.Equal(life - 90, GameVar.playerCurrentLife);
+        Assert.IsType<PlayerSmothAtkState<Player>>(ExecuteEnter.Instance.GetCurrentState());
+
+        Input.SetTouches(new Touch { position = Input.mousePosition, phase = TouchPhase.Ended });
+        Engine.Step(2);
+        Assert.IsType<NullWeaponState<Weapon>>(WeaponState);
+        Assert.False(blade.gameObject.activeInHierarchy);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void ABluntWeaponSwingsWhereClickedAndKnocksTheBossDown()
+    {
+        Level("75", s => WeaponPrefabs.Blunt(2071));
+        Engine.Step();
+        Assert.IsType<WeaponBluntState<Weapon>>(WeaponState);
+        Assert.Null(UnityEngine.Object.FindObjectOfType<Blunt>());
+        Input.SetMousePosition(Camera.main.WorldToScreenPoint(new Vector3(1, 1.5f, 0)));
+        Input.SetMouseButton(0, true);
+        Engine.Step();
+        Input.SetMouseButton(0, false);
+        Blunt head = UnityEngine.Object.FindObjectOfType<Blunt>();
+        Assert.True(Vector3.Distance(new Vector3(1, 1.5f, 0), head.weapon.transform.position) < 0.15f);
+        Assert.True(head.myAni.IsPlaying("Take 001"));
+
+        float life = GameVar.playerCurrentLife;
+        Engine.Run(0.75f);
+        head.SendMessage("OnCollisionEnter", new Collision { collider = Sd.spine.collider });
+        head.SendMessage("OnCollisionEnter", new Collision { collider = Sd.spine.collider });
+        Assert.Equal(life - 100, GameVar.playerCurrentLife);
+        Assert.IsType<PlayerInAttackState<Player>>(ExecuteEnter.Instance.GetCurrentState());
+        Assert.True(Sd.root.rigidbody.velocity.y < 0);
+        Engine.Run(0.5f);
+        Assert.False(head.weapon.activeSelf);
         Assert.Empty(Engine.Errors);
     }
 
