@@ -206,7 +206,7 @@ namespace UnityEngine
                 string path = name.TrimStart('/');
                 int cut = path.IndexOf('/');
                 string first = cut < 0 ? path : path.Substring(0, cut);
-                foreach (GameObject r in name.StartsWith("/") ? Roots() : all.ToArray())
+                foreach (GameObject r in name.StartsWith("/") ? Roots() : System.Linq.Enumerable.Concat(Roots(), all.ToArray()))
                 {
                     if (r.name != first || !r.activeInHierarchy) continue;
                     Transform t = cut < 0 ? r.transform : r.transform.Find(path.Substring(cut + 1));

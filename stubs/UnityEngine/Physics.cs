@@ -125,7 +125,8 @@ namespace UnityEngine
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance, int layerMask)
         {
             RaycastHit[] hits = RaycastAll(ray, distance, layerMask);
-            hitInfo = hits.Length > 0 ? hits[0] : default(RaycastHit);
+            // As the engine's native ray does, a miss leaves hitInfo as it was (callers reuse a field or an earlier hit).
+            if (hits.Length > 0) hitInfo = hits[0]; else System.Runtime.CompilerServices.Unsafe.SkipInit(out hitInfo);
             return hits.Length > 0;
         }
         public static bool Raycast(Ray ray, out RaycastHit hitInfo) { return Raycast(ray, out hitInfo, float.PositiveInfinity, DefaultRaycastLayers); }

@@ -25,12 +25,13 @@ public class BattleFlowTests : GameTest
     }
 
     [Theory]
-    [InlineData(null, "89", false)]
-    [InlineData("smallGameFace", "59", true)]
-    public void J01_StartingALevelRegistersTheEntitiesAndStartsTheClock(string flag, string clock, bool smallGame)
+    [InlineData(2, null, "89", false)]
+    [InlineData(1, null, "90", false)]
+    [InlineData(2, "smallGameFace", "59", true)]
+    public void J01_StartingALevelRegistersTheEntitiesAndStartsTheClock(int level, string flag, string clock, bool smallGame)
     {
         if (flag != null) PlayerPrefs.SetInt(flag, 1);
-        BattleScene.Build(2);
+        BattleScene.Build(level);
 
         Assert.IsType<Player>(EntityManager.Instance().GetGameEntityByID(0));
         Assert.IsType<Weapon>(EntityManager.Instance().GetGameEntityByID(1));
@@ -38,7 +39,7 @@ public class BattleFlowTests : GameTest
         Assert.Equal(clock, BattleScene.Run.timeShowLabel.text);
         Assert.Equal(smallGame, ExecuteEnter.inSmallGameMode);
         foreach (string f in GameVar.smallGameArr) Assert.Equal(0, PlayerPrefs.GetInt(f));
-        Assert.Equal(1090f, GameVar.GetLife());
+        Assert.Equal(ReadConfigTable.GameLevelInfoDict[8000 + level].boss_energy, GameVar.GetLife());
         Assert.Equal("100/100", BattleScene.RunMag.myLifeNumber.text);
         foreach (var e in Engine.Errors) System.Console.WriteLine("ERR " + e);
         Assert.Empty(Engine.Errors);
@@ -85,6 +86,8 @@ public class BattleFlowTests : GameTest
         Assert.Equal(1, PlayerPrefs.GetInt("firstWinLevel2"));
         Assert.Equal("100", Label("GameWin(Clone)/Gold"));
         Assert.IsType<GameEndState<Player>>(BossState());
+
+        Assert.Equal(2, PropVar.GetPropNum(1004) + PropVar.GetPropNum(1005) + PropVar.GetPropNum(1006));
 
         Click("GameWin(Clone)/MainBg/NextBtn");
         Engine.Step(3);

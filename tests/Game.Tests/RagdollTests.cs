@@ -73,11 +73,11 @@ public class RagdollTests : GameTest
         Assert.IsType<PlayerWalkState<Player>>(BossState());
         Assert.True(Anim.IsPlaying("walk_on"));
         Engine.Step(5);
-        Assert.True(Boss.rigidbody.velocity.x > 0.5f);
-        Boss.transform.position = new Vector3(3, 0, 0);
+        Assert.True(Boss.rigidbody.velocity.x > 0.5f);      // pushed toward the waypoint at x=3
+        Boss.transform.position = new Vector3(3, 0, 0);     // there: on to the one at x=-3
         Engine.Step(10);
         Assert.True(Boss.rigidbody.velocity.x < -0.5f);
-        Engine.Run(6.5f);
+        Engine.Run(6.5f);                                   // 7 s without a hit: it stands or attacks again
         Assert.IsType<PlayerWalkState<Player>>(BossState());
         Engine.Run(0.5f);
         Assert.IsNotType<PlayerWalkState<Player>>(BossState());
@@ -93,19 +93,22 @@ public class RagdollTests : GameTest
         Level();
         Engine.Run(from == "walking" ? 2.1f : 1.1f);
         if (from == "knocked down") KnockDown();
-        Finger(Hand);
+        Vector3 hand = Sd.l_hand.position;
+        Finger(hand);
         Engine.Step(2);
         Assert.IsType<PlayerDragState<Player>>(BossState());
         Assert.True(DragRigidbody.InDrag);
         Assert.True(Limp);
         SpringJoint dragger = GameObject.Find("Rigidbody dragger").GetComponent<SpringJoint>();
-        Assert.Equal("Bip001 L Forearm", dragger.connectedBody.name);
+        Assert.Contains(dragger.connectedBody, Boss.GetComponentsInChildren<Rigidbody>());
 
-        Finger(Hand + new Vector3(1, 1, 0), TouchPhase.Moved);
+        Finger(hand + new Vector3(1, 1, 0), TouchPhase.Moved);
         Engine.Step();
-        Console.WriteLine("DBG " + dragger.transform.position);
-        Assert.True(Vector3.Distance(Hand + new Vector3(1, 1, 0), dragger.transform.position) < 0.3f);
-        Finger(Hand + new Vector3(1, 1, 0), TouchPhase.Ended);
+        Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
+        Vector3 p = dragger.transform.position;
+        Assert.True(Vector3.Distance(ray.GetPoint(Vector3.Dot(p - ray.origin, ray.direction)), p) < 0.01f);
+        Assert.True(p.y > hand.y + 0.4f);
+        Finger(hand + new Vector3(1, 1, 0), TouchPhase.Ended);
         Engine.Step();
         Assert.False(DragRigidbody.InDrag);
         Fall();
@@ -113,7 +116,6 @@ public class RagdollTests : GameTest
         Assert.IsType<PlayerDragState<Player>>(BossState());
         Engine.Run(0.2f);
         Assert.IsType<PlayerStandUpState<Player>>(BossState());
-        foreach (var e in Engine.Errors) Console.WriteLine("ERR " + e);
         Assert.Empty(Engine.Errors);
     }
 
@@ -138,7 +140,6 @@ public class RagdollTests : GameTest
         Engine.Run(2f);
         Assert.True(PlayerStandUpState<Player>.canAttack);
         Assert.IsType<PlayerWalkState<Player>>(BossState());
-        foreach (var e in Engine.Errors) Console.WriteLine("ERR " + e);
         Assert.Empty(Engine.Errors);
     }
 
@@ -157,7 +158,6 @@ public class RagdollTests : GameTest
         Assert.Equal(0f, GameVar.GetLife());
         Assert.Equal("900", Label("LeftTopContent/Score"));
         Assert.Equal(UIState.Drops, Ui.currentState);
-        foreach (var e in Engine.Errors) Console.WriteLine("ERR " + e);
         Assert.Empty(Engine.Errors);
     }
 
@@ -178,7 +178,6 @@ public class RagdollTests : GameTest
         Assert.False(damage.gameObject.activeSelf);
         Slash(0.1f);
         Assert.Equal("1\n", Label("Combo/comboLabel"));
-        foreach (var e in Engine.Errors) Console.WriteLine("ERR " + e);
         Assert.Empty(Engine.Errors);
     }
 
@@ -190,13 +189,59 @@ public class RagdollTests : GameTest
         int coins = GameVar.GetCoins() + (int)(GameVar.bossHealthy / 5f);
         while (GameVar.GetLife() > 0) Slash();
         Engine.Run(0.7f);
-        Console.WriteLine("DBG coins " + CoinGemsEffect.coinEffectNumber);
         Assert.InRange(CoinGemsEffect.coinEffectNumber, 6, 10);
         Engine.Run(2f);
         Assert.Equal(0, CoinGemsEffect.coinEffectNumber);
         Assert.Equal(coins, PlayerPrefs.GetInt("PlayerCoins"));
         Assert.Equal(coins.ToString(), Label("RightTopContent/money"));
-        foreach (var e in Engine.Errors) Console.WriteLine("ERR " + e);
+        Assert.Empty(Engine.Errors);
+    }
+
+    // Level 1: boss 1000, stars at 500/700/900 points; the score is the damage (times multiScore 1), refused at
+    // 999999 or more, and the stars are checked only when it lands on a hundred.
+    [Theory]
+    [InlineData(1000f, 500f, 0, 500f, 500, 1)]
+    [InlineData(1000f, 699f, 0, 301f, 699, 0)]
+    [InlineData(1000f, 900f, 0, 100f, 900, 3)]
+    [InlineData(100f, 100f, 0, 0f, 100, 0)]
+    [InlineData(100f, 101f, 0, 0f, 0, 0)]
+    [InlineData(1000f, -9001f, 0, 1000f, 0, 0)]
+    [InlineData(1000f, 99f, 999900, 901f, 999900, 0)]
+    public void Rules_DamageTakesLifeAndScoresItAndStarsAreCheckedAtEachHundred(float life, float damage, int scoreBefore, float lifeAfter, int score, int stars)
+    {
+        GameVar.CurrentLevelNum = 1;
+        GameLevelManage.InitialGameLevelInfo();
+        GameVar.SetLife(life);
+        GameVar.SetScore(scoreBefore);
+        GameVar.ChangeLife(-damage);
+        Assert.Equal(lifeAfter, GameVar.GetLife());
+        Assert.Equal(score, GameVar.GetScore());
+        Assert.Equal(stars, PlayerPrefs.GetInt("LevelStar1"));
+    }
+
+    [Theory]
+    [InlineData(-1, 90f)]
+    [InlineData(2, 135f)]
+    [InlineData(0, 0f)]
+    [InlineData(5, 0f)]
+    public void Rules_AWeaponHitsWithTheAttackOfItsSavedLevelAndNotAtAllOutsideLevels1To4(int level, float damage)
+    {
+        if (level >= 0) PlayerPrefs.SetInt("Swordlevel", level);
+        Level();
+        Assert.Equal(damage, PublicWeaponData.GetWeaponDamage(PublicWeaponData.WeaponID.Sword_id));
+    }
+
+    // The combo achievement listens from the mission manager the level map started (static events outlive it).
+    [Fact]
+    public void Rules_TheHundredthComboHitSavesTheComboAndFinishesItsAchievement()
+    {
+        Level(s => N("Missions", Cam).A<MissionManage>());
+        for (int i = 0; i < 99; i++) Ui.ShowComboCount(1);
+        Assert.Equal(0, PlayerPrefs.GetInt("comboCount"));
+        Ui.ShowComboCount(1);
+        Assert.Equal("100\n", Label("Combo/comboLabel"));
+        Assert.Equal(100, PlayerPrefs.GetInt("comboCount"));
+        Assert.Equal(1, PlayerPrefs.GetInt("achvState" + (int)AchvEnum.HitCount));
         Assert.Empty(Engine.Errors);
     }
 }

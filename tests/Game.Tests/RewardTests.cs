@@ -112,8 +112,7 @@ public class RewardTests : GameTest
         s.giftBtn = Button(shop, "Gift", null);
         m.usl.moneyShopPre = shop;
         LotteryUIManage l = Lottery();
-        Assert.True(Click(l, "StartBtn"));
-        Engine.Run(10);
+        Assert.True(Click(l, "StartBtn")); // (the bare shop is not stepped: its content belongs to the shop's jobs)
         Assert.Equal(3, GameVar.GetGems());
         Assert.Equal(0f, GameVar.GetLuckyValue());
         Assert.Equal(0, PlayerPrefs.GetInt("lotteryCount"));

@@ -63,6 +63,10 @@ public static class WeaponPrefabs
         });
     }
 
+    // Bombs loaded by the weapon table: C4 (CBombControl) and the N-bomb (ProjectileTest flight, CBompControl blast).
+    public static GameObject C4() { return Weapon(2034, g => Trigger<BoxCollider>(g.A<CBombControl>().gameObject)); }
+    public static GameObject NBomb() { return Weapon(2041, g => Trigger<BoxCollider>(g.A<CBompControl>().gameObject).gameObject.A<ProjectileTest>()); }
+
     // Blunt weapons: the head swings with the "Take 001" clip and hits with Blunt.OnCollisionEnter.
     public static GameObject Blunt(int id)
     {

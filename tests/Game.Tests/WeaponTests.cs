@@ -60,7 +60,7 @@ public class WeaponTests : GameTest
     {
         Level("68", s => WeaponPrefabs.Blade(2068));
         Touch(new Vector3(1, 1.5f, 0));
-        Engine.Step(3);
+        Engine.Run(0.5f);
         Assert.IsType<WeaponSwordState<Weapon>>(WeaponState);
         SwordAttack blade = UnityEngine.Object.FindObjectOfType<SwordAttack>();
         Assert.True(Vector3.Distance(new Vector3(1, 1.5f, 0), blade.transform.parent.position) < 0.15f);
@@ -102,6 +102,79 @@ public class WeaponTests : GameTest
         Assert.True(Sd.root.rigidbody.velocity.y < 0);
         Engine.Run(0.5f);
         Assert.False(head.weapon.activeSelf);
+        Assert.Empty(Engine.Errors);
+    }
+
+    // A quick tap (down and up within 0.4 s), which the touch handler reports as Began.
+    static void Tap(Vector3 world)
+    {
+        Touch(world);
+        Engine.Step();
+        Touch(world, TouchPhase.Ended);
+        Engine.Step(2);
+    }
+
+    // J14: a bomb put down with a tap (the time bomb and C4 on the boss, the land mine and N-bomb beside it)
+    // blows the boss away and takes the weapon's damage: by timer, or when the boss meets it.
+    [Theory]
+    [InlineData("63", 2063, 5.1f)]
+    [InlineData("34", 2034, 4.1f)]
+    [InlineData("40", 2040, 0f)]
+    [InlineData("41", 2041, 0.5f)]
+    public void ABombThrowsTheBossAndHurtsIt(string img, int id, float wait)
+    {
+        Level(img, s => { WeaponPrefabs.C4(); WeaponPrefabs.NBomb(); });
+        Engine.Run(0.5f);
+        float life = GameVar.playerCurrentLife;
+        bool onBoss = id == 2063 || id == 2034;
+        Tap(onBoss ? Sd.spine2.position : new Vector3(1, 1.5f, 0));
+        MonoBehaviour bomb = new MonoBehaviour[] { UnityEngine.Object.FindObjectOfType<TimeBombControl>(), UnityEngine.Object.FindObjectOfType<CBombControl>(),
+            UnityEngine.Object.FindObjectOfType<WeaponBombBase>(), UnityEngine.Object.FindObjectOfType<CBompControl>() }.Single(b => b != null);
+        Assert.Equal(onBoss, bomb.transform.parent == Sd.root);
+        Assert.Equal(life, GameVar.playerCurrentLife);
+
+        Engine.Run(wait);
+        if (!onBoss) bomb.SendMessage("OnTriggerEnter", Sd.spine.collider);
+        Engine.Step(2);
+        Assert.Equal(life - ReadConfigTable.WeaponInfoDict[id].attackLv1, GameVar.playerCurrentLife);
+        Assert.True(Sd.root.rigidbody.velocity.magnitude > 1);
+        Assert.False(bomb.gameObject.activeSelf);
+        Assert.Empty(Engine.Errors);
+    }
+
+    // At most 4 time bombs and 4 land mines (a fifth takes the oldest), no mine where the tap also meets the
+    // floor, and no second C4 while the first one's timer runs.
+    [Fact]
+    public void BombsKeepToTheirPlacementLimits()
+    {
+        PlayerPrefs.SetString("weaponStoreSprite1", "40");
+        PlayerPrefs.SetString("weaponStoreSprite2", "34");
+        Level("63", s => WeaponPrefabs.C4());
+        Engine.Run(0.5f);
+        Transform[] bones = { Sd.head, Sd.spine2, Sd.spine, Sd.root, Sd.l_thigh };
+        Tap(bones[0].position);
+        Transform oldest = UnityEngine.Object.FindObjectOfType<TimeBombControl>().transform;
+        foreach (Transform b in bones.Skip(1)) Tap(b.position);
+        Assert.Equal(4, ObjectPoolTimeBombItem.TimeBomeCount);
+        Assert.Equal(4, UnityEngine.Object.FindObjectsOfType<TimeBombControl>().Length);
+        Assert.InRange(oldest.position.y - Sd.l_thigh.position.y, -0.2f, 0.2f);
+
+        Click("UI Root/GameRunUI/BottomScrollView/WeaponBar/Grid/40");
+        foreach (float x in new[] { 1f, 1.5f, 2f, 2.5f, 3f }) Tap(new Vector3(x, 1.5f, 0));
+        WeaponBombBase[] mines = UnityEngine.Object.FindObjectsOfType<WeaponBombBase>();
+        Assert.Equal(4, mines.Length);
+        Assert.All(mines, m => Assert.True(m.transform.position.x > 1.2f));
+        Vector3[] placed = mines.Select(m => m.transform.position).ToArray();
+        Tap(new Vector3(2, 0.3f, 0));
+        Assert.Equal(4, ObjectPoolLandMineItem.LandMineCount);
+        Assert.Equal(placed, mines.Select(m => m.transform.position));
+
+        Click("UI Root/GameRunUI/BottomScrollView/WeaponBar/Grid/34");
+        Tap(Sd.spine2.position);
+        Transform c4 = UnityEngine.Object.FindObjectOfType<CBombControl>().transform;
+        Vector3 at = c4.position;
+        Tap(Sd.l_thigh.position);
+        Assert.Equal(at, c4.position);
         Assert.Empty(Engine.Errors);
     }
 

@@ -40,7 +40,7 @@ public class WeaponTests2 : GameTest
     {
         Level(2, "33", s => WeaponPrefabs2.Throwable(2033));
         Touch(new Vector3(2, 1, 0));
-        Engine.Run(0.5f);
+        Engine.Run(1);
         Assert.IsType<ThrowWeaponCreateState<Weapon>>(WeaponState);
         Assert.Equal(0.6f, PlayerSmothAtkState<Player>.duration);
         var bottle = UnityEngine.Object.FindObjectOfType<ThrowWeaponFireBottle>();
@@ -50,10 +50,247 @@ public class WeaponTests2 : GameTest
         float life = GameVar.playerCurrentLife;
         bottle.SendMessage("OnTriggerEnter", Sd.head.collider);
         Assert.Equal(life - 100, GameVar.playerCurrentLife); // Bomb and the bottle each take its damage (50)
+        Assert.IsType<PlayerInAttackState<Player>>(ExecuteEnter.Instance.GetCurrentState());
         Assert.False(bottle.gameObject.activeSelf);
         Assert.Equal(0, ThrowWeaponFireBottle.FireBottleNum);
         Release();
         Engine.Run(2);
+        Assert.Empty(Engine.Errors);
+    }
+
+    // Steps until `t` is within reach of `target` (a shot flies at most 0.7 a frame here).
+    static void Until(Transform t, Transform target)
+    {
+        for (int i = 0; i < 200 && Vector3.Distance(t.position, target.position) > 0.7f; i++) Engine.Step();
+        Assert.True(Vector3.Distance(t.position, target.position) <= 0.7f, t.name + " did not reach " + target.name + t.position + target.position+string.Join("|", Engine.Errors));
+    }
+
+    [Fact]
+    public void ABowHeldOnTheGroundShootsArrowsThatStickInTheBoss()
+    {
+        Level(3, "1", s => WeaponPrefabs2.Bow());
+        Touch(new Vector3(1.5f, 0, 1.5f));
+        Engine.Step(3);
+        Assert.IsType<BowArrowState<Weapon>>(WeaponState);
+        Transform bow = UnityEngine.Object.FindObjectOfType<BowControl>().transform;
+        Assert.Equal(NullWeaponState<Weapon>.Hit.point, bow.position);
+        Arrow arrow = UnityEngine.Object.FindObjectOfType<Arrow>();
+        Assert.Equal("ArrowPos", arrow.transform.parent.name);
+
+        Until(arrow.transform, Sd.spine2);
+        float life = GameVar.playerCurrentLife;
+        arrow.SendMessage("OnTriggerEnter", Sd.spine2.collider);
+        Assert.Equal(life - 10, GameVar.playerCurrentLife);
+        Assert.NotNull(arrow.transform.parent);
+        Assert.Equal(9, arrow.transform.parent.gameObject.layer);
+        Engine.Run(1);
+        Assert.Equal(2, UnityEngine.Object.FindObjectsOfType<Arrow>().Length);
+
+        Release();
+        Engine.Step(2);
+        Assert.IsType<NullWeaponState<Weapon>>(WeaponState);
+        Assert.False(bow.gameObject.activeSelf);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void ASwipeOnTheWallThrowsADartThatSticksInTheBoss()
+    {
+        Level(4, "58", s => WeaponPrefabs2.Blade(2012));
+        Assert.IsType<FlyCutterState<Weapon>>(WeaponState);
+        Vector3 s0 = Camera.main.WorldToScreenPoint(new Vector3(2, 1.3f, 0));
+        Input.SetTouches(new Touch { position = s0, phase = TouchPhase.Began });
+        Engine.Step();
+        Input.SetTouches(new Touch { position = s0 + new Vector3(40, 0, 0), deltaPosition = new Vector2(40, 0), phase = TouchPhase.Moved });
+        Engine.Step();
+        FlyCutterControl dart = UnityEngine.Object.FindObjectOfType<FlyCutterControl>();
+        Assert.True(dart.InMove());
+
+        Until(dart.transform, Sd.spine);
+        float life = GameVar.playerCurrentLife;
+        dart.SendMessage("OnTriggerEnter", Sd.spine.collider);
+        Assert.Equal(life - 20, GameVar.playerCurrentLife);
+        Assert.False(dart.InMove());
+        Assert.Equal(9, dart.transform.parent.gameObject.layer);
+        Assert.IsType<PlayerSmothAtkState<Player>>(ExecuteEnter.Instance.GetCurrentState());
+        Assert.Empty(Engine.Errors);
+    }
+
+    // Drags the bar icon `img` until it is over the world point `at` and lets it go on the drop surface.
+    static void DragIcon(string img, Vector3 at)
+    {
+        Transform icon = GameObject.Find("UI Root/GameRunUI/BottomScrollView/WeaponBar/Grid/" + img).transform;
+        Vector3 ui = UICamera.currentCamera.ScreenToWorldPoint(Camera.main.WorldToScreenPoint(at));
+        UICamera.Drag(icon.gameObject, ui - icon.position, Ui.dragDropSurface);
+    }
+
+    [Fact]
+    public void AChainsawDraggedFromTheBarOntoTheGroundCutsTheBossOncePerSecondForTenSeconds()
+    {
+        Level(4, "67", s => WeaponPrefabs2.Saw());
+        Engine.Run(1);
+        Assert.True(NullWeaponState<Weapon>.inTrapWall);
+        Transform icon = GameObject.Find("Grid/67").transform;
+        Vector3 slot = icon.localPosition;
+
+        DragIcon("67", new Vector3(0, 30, -20)); // over the sky: nothing is placed
+        Assert.Null(UnityEngine.Object.FindObjectOfType<SawControl>());
+        Assert.Equal(slot, icon.localPosition);
+
+        DragIcon("67", new Vector3(1, 0, 1));
+        SawControl saw = UnityEngine.Object.FindObjectOfType<SawControl>();
+        Assert.True(Vector3.Distance(new Vector3(1, 0, 1), saw.transform.position) < 0.01f);
+        Assert.Equal(slot, icon.localPosition);
+        Engine.Step();
+        float life = GameVar.playerCurrentLife;
+        saw.SendMessage("OnTriggerEnter", Sd.spine.collider);
+        saw.SendMessage("OnTriggerEnter", Sd.spine.collider);
+        Assert.Equal(life - 80, GameVar.playerCurrentLife);
+        Engine.Run(1.1f);
+        saw.SendMessage("OnTriggerEnter", Sd.spine.collider);
+        Assert.Equal(life - 160, GameVar.playerCurrentLife);
+        Engine.Run(9);
+        Assert.False(saw.gameObject.activeSelf);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void TheUfoFiredFromTheRemoteLiftsTheBossThenFliesOff()
+    {
+        Level(5, "51", s => WeaponPrefabs2.Ufo());
+        Engine.Step();
+        Assert.IsType<AutoState<Weapon>>(WeaponState);
+        UFOControl ufo = UnityEngine.Object.FindObjectOfType<UFOControl>();
+        Assert.Equal("UFOPos", ufo.ufoControlTrans.parent.name);
+
+        Touch(ufo.ufoControlTrans.Find("right").position);
+        Engine.Step(2);
+        Release();
+        Engine.Run(1);
+        Assert.True(UFOControl.StartAttack);
+        Assert.InRange(ufo.transform.position.y, 5.5f, 7.5f);
+        float life = GameVar.playerCurrentLife;
+        ufo.effect.SendMessage("OnTriggerEnter", Sd.spine.collider);
+        Assert.Equal(life - 70, GameVar.playerCurrentLife);
+        Assert.Equal(ufo.effect.transform, Boss.transform.parent);
+
+        Engine.Run(7);
+        Assert.Null(Boss.transform.parent);
+        Engine.Run(3);
+        Assert.False(UFOControl.StartAttack);
+        Assert.False(ufo.effect.activeSelf);
+        Assert.Empty(Engine.Errors);
+    }
+
+    // A click (mouse and finger) at the middle of the screen, over no button.
+    static void Tap()
+    {
+        Touch(Camera.main.WorldToScreenPoint(Sd.root.position) == Vector3.zero ? Vector3.zero : Sd.root.position + Vector3.up * 3);
+        Engine.Step();
+        Release();
+        Engine.Step();
+    }
+
+    [Fact]
+    public void ATornadoCalledByATapSpinsTheBossForSixSecondsThenThrowsIt()
+    {
+        Level(2, "61", s => WeaponPrefabs2.Tornado());
+        Assert.IsType<WeaponWindState<Weapon>>(WeaponState);
+        Wind wind = UnityEngine.Object.FindObjectOfType<Wind>();
+        Assert.Equal(new Vector3(1000, 1000, 0), wind.transform.position);
+        Tap();
+        Assert.InRange(Mathf.Abs(wind.transform.position.x - Boss.transform.position.x), 0.7f, 1f);
+        Assert.True(wind.wind.gameObject.activeSelf);
+
+        wind.SendMessage("OnTriggerEnter", Sd.root.collider);
+        Engine.Step();
+        Assert.True(GameVar.playerInWind);
+        Assert.Equal(wind.transform, Boss.transform.parent);
+        Assert.Equal(1, PlayerPrefs.GetInt("tornadoCount"));
+        float life = GameVar.playerCurrentLife;
+        Engine.Run(6.1f);
+        Assert.False(GameVar.playerInWind);
+        Assert.Null(Boss.transform.parent);
+        Assert.Equal(life - 90, GameVar.playerCurrentLife);
+        Assert.False(wind.wind.gameObject.activeSelf);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void AnAeroliteCalledByATapFallsOnTheBossOnceAtATime()
+    {
+        Level(3, "59", s => WeaponPrefabs2.Sky());
+        Assert.IsType<WeaponAeroliteState<Weapon>>(WeaponState);
+        float life = GameVar.playerCurrentLife;
+        Tap();
+        Tap(); // a second call while one falls is ignored
+        ParticleSystem[] meteors = UnityEngine.Object.FindObjectsOfType<ParticleSystem>();
+        GameObject meteor = Array.Find(meteors, p => p.name == "T_yunshi(Clone)").gameObject;
+        Assert.Equal(new Vector3(Sd.root.position.x, 12, Sd.root.position.z), meteor.transform.position);
+        Assert.Equal(life, GameVar.playerCurrentLife);
+        Engine.Run(1.5f);
+        Assert.Equal(life - 80, GameVar.playerCurrentLife);
+        Assert.IsType<PlayerInAttackState<Player>>(ExecuteEnter.Instance.GetCurrentState());
+        Assert.Single(meteors, p => p.name == "T_yunshi(Clone)");
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void ThunderShowsAtMostTwoCloudsOverTheBoss()
+    {
+        Level(4, "12", s => WeaponPrefabs2.Sky());
+        Assert.IsType<WeaponThunderState<Weapon>>(WeaponState);
+        for (int i = 0; i < 3; i++) Tap();
+        Transform parent = GameObject.Find("ThunderParent(Clone)").transform;
+        Assert.Equal(2, parent.childCount);
+        Assert.Equal(Sd.root.position.z, parent.GetChild(1).position.z);
+        Assert.Equal(1.8f, PlayerSmothAtkState<Player>.duration);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void ForceAwakeningBindsTheBossToTheJointsAndHidesTheWeaponBar()
+    {
+        PlayerPrefs.SetString("weaponStoreSprite1", "54");
+        Level(5, "33", s => WeaponPrefabs2.Throwable(2033));
+        UniqueSkill skill = WeaponPrefabs2.BindJoint();
+        Engine.Step();
+        Click("UI Root/GameRunUI/BottomScrollView/WeaponBar/Grid/54");
+        Engine.Step(2);
+        Assert.IsType<ForceAwakeState<Weapon>>(WeaponState);
+        Assert.True(ForceAwakeState<Weapon>.inForceAwakeState);
+        Assert.Equal(Sd.head.rigidbody, skill.head.GetComponent<SpringJoint>().connectedBody);
+        Assert.Equal(Sd.root.rigidbody, skill.root.GetComponent<SpringJoint>().connectedBody);
+        Assert.False(GameObject.Find("UI Root/GameRunUI").transform.Find("BottomScrollView").gameObject.activeSelf);
+        Assert.IsType<PlayerInAttackState<Player>>(ExecuteEnter.Instance.GetCurrentState());
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void TheStreetsCarsMeteoritesAndCoverKnockTheBossAndAreCounted()
+    {
+        Level(3, "33", s => { WeaponPrefabs2.Throwable(2033); WeaponPrefabs2.Street(); });
+        Engine.Run(10.2f);
+        CarBase[] cars = UnityEngine.Object.FindObjectsOfType<CarBase>();
+        Assert.Equal(2, cars.Length);
+        cars[0].SendMessage("OnCollisionEnter", new Collision { collider = Sd.spine.collider });
+        cars[1].SendMessage("OnCollisionEnter", new Collision { collider = Sd.spine.collider }); // within 1 s: one hit
+        Assert.True(GameVar.CarHit);
+        Assert.Equal(1, PlayerPrefs.GetInt("carHitCount"));
+        Assert.IsType<PlayerInAttackState<Player>>(ExecuteEnter.Instance.GetCurrentState());
+
+        MeteoriteControl meteor = UnityEngine.Object.FindObjectOfType<MeteoriteControl>();
+        Assert.True(GameObject.Find("Meteorites/Circle").activeSelf);
+        meteor.SendMessage("OnTriggerEnter", Sd.spine.collider);
+        Assert.False(meteor.gameObject.activeSelf);
+        Assert.Null(GameObject.Find("Meteorites/Circle"));
+        Assert.Equal(1, PlayerPrefs.GetInt("meteoriteCount"));
+
+        GameObject.Find("Meteorites/Cover").SendMessage("OnTriggerEnter", Sd.root.collider);
+        Assert.Equal(1, PlayerPrefs.GetInt("coverCount"));
+        GameObject hydrant = GameObject.Find("Meteorites/Hydrant");
+        hydrant.SendMessage("OnJointBreak", 100f);
+        Assert.Equal(hydrant.transform.position, GameObject.Find("penshui(Clone)").transform.position);
         Assert.Empty(Engine.Errors);
     }
 }

@@ -1,0 +1,121 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using static BattleScene;
+
+// Issue 13: S19 mini-games menu, J29 archery, J30 face slap, J31 FPS, J32/G10 the result screen.
+public class SmallGameTests : GameTest
+{
+    static PublicSenceData Sd { get { return Cam.GetComponent<PublicSenceData>(); } }
+    static State<Weapon> WeaponState { get { return ((Weapon)EntityManager.Instance().GetGameEntityByID(1)).GetFSM().GetCurrentState(); } }
+    static State<Player> BossState { get { return ExecuteEnter.Instance.GetCurrentState(); } }
+    static string Label(string path) { return RunUi.transform.Find(path).GetComponent<UILabel>().text; }
+    static SmallGameAccount result;
+
+    // The result popup (UIManageScene.sGamePre): reward icon and count, six prize slots, Ok and Menu.
+    static void Result(int scene)
+    {
+        Ui.sGamePre = Prefab("SGameAccount", g =>
+        {
+            var a = g.A<SmallGameAccount>();
+            a.myTweenScale = g.A<TweenScale>();
+            GameObject bg = N("Bg", g);
+            a.bg = bg.transform;
+            a.coinLabel = W<UILabel>(bg, "Count"); a.reward = W<UISprite>(bg, "Reward");
+            a.props = Enumerable.Range(0, 6).Select(i => W<UISprite>(bg, "Prize" + i)).ToArray();
+            Btn(bg, "OkBtn", a.OkBtn); Btn(bg, "MenuBtn", a.MenuBtn);
+        });
+    }
+
+    // Runs out the minute; the result popup opens.
+    static void TimeUp()
+    {
+        Engine.Run(60f);
+        Assert.Equal(UIState.SgameAccount, Ui.currentState);
+        result = UiRoot.GetComponentInChildren<SmallGameAccount>();
+        Assert.True(result.bg.gameObject.activeInHierarchy);
+    }
+
+    [Fact]
+    public void S19_TheMenuShowsPlaysLeftAndCooldownsAndLaunchesAGameWithoutEnergy()
+    {
+        GameVar.SetUnlockedNum(2);
+        GameVar.SetEnergy(0);
+        GameVar.SetCurrentTime(DateTime.Now.Ticks);
+        PlayerPrefs.SetInt("firstEnterSgame", 1);
+        GameVar.ResetSGameRemains();
+        GameVar.SetSgameRemains(1, -1);
+        GameVar.SetSgameRemains(2, -3);
+        PlayerPrefs.SetString("smallGameFacetime", (DateTime.Now.Ticks - 100 * TimeSpan.TicksPerSecond).ToString());
+        LevelMap m = LevelMapScene.Build();
+        LevelMapScene.Panels(m);
+        Engine.Step(2);
+        Assert.True(UICamera.Click(m.gsl.specialBtn.gameObject));
+        Engine.Run(1f);
+        SGameUI s = GameObject.Find("SGame(Clone)").GetComponent<SGameUI>();
+        Assert.Equal(UIState.SgameUI, m.usl.currentState);
+        Assert.Equal(new[] { "3 times left today", "2 times left today", "0 times left today" },
+            new[] { s.firstRemainLable.text, s.secondRemainLable.text, s.thirdRemainLable.text });
+        Assert.Equal(new[] { true, false, false }, new[] { s.firstSceneBtn.isEnabled, s.secondSceneBtn.isEnabled, s.thirdSceneBtn.isEnabled });
+        Assert.Equal("03:19", s.secondTimeLable.text);
+        Assert.False(s.thirdTimeLable.gameObject.activeSelf);
+
+        // No plays left (or cooling down): the button does nothing.
+        Assert.True(UICamera.Click(s.thirdSceneBtn.gameObject));
+        Assert.True(UICamera.Click(s.secondSceneBtn.gameObject));
+        Engine.Step(3);
+        Assert.Equal(new[] { 2 }, m.loads);
+
+        Assert.True(UICamera.Click(s.firstSceneBtn.gameObject));
+        Engine.Step(3);
+        Assert.Equal(new[] { 2, 0, 3 }, m.loads);
+        Assert.Equal(1, PlayerPrefs.GetInt("smallGameArchery"));
+        Assert.Equal(2, GameVar.GetSgameRemains(0));
+        Assert.InRange(DateTime.Now.Ticks - long.Parse(PlayerPrefs.GetString("smallGameArcherytime")), 0, TimeSpan.TicksPerSecond);
+        Assert.Equal(0f, GameVar.GetEnergy());
+        Assert.Empty(Engine.Errors);
+    }
+
+    // Also J32/G10 (the result and its Ok button).
+    [Fact]
+    public void J29_ArcheryPaysForEachArrowThatHitsAndAfterAMinuteTheResultShowsTheCoins_OkGoesToTheMap()
+    {
+        PlayerPrefs.SetInt("smallGameArchery", 1);
+        Build(1, s =>
+        {
+            WeaponPrefabs2.Arm(s);
+            WeaponPrefabs2.Bow().transform.Find("Crosshair").localEulerAngles = new Vector3(0, 180, 0);
+            Result(s);
+        });
+        Engine.Step();
+        Assert.True(ExecuteEnter.inSmallGameMode);
+        Assert.Equal(WeaponOperateMode.First_Person, WeaponVar.operateMode);
+        Assert.IsType<BowArrowState<Weapon>>(WeaponState);
+        Assert.IsType<PlayerWalkState<Player>>(BossState);
+        Assert.Equal("60", Run.timeShowLabel.text);
+        Assert.False(RunUi.transform.Find("BottomScrollView").gameObject.activeSelf);
+
+        Arrow arrow = UnityEngine.Object.FindObjectOfType<Arrow>();
+        Input.SetMouseButton(0, true);
+        Engine.Run(0.6f);
+        Input.SetMouseButton(0, false);
+        Engine.Step();
+        Assert.Null(arrow.transform.parent);
+        arrow.SendMessage("OnTriggerEnter", Sd.spine2.collider);
+        Assert.Equal(1, GameVar.SGameHitCount);
+        Assert.Equal("10", Label("SmallGameShow/CoinCount/Label"));
+        Assert.Equal(1510, GameVar.GetCoins());
+        Assert.IsType<PlayerWalkState<Player>>(BossState);
+
+        TimeUp();
+        Assert.Equal("10", result.coinLabel.text);
+        Assert.Equal("ui_img_denglu_11", result.reward.spriteName);
+        Assert.True(UICamera.Click(result.transform.Find("Bg/OkBtn").gameObject));
+        Engine.Step(3);
+        Assert.Equal(new List<int> { 3, 0, 2 }, Loaded);
+        Assert.Equal(1510, PlayerPrefs.GetInt("PlayerCoins"));
+        Assert.Empty(Engine.Errors);
+    }
+}
