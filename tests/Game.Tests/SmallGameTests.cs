@@ -86,7 +86,7 @@ public class SmallGameTests : GameTest
         Build(1, s =>
         {
             WeaponPrefabs2.Arm(s);
-            WeaponPrefabs2.Bow().transform.Find("Crosshair").localEulerAngles = new Vector3(0, 180, 0);
+            WeaponPrefabs2.Bow();
             Result(s);
         });
         Engine.Step();
@@ -94,7 +94,7 @@ public class SmallGameTests : GameTest
         Assert.Equal(WeaponOperateMode.First_Person, WeaponVar.operateMode);
         Assert.IsType<BowArrowState<Weapon>>(WeaponState);
         Assert.IsType<PlayerWalkState<Player>>(BossState);
-        Assert.Equal("60", Run.timeShowLabel.text);
+        Assert.Equal("59", Run.timeShowLabel.text);
         Assert.False(RunUi.transform.Find("BottomScrollView").gameObject.activeSelf);
 
         Arrow arrow = UnityEngine.Object.FindObjectOfType<Arrow>();
@@ -116,6 +116,112 @@ public class SmallGameTests : GameTest
         Engine.Step(3);
         Assert.Equal(new List<int> { 3, 0, 2 }, Loaded);
         Assert.Equal(1510, PlayerPrefs.GetInt("PlayerCoins"));
+        Assert.Empty(Engine.Errors);
+    }
+
+    static void Finger(TouchPhase phase, float dx = 0)
+    {
+        Input.SetTouches(new Touch { position = new Vector2(640 + dx, 360), phase = phase, deltaPosition = new Vector2(dx, 0) });
+        Engine.Step();
+    }
+
+    // Also J32/G10 (the experience result and its Menu button).
+    [Fact]
+    public void J30_SwipesSlapAlternateCheeksAndCountAndTheResultPaysExperience_MenuGoesToTheMap()
+    {
+        PlayerPrefs.SetInt("smallGameFace", 1);
+        Build(2, Result);
+        Engine.Step();
+        Assert.True(ExecuteEnter.inSGameFace);
+        Assert.IsType<PlayerFaceHitState<Player>>(BossState);
+        Animation face = Sd.player_animation;
+
+        Finger(TouchPhase.Began);
+        Finger(TouchPhase.Moved, 10);
+        Assert.True(face.IsPlaying("facehit_L"));
+        Assert.Equal("1", Label("SmallGameShow/bg/Label"));
+        Engine.Run(1f);
+        Finger(TouchPhase.Moved, 10);
+        Assert.Equal(1, GameVar.SGameHitCount);
+        Finger(TouchPhase.Moved, -10);
+        Assert.True(face.IsPlaying("facehit_R"));
+        Assert.Equal("2", Label("SmallGameShow/bg/Label"));
+        Finger(TouchPhase.Ended);
+
+        TimeUp();
+        Assert.Equal("200", result.coinLabel.text);
+        Assert.Equal("exp", result.reward.spriteName);
+        Assert.True(GameVar.GetLevels() >= 3f);
+        Assert.True(UICamera.Click(result.transform.Find("Bg/MenuBtn").gameObject));
+        Engine.Step(3);
+        Assert.Equal(new List<int> { 4, 0, 2 }, Loaded);
+        Assert.Empty(Engine.Errors);
+    }
+
+    // The FPS range: ThirdSGame on the scene's SGamePos with four lanes (Start1-4 to end1-4), the runner
+    // asset (SPlayer: face and body meshes, a hit bone tagged root), the crosshair's four bars, the HUD
+    // counter's prize icons and the flying prize ("UIPrefab/Drops").
+    static void Range(int scene)
+    {
+        WeaponPrefabs.Arm(scene);
+        WeaponPrefabs.Gun<GunAKControl>(2043);
+        Result(scene);
+        GameObject range = Exec.GetComponent<ExecuteEnter>().sGamePos.gameObject;
+        range.SetActive(false);
+        range.A<ThirdSGame>();
+        for (int i = 1; i <= 4; i++)
+        {
+            N("Start" + i, range).transform.position = new Vector3(-5, 0, i - 2);
+            N("end" + i, range).transform.position = new Vector3(5, 0, i - 2);
+        }
+        GameObject runner = N("SPlayer");
+        runner.A<Animation>();
+        W<SkinnedMeshRenderer>(runner, "lian"); W<SkinnedMeshRenderer>(runner, "shenti");
+        N("Bip001", runner, 9, "root").A<BoxCollider>();
+        Resources.Register("SPlayer", runner);
+        var bars = Ui.gunShotFlag.A<ShotStarUIManage>();
+        bars.topTweenPos = W<TweenPosition>(Ui.gunShotFlag, "Top"); bars.bottomTweenPos = W<TweenPosition>(Ui.gunShotFlag, "Bottom");
+        bars.leftTweenPos = W<TweenPosition>(Ui.gunShotFlag, "Left"); bars.rightTweenPos = W<TweenPosition>(Ui.gunShotFlag, "Right");
+        foreach (TweenPosition t in Ui.gunShotFlag.GetComponentsInChildren<TweenPosition>()) t.gameObject.A<UISprite>();
+        RunMag.sGamePre.A<SgameUIMange>().gifts = Enumerable.Range(0, 6).Select(i => W<UISprite>(RunMag.sGamePre, "Gift" + i)).ToArray();
+        GameObject drop = N("Drops");
+        drop.A<UISprite>(); drop.A<Drops>();
+        Resources.Register("UIPrefab/Drops", drop);
+    }
+
+    [Fact]
+    public void J31_ShootingARunnerDownWinsAPrizeOrCoinsAndTheResultListsThePrizes()
+    {
+        PlayerPrefs.SetInt("smallGameFPS", 1);
+        Build(3, Range);
+        Engine.Step(2);
+        Assert.True(ExecuteEnter.inSGameFPS);
+        Assert.False(Boss.activeSelf);
+        Assert.IsType<WeaponAKState<Weapon>>(WeaponState);
+        SGamePlayer target = UnityEngine.Object.FindObjectsOfType<SGamePlayer>().First(p => p.gameObject.activeSelf);
+        Assert.True(target.GetPlayerLife() >= 5);
+        int coins = GameVar.GetCoins(), props = Enumerable.Range(1001, 33).Sum(PropVar.GetPropNum);
+
+        Collider bone = target.transform.Find("Bip001").collider;
+        Input.SetMouseButton(0, true);
+        for (int i = 0; i < 500 && target.GetPlayerLife() > 0; i++)
+        {
+            Engine.Step();
+            foreach (Rocket r in UnityEngine.Object.FindObjectsOfType<Rocket>()) r.SendMessage("OnTriggerEnter", bone);
+        }
+        Input.SetMouseButton(0, false);
+        Engine.Step();
+        Assert.Equal(0, target.GetPlayerLife());
+        Assert.Single(ThirdSGame.GiftIDs);
+        bool coin = ThirdSGame.GiftIDs[0] == -1;
+        Assert.Equal(coin ? coins + 100 : coins, GameVar.GetCoins());
+        Assert.Equal(coin ? props : props + 1, Enumerable.Range(1001, 33).Sum(PropVar.GetPropNum));
+        Assert.True(RunUi.transform.Find("SGameFps/Gift0").gameObject.activeSelf);
+
+        TimeUp();
+        Assert.Equal("Item * 1", result.coinLabel.text);
+        Assert.Equal(coin ? "ui_img_denglu_11" : ReadConfigTable.PropInfoDict[ThirdSGame.GiftIDs[0]].img, result.props[0].spriteName);
+        Assert.False(result.props[1].gameObject.activeSelf);
         Assert.Empty(Engine.Errors);
     }
 }

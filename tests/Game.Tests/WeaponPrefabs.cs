@@ -17,8 +17,8 @@ public static class WeaponPrefabs
     static T Trigger<T>(GameObject go) where T : Collider { T c = go.A<T>(); c.isTrigger = true; go.A<Rigidbody>().isKinematic = true; return c; }
     static GameObject Fx(string path) { return Make(path, g => g.A<ParticleSystem>()); }
 
-    // The weapon part of a battle scene (pass to BattleScene.Build): camera shake, a hit area on WeaponPos, the AK
-    // shot, time bomb and land mine fields, the effects, and the shots of the other gun pools.
+    // The weapon part of a battle scene (pass to BattleScene.Build): camera shake, a hit area on WeaponPos, the first-person
+    // gun's hold point and crosshair, the AK shot, time bomb and land mine fields, the effects, and the shots of the other gun pools.
     public static void Arm(int scene)
     {
         var sence = Cam.GetComponent<PublicSenceData>();
@@ -26,6 +26,8 @@ public static class WeaponPrefabs
         sence.gunShake = N("GunShake", Cam).A<Animation>();
         if (!sence.weaponPos.collider) sence.weaponPos.gameObject.A<BoxCollider>().size = new Vector3(16, 8, 0.1f);
         N("pos", Cam.transform.Find("GunPos").gameObject).transform.localPosition = new Vector3(0, 0, 0.5f);
+        var star = Ui.gunShotFlag.A<ShotStarUIManage>();
+        foreach (string f in new[] { "topTweenPos", "bottomTweenPos", "leftTweenPos", "rightTweenPos" }) F(star, f, W<UISprite>(Ui.gunShotFlag, f).gameObject.A<TweenPosition>());
         if (!wd.shootParticlePrefab.GetComponent<ParticleSystem>()) wd.shootParticlePrefab.gameObject.A<ParticleSystem>();
         Fx("guojiang"); Fx("WFX_ExplosiveSmokeGround");
         sence.rocketPrefab = Make("Shot/Rocket", g => Trigger<SphereCollider>(g.A<Rocket>().gameObject)).transform;

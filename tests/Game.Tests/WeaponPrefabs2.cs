@@ -115,19 +115,6 @@ public static class WeaponPrefabs2
         Asset("WeaponPrefab/T_yunshi", g => { g.A<ParticleSystem>(); g.transform.position = new Vector3(0, 12, 0); N("Trail", g); });
     }
 
-    // "BindJoint" with the finisher's joints (UniqueSkill): springs at the head and root, anchors for feet and hands.
-    public static UniqueSkill BindJoint()
-    {
-        GameObject bind = GameObject.Find("BindJoint");
-        var u = bind.A<UniqueSkill>();
-        Transform J(string name) { GameObject j = N(name, bind); j.A<Rigidbody>(); j.A<SpringJoint>(); return j.transform; }
-        u.head = J("Head"); u.root = J("Root"); u.bindJoint = J("Spine");
-        u.l_Foot = J("LFoot"); u.r_Foot = J("RFoot"); u.l_hand = J("LHand"); u.r_hand = J("RHand");
-        u.flyCutter = new GameObject[0];
-        GameObject.Find("BottomScrollView").A<UIWidget>();
-        return u;
-    }
-
     // Scene 5's street: two cars a CarManage sends across, a meteorite with its landing circle, a cover
     // and a fire hydrant.
     public static void Street()

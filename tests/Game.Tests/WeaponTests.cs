@@ -12,6 +12,9 @@ public class WeaponTests : GameTest
     static PublicSenceData Sd { get { return Cam.GetComponent<PublicSenceData>(); } }
     static State<Weapon> WeaponState { get { return ((Weapon)EntityManager.Instance().GetGameEntityByID(1)).GetFSM().GetCurrentState(); } }
 
+    static T Find<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType<T>(); }
+    static T[] FindAll<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectsOfType<T>(); }
+
     // A level with `img` (the weapon's bar icon) alone on the bar: WeaponBarManage.Start selects it.
     static void Level(string img, Action<int> more = null)
     {
@@ -29,18 +32,54 @@ public class WeaponTests : GameTest
         Input.SetTouches(new Touch { position = s, phase = phase });
     }
 
+    // J09: the bar keeps its saved slots (the first run seeds slot 1 with weapon 2048, "17", and selects it); a click on
+    // an icon selects that weapon, circles its slot and readies the weapon state for its message.
     [Fact]
-    public void AGunHeldOnTheGroundFiresAtTheBossUntilReleased()
+    public void PickingAWeaponOnTheBarSelectsItAndKeepsTheSlots()
+    {
+        PlayerPrefs.SetString("weaponStoreSprite2", "68");
+        Build(2, WeaponPrefabs.Arm);
+        Engine.Step();
+        Assert.Equal(WID.GreenBlackGun_id, Wd.selectWeapon);
+
+        Click("UI Root/GameRunUI/BottomScrollView/WeaponBar/Grid/68");
+        Engine.Step();
+        Assert.Equal(WID.Sword_id, Wd.selectWeapon);
+        Assert.IsType<NullWeaponState<Weapon>>(WeaponState);
+        Assert.Equal("Bg3", GameObject.Find("WeaponCircle").transform.parent.name);
+        Assert.Equal(new[] { "17", "-1", "68", "-1" }, Enumerable.Range(0, 4).Select(i => PlayerPrefs.GetString("weaponStoreSprite" + i, "-1")));
+        Assert.True(PlayerPrefs.GetInt(ReadConfigTable.WeaponInfoDict[2048].name) > 0);
+        var map = NullWeaponState<Weapon>.Instance().weaponIDToMeg;
+        Assert.All(WeaponVar.weaponIDArr, id => Assert.True(map.ContainsKey(id), id + " has no message"));
+        Assert.Equal(new[] { Message.NULL_TO_AK, Message.TO_SWORD, Message.BluntState, Message.HandledWeapon, Message.To_NBOMB },
+            new[] { WID.AK_id, WID.Sword_id, WID.Maul_ID, WID.TimeBomb_id, WID.NBomb_id }.Select(w => map[w]));
+        Assert.Empty(Engine.Errors);
+    }
+
+    // J11: in the third-person mode the gun stands where the ground was touched and fires while the finger is down;
+    // in first person it is held before the camera and fires while the button is down. A shot that hits damages the boss.
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void AGunFiresAtTheBossWhileHeld(bool firstPerson)
     {
         Level("43", s => WeaponPrefabs.Gun<GunAKControl>(2043));
-        Vector3 tap = new Vector3(1.5f, 0, 1.5f);
-        Touch(tap);
+        if (firstPerson)
+        {
+            RunMag.ChangeOperateMode();
+            Input.SetMouseButton(0, true);
+        }
+        else Touch(new Vector3(1.5f, 0, 1.5f));
         Engine.Run(1);
         Assert.IsType<WeaponAKState<Weapon>>(WeaponState);
-        Transform gun = UnityEngine.Object.FindObjectOfType<GunAKControl>().transform;
-        Assert.Equal(NullWeaponState<Weapon>.Hit.point, gun.position);
-        Assert.Equal("Ground", NullWeaponState<Weapon>.Hit.collider.name);
-        Rocket shot = UnityEngine.Object.FindObjectOfType<Rocket>();
+        Transform gun = Find<GunAKControl>().transform;
+        if (firstPerson) Assert.Equal("GunPos", gun.parent.name);
+        else
+        {
+            Assert.Equal(NullWeaponState<Weapon>.Hit.point, gun.position);
+            Assert.Equal("Ground", NullWeaponState<Weapon>.Hit.collider.name);
+        }
+        Rocket shot = Find<Rocket>();
         Assert.NotNull(shot);
 
         float life = GameVar.playerCurrentLife;
@@ -48,13 +87,16 @@ public class WeaponTests : GameTest
         Assert.Equal(life - 60, GameVar.playerCurrentLife);
         Assert.False(shot.gameObject.activeSelf);
 
+        Input.SetMouseButton(0, false);
         Input.SetTouches(new Touch { position = Input.mousePosition, phase = TouchPhase.Ended });
         Engine.Step(2);
-        Assert.IsType<NullWeaponState<Weapon>>(WeaponState);
-        Assert.False(gun.gameObject.activeSelf);
+        Assert.Equal(firstPerson, WeaponState is WeaponAKState<Weapon>);
+        Assert.Equal(firstPerson, gun.gameObject.activeSelf);
         Assert.Empty(Engine.Errors);
     }
 
+    // J12: the blade is put where the finger lands beside the boss; while it touches the boss, a hit is dealt on the
+    // next 0.2 s tick; lifting the finger puts it away.
     [Fact]
     public void ABladePutBesideTheBossCutsItEveryTickItTouches()
     {
@@ -62,7 +104,7 @@ public class WeaponTests : GameTest
         Touch(new Vector3(1, 1.5f, 0));
         Engine.Run(0.5f);
         Assert.IsType<WeaponSwordState<Weapon>>(WeaponState);
-        SwordAttack blade = UnityEngine.Object.FindObjectOfType<SwordAttack>();
+        SwordAttack blade = Find<SwordAttack>();
         Assert.True(Vector3.Distance(new Vector3(1, 1.5f, 0), blade.transform.parent.position) < 0.15f);
 
         float life = GameVar.playerCurrentLife;
@@ -78,18 +120,20 @@ public class WeaponTests : GameTest
         Assert.Empty(Engine.Errors);
     }
 
+    // J13: a click shows the weapon there and swings it; past 70% of the swing a contact knocks the boss down, once
+    // per swing; the weapon hides when the swing ends.
     [Fact]
     public void ABluntWeaponSwingsWhereClickedAndKnocksTheBossDown()
     {
         Level("75", s => WeaponPrefabs.Blunt(2071));
         Engine.Step();
         Assert.IsType<WeaponBluntState<Weapon>>(WeaponState);
-        Assert.Null(UnityEngine.Object.FindObjectOfType<Blunt>());
+        Assert.Null(Find<Blunt>());
         Input.SetMousePosition(Camera.main.WorldToScreenPoint(new Vector3(1, 1.5f, 0)));
         Input.SetMouseButton(0, true);
         Engine.Step();
         Input.SetMouseButton(0, false);
-        Blunt head = UnityEngine.Object.FindObjectOfType<Blunt>();
+        Blunt head = Find<Blunt>();
         Assert.True(Vector3.Distance(new Vector3(1, 1.5f, 0), head.weapon.transform.position) < 0.15f);
         Assert.True(head.myAni.IsPlaying("Take 001"));
 
@@ -128,8 +172,8 @@ public class WeaponTests : GameTest
         float life = GameVar.playerCurrentLife;
         bool onBoss = id == 2063 || id == 2034;
         Tap(onBoss ? Sd.spine2.position : new Vector3(1, 1.5f, 0));
-        MonoBehaviour bomb = new MonoBehaviour[] { UnityEngine.Object.FindObjectOfType<TimeBombControl>(), UnityEngine.Object.FindObjectOfType<CBombControl>(),
-            UnityEngine.Object.FindObjectOfType<WeaponBombBase>(), UnityEngine.Object.FindObjectOfType<CBompControl>() }.Single(b => b != null);
+        MonoBehaviour bomb = new MonoBehaviour[] { Find<TimeBombControl>(), Find<CBombControl>(),
+            Find<WeaponBombBase>(), Find<CBompControl>() }.Single(b => b != null);
         Assert.Equal(onBoss, bomb.transform.parent == Sd.root);
         Assert.Equal(life, GameVar.playerCurrentLife);
 
@@ -153,15 +197,15 @@ public class WeaponTests : GameTest
         Engine.Run(0.5f);
         Transform[] bones = { Sd.head, Sd.spine2, Sd.spine, Sd.root, Sd.l_thigh };
         Tap(bones[0].position);
-        Transform oldest = UnityEngine.Object.FindObjectOfType<TimeBombControl>().transform;
+        Transform oldest = Find<TimeBombControl>().transform;
         foreach (Transform b in bones.Skip(1)) Tap(b.position);
         Assert.Equal(4, ObjectPoolTimeBombItem.TimeBomeCount);
-        Assert.Equal(4, UnityEngine.Object.FindObjectsOfType<TimeBombControl>().Length);
+        Assert.Equal(4, FindAll<TimeBombControl>().Length);
         Assert.InRange(oldest.position.y - Sd.l_thigh.position.y, -0.2f, 0.2f);
 
         Click("UI Root/GameRunUI/BottomScrollView/WeaponBar/Grid/40");
         foreach (float x in new[] { 1f, 1.5f, 2f, 2.5f, 3f }) Tap(new Vector3(x, 1.5f, 0));
-        WeaponBombBase[] mines = UnityEngine.Object.FindObjectsOfType<WeaponBombBase>();
+        WeaponBombBase[] mines = FindAll<WeaponBombBase>();
         Assert.Equal(4, mines.Length);
         Assert.All(mines, m => Assert.True(m.transform.position.x > 1.2f));
         Vector3[] placed = mines.Select(m => m.transform.position).ToArray();
@@ -171,32 +215,10 @@ public class WeaponTests : GameTest
 
         Click("UI Root/GameRunUI/BottomScrollView/WeaponBar/Grid/34");
         Tap(Sd.spine2.position);
-        Transform c4 = UnityEngine.Object.FindObjectOfType<CBombControl>().transform;
+        Transform c4 = Find<CBombControl>().transform;
         Vector3 at = c4.position;
         Tap(Sd.l_thigh.position);
         Assert.Equal(at, c4.position);
-        Assert.Empty(Engine.Errors);
-    }
-
-    [Fact]
-    public void PickingAWeaponOnTheBarSelectsItAndKeepsTheSlots()
-    {
-        PlayerPrefs.SetString("weaponStoreSprite2", "68");
-        Build(2, WeaponPrefabs.Arm);
-        Engine.Step();
-        Assert.Equal(WID.GreenBlackGun_id, Wd.selectWeapon);
-
-        Click("UI Root/GameRunUI/BottomScrollView/WeaponBar/Grid/68");
-        Engine.Step();
-        Assert.Equal(WID.Sword_id, Wd.selectWeapon);
-        Assert.IsType<NullWeaponState<Weapon>>(WeaponState);
-        Assert.Equal("Bg3", GameObject.Find("WeaponCircle").transform.parent.name);
-        Assert.Equal(new[] { "17", "-1", "68", "-1" }, Enumerable.Range(0, 4).Select(i => PlayerPrefs.GetString("weaponStoreSprite" + i, "-1")));
-        Assert.True(PlayerPrefs.GetInt(ReadConfigTable.WeaponInfoDict[2048].name) > 0);
-        var map = NullWeaponState<Weapon>.Instance().weaponIDToMeg;
-        Assert.All(WeaponVar.weaponIDArr, id => Assert.True(map.ContainsKey(id), id + " has no message"));
-        Assert.Equal(new[] { Message.NULL_TO_AK, Message.TO_SWORD, Message.BluntState, Message.HandledWeapon, Message.To_NBOMB },
-            new[] { WID.AK_id, WID.Sword_id, WID.Maul_ID, WID.TimeBomb_id, WID.NBomb_id }.Select(w => map[w]));
         Assert.Empty(Engine.Errors);
     }
 }
