@@ -136,10 +136,9 @@ public class BattleBarTests : GameTest
     // (UI colliders on layer 12) and the skill rig (joints, six discs on layer 14, four swords, gun slots, slider, UFO).
     static void Skill(int scene)
     {
-        WeaponPrefabs.Arm(scene);
+        WeaponPrefabs2.Arm(scene);
         WeaponPrefabs.Gun<GunAKControl>(2043);
         RunUi.transform.Find("BottomScrollView").gameObject.A<UIWidget>();
-        Cam.GetComponent<PublicSenceData>().cameraAnimation = Cam.A<Animation>();
         GameObject right = RunUi.transform.Find("RightContent").gameObject;
         var ps = right.A<PropShow>();
         UILabel Prop(string name, EventDelegate.Callback cb, out UISprite gem)

@@ -206,8 +206,9 @@ public class SmallGameTests : GameTest
         Input.SetMouseButton(0, true);
         for (int i = 0; i < 500 && target.GetPlayerLife() > 0; i++)
         {
+            Rocket[] shots = UnityEngine.Object.FindObjectsOfType<Rocket>();
             Engine.Step();
-            foreach (Rocket r in UnityEngine.Object.FindObjectsOfType<Rocket>()) r.SendMessage("OnTriggerEnter", bone);
+            foreach (Rocket r in shots) if (r.gameObject.activeInHierarchy) r.SendMessage("OnTriggerEnter", bone);
         }
         Input.SetMouseButton(0, false);
         Engine.Step();
