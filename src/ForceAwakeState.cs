@@ -17,7 +17,7 @@ public class ForceAwakeState<entity_type> : State<entity_type> where entity_type
         inForceAwakeState = true;
         // Needs a scene object named "BindJoint" carrying UniqueSkill; Find returns null otherwise
         // and Enter throws.
-        GameObject.Find("BindJoint").GetComponent<UniqueSkill>().BindBoss();
+        GameObject.Find("BindJoint").GetComponent<UniqueSkill>().BindBossInForce();
     }
     public override void Execute(entity_type player)
     {

@@ -14,8 +14,8 @@ public class BattleBarTests : GameTest
     static string Tip { get { return Ui.tipsUI.GetComponentInChildren<UILabel>().text; } }
 
     // The battle scene's shop (under the HUD, moved onto the bar when opened), its item and details prefabs,
-    // the bar's shop button, the view button and the scene's task tracker.
-    static void Shop(int scene)
+    // the bar's shop button, the view button and the scene's task tracker (also used by TutorialTests).
+    public static void Shop(int scene)
     {
         GameObject bar = RunUi.transform.Find("BottomScrollView/WeaponBar").gameObject;
         Btn(bar, "ShopBtn", RunMag.SwitchToWeaponShop);
@@ -38,7 +38,7 @@ public class BattleBarTests : GameTest
             i.name = W<UILabel>(g, "Name"); i.priceType = W<UISprite>(g, "PriceType"); i.price = W<UILabel>(g, "Price");
             i.weaponSprite = W<UISprite>(g, "Weapon");
             GameObject icon = i.weaponSprite.gameObject;
-            icon.A<UIButton>(); icon.A<BoxCollider>(); icon.A<WeaponShopDragDropItem>().cloneOnDrag = true;
+            icon.A<UIButton>(); icon.A<BoxCollider>(); icon.A<UIDragScrollView>(); icon.A<WeaponShopDragDropItem>().cloneOnDrag = true;
         });
         Ui.weaponInfoPre = Prefab("WeaponInfo", g =>
         {
@@ -186,7 +186,7 @@ public class BattleBarTests : GameTest
     }
 
     // A finger put on a world point (seen through `cam`) and slid by `by` pixels.
-    static void Swipe(Camera cam, Vector3 world, Vector2 from, Vector2 by)
+    public static void Swipe(Camera cam, Vector3 world, Vector2 from, Vector2 by)
     {
         Vector2 p = (Vector2)cam.WorldToScreenPoint(world) + from;
         Input.SetTouches(new Touch { position = p, phase = TouchPhase.Began });

@@ -109,9 +109,11 @@ public class TutorialTests : GameTest
         Assert.Empty(Engine.Errors);
     }
 
-    // The battle guide panel (UIManageScene.guideUI) with what it moves; bar slots are drag items, as in the scene.
-    static ThirdGuideUI BattleGuide()
+    // The battle guide panel (UIManageScene.guideUI) with what it moves, over the scene's shop, bar and view button
+    // (BattleBarTests.Shop); bar slots are drag items, as in the scene.
+    static ThirdGuideUI BattleGuide(int scene)
     {
+        BattleBarTests.Shop(scene);
         GameObject g = B.N("ThirdGuide", B.UiRoot);
         var t = g.AddComponent<ThirdGuideUI>();
         t.descLabel = B.W<UILabel>(g, "Desc");
@@ -123,17 +125,16 @@ public class TutorialTests : GameTest
         t.unlockFuncPre = B.Prefab("UnlockFunc", p => p.AddComponent<UnlockGameFunc>().funcSprite = B.W<UISprite>(p, "Icon"));
         B.Ui.guideUI = t;
         foreach (Transform slot in B.RunUi.transform.Find("BottomScrollView/WeaponBar/Grid")) slot.gameObject.AddComponent<ExampleDragDropItem>();
-        GameObject fp = B.RunUi.transform.Find("First_Person").gameObject;
-        fp.AddComponent<UISprite>();
-        EventDelegate.Add((fp.GetComponent<UIButton>() ?? fp.AddComponent<UIButton>()).onClick, B.RunMag.ChangeOperateMode);
         return t;
     }
 
+    static void Tap(string path) { B.Click("UI Root/" + path); Engine.Run(1f); }
+
     [Fact]
-    public void FirstLevelGuideTakesThePlayerFromTheWeaponBarToTheShopAndIsSaved()
+    public void FirstLevelGuideTakesThePlayerFromTheWeaponBarThroughTheShopToAThrowAndIsSaved()
     {
         ThirdGuideUI t = null;
-        B.Build(1, s => { WeaponPrefabs.Arm(s); t = BattleGuide(); });
+        B.Build(1, s => { WeaponPrefabs.Arm(s); WeaponPrefabs2.Blade(2012); t = BattleGuide(s); });
         Engine.Run(0.6f);
         Assert.True(ThirdGuideUI.inGuide);
         Assert.False(t.shopTop.activeSelf);
@@ -141,27 +142,36 @@ public class TutorialTests : GameTest
         Assert.False(bar17.GetComponent<ExampleDragDropItem>().enabled);
         Assert.Equal(bar17.transform.position.x + 0.1f, t.transform.Find("Touch").position.x, 3);
 
-        B.Click("UI Root/GameRunUI/BottomScrollView/WeaponBar/Grid/17");
-        Engine.Step();
+        Tap("GameRunUI/BottomScrollView/WeaponBar/Grid/17");
         Assert.StartsWith("Look, Here is our weapon column.", t.descLabel.text);
         GameVar.ChangeLife(-GameVar.GetLife() * 0.6f);
         Engine.Step();
         Assert.Equal("Tap on the \" + \" button", t.descLabel.text);
         Assert.True(t.noAttack.activeSelf);
 
-        // The in-battle weapon shop's handlers raise these flags in turn (open, tap Darts, buy, equip, close, slide).
-        B.N("58", B.RunUi).AddComponent<UIDragScrollView>();
-        ThirdGuideUI.openWeaponShop = true;
-        Engine.Step();
+        // The shop opens on its first tab, where Darts must be for the guide to point at it.
+        Tap("GameRunUI/BottomScrollView/WeaponBar/ShopBtn");
         Assert.Equal("Let's buy a new weapon. Tap on \"Darts\"", t.descLabel.text);
-        Assert.False(GameObject.Find("58").GetComponent<UIDragScrollView>().enabled);
-        ThirdGuideUI.clickWeapon = ThirdGuideUI.buyWeapon = true;
-        Engine.Step(2);
+        GameObject darts = GameObject.Find("58");
+        Assert.False(darts.GetComponent<UIDragScrollView>().enabled);
+        Assert.True(UICamera.Click(darts));
+        Engine.Run(1f);
+        Tap("WeaponInfo(Clone)/CloseBtn");
+        Assert.Equal(UIState.WeaponInfoUI, B.Ui.currentState);
+        Assert.Equal(0, PlayerPrefs.GetInt("ThirdGuideUI"));
+        Tap("WeaponInfo(Clone)/Btn");
+        Assert.True(WeaponVar.WeaponIsUnlock(2012));
         Assert.Equal(1, PlayerPrefs.GetInt("ThirdGuideUI"));
-        ThirdGuideUI.equipWeapon = ThirdGuideUI.closeWeaponShop = ThirdGuideUI.slideTouch = true;
-        Engine.Step(4);
+        Tap("WeaponInfo(Clone)/EquipBtn");
+        Assert.Equal(PublicWeaponData.WeaponID.FlyCutter_ID, B.Cam.GetComponent<PublicWeaponData>().selectWeapon);
+        Tap("GameRunUI/ArrowBtn");
+        Assert.True(t.touchDir.activeSelf);
+        Assert.True(ThirdGuideUI.inGuide);
+
+        BattleBarTests.Swipe(Camera.main, new Vector3(2, 1.3f, 0), Vector2.zero, new Vector2(40, 0));
         Assert.False(ThirdGuideUI.inGuide);
         Assert.False(t.gameObject.activeSelf);
+        Assert.Equal(1, PlayerPrefs.GetInt("ThirdGuideUI"));
         Assert.Empty(Engine.Errors);
     }
 
@@ -170,7 +180,7 @@ public class TutorialTests : GameTest
     {
         GameVar.SetUnlockFunc(1);
         ThirdGuideUI t = null;
-        B.Build(2, s => { WeaponPrefabs.Arm(s); WeaponPrefabs.Gun<GunGreenBlackControl>(2048); t = BattleGuide(); });
+        B.Build(2, s => { WeaponPrefabs.Arm(s); WeaponPrefabs.Gun<GunGreenBlackControl>(2048); t = BattleGuide(s); });
         Engine.Step(2);
         Assert.True(ThirdGuideUI.inFirstPersonGuide);
         Assert.Equal(2, PlayerPrefs.GetInt("gameUnlockFunc"));

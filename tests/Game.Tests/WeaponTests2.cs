@@ -4,8 +4,7 @@ using Xunit;
 using static BattleScene;
 
 // Issue 16: J15 throwables, J16 bows, J17 flying blades, J18 traps, J19 vehicles, J20 tornado, J21 aerolite and
-// thunder, J23 scene hazards (jobs-play.md §2), in battle scenes 3-6. J22 (force awakening) cannot run as written:
-// NullWeaponState hides "First_Person" just before UniqueSkill.BindBoss looks it up by name.
+// thunder, J22 force awakening, J23 scene hazards (jobs-play.md §2), in battle scenes 3-6.
 public class WeaponTests2 : GameTest
 {
     static PublicSenceData Sd { get { return Cam.GetComponent<PublicSenceData>(); } }
@@ -281,6 +280,45 @@ public class WeaponTests2 : GameTest
         Engine.Run(0.3f);
         Assert.IsType<PlayerInAttackState<Player>>(ExecuteEnter.Instance.GetCurrentState());
         Assert.True(Boss.collider.isTrigger);
+        Assert.Empty(Engine.Errors);
+    }
+
+    // J22. The scene's "BindJoint" (UniqueSkill): a bind point with a spring for each foot, hand and the head.
+    static void Force(int scene)
+    {
+        RunUi.transform.Find("BottomScrollView").gameObject.A<UIWidget>();
+        var u = Bind.A<UniqueSkill>();
+        u.bindJoint = N("Spine", Bind).transform;
+        Transform J(string n) { GameObject j = N(n, u.bindJoint.gameObject); j.A<Rigidbody>().isKinematic = true; j.A<SpringJoint>(); return j.transform; }
+        u.l_Foot = J("LFoot"); u.r_Foot = J("RFoot"); u.l_hand = J("LHand"); u.r_hand = J("RHand"); u.head = J("Head");
+        u.flyCutter = new GameObject[0];
+    }
+
+    [Fact]
+    public void ForceAwakeningHangsTheBossFromItsLimbsUntilAnotherWeaponIsPicked()
+    {
+        PlayerPrefs.SetString("weaponStoreSprite1", "33");
+        Level(3, "54", Force);
+        float life = GameVar.playerCurrentLife;
+        Assert.IsType<ForceAwakeState<Weapon>>(WeaponState);
+        Assert.True(ForceAwakeState<Weapon>.inForceAwakeState);
+        UniqueSkill u = Bind.GetComponent<UniqueSkill>();
+        Assert.Equal(Sd.l_foot.rigidbody, u.l_Foot.GetComponent<SpringJoint>().connectedBody);
+        Assert.Equal(Sd.r_hand.rigidbody, u.r_hand.GetComponent<SpringJoint>().connectedBody);
+        Assert.Equal(Sd.head.rigidbody, u.head.GetComponent<SpringJoint>().connectedBody);
+        Assert.Equal(1f, u.bindJoint.localPosition.y, 3);
+        Assert.Equal(-0.7f, u.l_Foot.localPosition.x);
+        Assert.IsType<PlayerInAttackState<Player>>(ExecuteEnter.Instance.GetCurrentState());
+        Assert.False(RunUi.transform.Find("First_Person").gameObject.activeSelf);
+        Assert.True(RunUi.transform.Find("BottomScrollView").gameObject.activeSelf);
+        Engine.Run(2);
+        Assert.Equal(life, GameVar.playerCurrentLife); // nothing on this path hurts the boss
+
+        Click("UI Root/GameRunUI/BottomScrollView/WeaponBar/Grid/33");
+        Engine.Step();
+        Assert.IsType<NullWeaponState<Weapon>>(WeaponState);
+        Assert.False(ForceAwakeState<Weapon>.inForceAwakeState);
+        Assert.True(RunUi.transform.Find("First_Person").gameObject.activeSelf);
         Assert.Empty(Engine.Errors);
     }
 }
