@@ -15,7 +15,7 @@ public class BattleBarTests : GameTest
 
     // The battle scene's shop (under the HUD, moved onto the bar when opened), its item and details prefabs,
     // the bar's shop button, the view button and the scene's task tracker (also used by TutorialTests).
-    public static void Shop(int scene)
+    internal static void Shop(int scene)
     {
         GameObject bar = RunUi.transform.Find("BottomScrollView/WeaponBar").gameObject;
         Btn(bar, "ShopBtn", RunMag.SwitchToWeaponShop);
@@ -186,7 +186,7 @@ public class BattleBarTests : GameTest
     }
 
     // A finger put on a world point (seen through `cam`) and slid by `by` pixels.
-    public static void Swipe(Camera cam, Vector3 world, Vector2 from, Vector2 by)
+    internal static void Swipe(Camera cam, Vector3 world, Vector2 from, Vector2 by)
     {
         Vector2 p = (Vector2)cam.WorldToScreenPoint(world) + from;
         Input.SetTouches(new Touch { position = p, phase = TouchPhase.Began });
