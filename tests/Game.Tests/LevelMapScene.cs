@@ -104,6 +104,16 @@ public static class LevelMapScene
         u._selectLevelUI = m.widget;
         u._selectLevelBottomUI = m.bottom;
 
+        // The reward popup the lottery and the combine screen show.
+        GameObject wl = Child(m.root, "WinLotteryUI");
+        var w = u.winLotteryUI = wl.AddComponent<WinLotteryUIManage>();
+        w.myTweenPos = Tw<TweenPosition>(wl);
+        w.uiManage = u;
+        w.propSprite = Add<UISprite>(wl, "Prop");
+        w.weaponNameLabel = Add<UILabel>(wl, "Name");
+        Button(wl, "CloseBtn", w.CloseWinLotteryUI);
+        Button(wl, "MenuBtn", w.OpenMenuUI);
+
         GameObject mi = Child(m.root, "MissionUI");
         var mis = m.mission = mi.AddComponent<GameMissionUIMag>();
         mis.myAlpha = Tw<TweenAlpha>(mi);

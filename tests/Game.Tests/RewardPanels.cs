@@ -2,7 +2,7 @@ using UnityEngine;
 using static LevelMapScene;
 
 // Scene 2's reward panels as their prefabs hold them (lottery wheel, level milestones, achievements, daily tasks),
-// the buttons that open them, the scene's reward popup and the coin/gem fly effect they play.
+// the buttons that open them and the coin/gem fly effect they play.
 public static class RewardPanels
 {
     public static UIButton achvBtn, taskBtn;
@@ -21,18 +21,6 @@ public static class RewardPanels
         ce.gemPos = Child(ce.gameObject, "GemPos").transform;
         ce.coin = Fly("CoinFly");
         ce.gem = Fly("GemFly");
-
-        if (!u.winLotteryUI)
-        {
-            GameObject wl = Child(m.root, "WinLotteryUI");
-            var w = u.winLotteryUI = wl.AddComponent<WinLotteryUIManage>();
-            w.myTweenPos = Tw<TweenPosition>(wl);
-            w.uiManage = u;
-            w.propSprite = Add<UISprite>(wl, "Prop");
-            w.weaponNameLabel = Add<UILabel>(wl, "Name");
-            Button(wl, "CloseBtn", w.CloseWinLotteryUI);
-            Button(wl, "MenuBtn", w.OpenMenuUI);
-        }
 
         // Lottery: 14 slots "1x".."14x" (icon "award" and a count label), the moving highlight, luck bar, free/price marks.
         GameObject lo = Panel("Lottery");

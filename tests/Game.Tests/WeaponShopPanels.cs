@@ -2,7 +2,7 @@ using UnityEngine;
 using static LevelMapScene;
 
 // Scene 2's weapon panels as its prefabs hold them: the shop (tabs, grid, weapon bar), the weapon details,
-// the recommendation popup and the combine screen (rows, part items, gems-price popup, reward popup).
+// the recommendation popup and the combine screen (rows, part items, gems-price popup).
 public static class WeaponShopPanels
 {
     public static UIButton shopBtn, combinBtn;
@@ -145,17 +145,6 @@ public static class WeaponShopPanels
         Button(gp, "OkBtn", gpm.CostGems);
         Button(gp, "BackBtn", gpm.BackBtn);
         u.combinPre = cp;
-
-        // Reward popup the combine shows.
-        if (!u.winLotteryUI)
-        {
-            GameObject wl = Child(m.root, "WinLotteryUI");
-            var w = u.winLotteryUI = wl.AddComponent<WinLotteryUIManage>();
-            w.myTweenPos = Tw<TweenPosition>(wl);
-            w.uiManage = u;
-            w.propSprite = Add<UISprite>(wl, "Prop");
-            w.weaponNameLabel = Add<UILabel>(wl, "Name");
-        }
     }
 }
 
