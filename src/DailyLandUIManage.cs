@@ -59,6 +59,11 @@ public class DailyLandUIManage : MonoBehaviour
         InitialUI();
         CancelInvoke();
         PlayMainTweenScale();
+        // The level map (scene 2) keeps its screens on a stack; the main menu has a state field.
+        if (Application.loadedLevel == 2)
+        {
+            UIManageSelectLevel.stateStack.Push(UIState.DailyBonus);
+        }
     }
 
     public void CloseDailyUIManage()
@@ -69,7 +74,14 @@ public class DailyLandUIManage : MonoBehaviour
         myTweenScale.PlayForward();
         Invoke("CloseTweenScale", myTweenScale.duration);
 
-        uiManage.currentState = UIState.MainPage;
+        if (Application.loadedLevel == 2)
+        {
+            UIManageSelectLevel.stateStack.Pop();
+        }
+        else
+        {
+            uiManage.currentState = UIState.MainPage;
+        }
         SoundManage.Instance.PlaySingle(AudioClipEnum.Btn);
     }
 

@@ -146,24 +146,16 @@ public class GameMainMissionUIMag : MonoBehaviour, IClearInterface
         secondScore.text = GameLevelManage.gameLevelInfo.scoreTwoStar.ToString();
         thirdScore.text = GameLevelManage.gameLevelInfo.scoreThreeStar.ToString();
 
-        // These checks are cumulative, not exclusive, so three stars clears all three slots.
-        if (starCount >= 3)
-        {
-            thirdStar.fillAmount = 0.0f;
-            thirdScore.gameObject.active = false;
-        }
+        // These checks are cumulative, not exclusive, so three stars clears all three slots. Each
+        // slot is set both ways, since the briefing is reused from one level to the next.
+        thirdStar.fillAmount = starCount >= 3 ? 0.0f : 1.0f;
+        thirdScore.gameObject.active = starCount < 3;
 
-        if (starCount >= 2)
-        {
-            secondStar.fillAmount = 0.0f;
-            secondScore.gameObject.active = false;
-        }
+        secondStar.fillAmount = starCount >= 2 ? 0.0f : 1.0f;
+        secondScore.gameObject.active = starCount < 2;
 
-        if (starCount >= 1)
-        {
-            firstStar.fillAmount = 0.0f;
-            firstScore.gameObject.active = false;
-        }
+        firstStar.fillAmount = starCount >= 1 ? 0.0f : 1.0f;
+        firstScore.gameObject.active = starCount < 1;
     }
 
     /// <summary>

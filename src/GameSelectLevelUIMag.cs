@@ -262,8 +262,8 @@ public class GameSelectLevelUIMag : MonoBehaviour, IClearInterface {
     /// <summary>
     /// Offline catch-up: the seconds elapsed since the last stored time are turned into whole
     /// points. If the total reaches 15 it is clamped, saved, and no countdown starts. Otherwise
-    /// only the current energy is shown, the catch-up points are not added, and the countdown
-    /// starts from the part-interval already elapsed.
+    /// the catch-up points are added, the stored time moves on by their intervals, and the
+    /// countdown starts from the part-interval already elapsed.
     /// </summary>
     private IEnumerator SetEnergyTime() {
         long timeSpan = GameVar.EnergyTimeSpan() / TimeSpan.TicksPerSecond;
@@ -274,6 +274,8 @@ public class GameSelectLevelUIMag : MonoBehaviour, IClearInterface {
             GameVar.SetEnergy(currEnergy);
             yield return null;
         } else {
+            GameVar.SetEnergy(currEnergy);
+            GameVar.SetCurrentTime(GameVar.GetCurrentTime() + energy * COOL_TIME * TimeSpan.TicksPerSecond);
             while(GameVar.GetEnergy() < 15f) {
                 // Time left in the current interval, e.g. 1500 s elapsed gives 1500 % 1200 = 300,
                 // so 900 s remain.

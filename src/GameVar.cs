@@ -1275,8 +1275,8 @@ public class GameVar
 	public delegate void GemsNumberHandler();
 
 	/// <summary>
-	/// Takes a delta, not a total. A result below zero opens the money shop of the loaded scene and
-	/// leaves gems unchanged.
+	/// Takes a delta, not a total. A result below zero opens the money shop of the loaded scene (as
+	/// SetCoins, none at 7 or higher) and leaves gems unchanged.
 	/// </summary>
 	public static bool SetGems(int gem)
 	{
@@ -1288,7 +1288,7 @@ public class GameVar
 				GameObject.Find("UI Root").GetComponent<UIManageSelectLevel>().OpenMoneyShopUI();
 			else if(Application.loadedLevel == 1)
 				GameObject.Find("UI Root").GetComponent<MainPageSceneManage>().OpenMoneyShopUI();
-			else
+			else if (Application.loadedLevel < 7)
 				GameObject.Find("UI Root").GetComponent<UIManageScene>().OpenMoneyShopUI();
 			return false;
 		}

@@ -92,6 +92,8 @@ public class LevelUpUIManage : MonoBehaviour {
         myTweenScale.PlayForward();
         Invoke("CloseTweenScale", myTweenScale.duration);
 
+        // The popup is only reached from the win screen, so closing returns there.
+        uiRoot.GetComponent<UIManageScene>().currentState = UIState.GameWinUI;
         // The callback fires before deactivation, so the win screen can start its counters.
         if (onCloseLevelUp != null) {
             onCloseLevelUp();

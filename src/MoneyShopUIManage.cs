@@ -521,7 +521,10 @@ public class MoneyShopUIManage : MonoBehaviour
 		int num = PlayerPrefs.GetInt("OneShot", 0);
 		num++;
 		PlayerPrefs.SetInt("OneShot", num);
-		GameObject.Find("GameRunUI/RightContent").GetComponent<PropShow>().UpdateUI();
+		// The counter is shown only in the battle scenes; elsewhere the saved count is enough.
+		GameObject rightContent = GameObject.Find("GameRunUI/RightContent");
+		if (rightContent != null)
+			rightContent.GetComponent<PropShow>().UpdateUI();
 	}
 
 	void SetOverTime()
@@ -529,7 +532,10 @@ public class MoneyShopUIManage : MonoBehaviour
 		int num = PlayerPrefs.GetInt("OverTime", 0);
 		num++;
 		PlayerPrefs.SetInt("OverTime", num);
-		GameObject.Find("GameRunUI/RightContent").GetComponent<PropShow>().UpdateUI();
+		// The counter is shown only in the battle scenes; elsewhere the saved count is enough.
+		GameObject rightContent = GameObject.Find("GameRunUI/RightContent");
+		if (rightContent != null)
+			rightContent.GetComponent<PropShow>().UpdateUI();
 	}
 	
 	void UnlockWeaponHandler(int type)

@@ -31,17 +31,13 @@ public class PropShow : MonoBehaviour {
 	{
 		int num=PlayerPrefs.GetInt("OneShot",0);
 		// With no stored copy the price is charged first. The skill only opens if SetGems accepts
-		// the negative amount; otherwise the gem shop opens.
+		// the negative amount; otherwise SetGems has opened the gem shop.
 		if(num==0)
 		{
 			int price=ReadConfigTable.PayPropInfoDict[12002].price;
 			if(GameVar.SetGems(-price))
 			{
 				GameObject.Find("GameRunUI").GetComponent<GameRunUIManage>().OpenUniqueSkill();
-			}
-			else
-			{
-				GameObject.Find("UI Root").GetComponent<UIManageScene>().OpenMoneyShopUI();
 			}
 		}
 		else if(num>=1)
@@ -65,10 +61,6 @@ public class PropShow : MonoBehaviour {
 			if(GameVar.SetGems(-price))
 			{
 				GameObject.Find("UI Root/Camera").GetComponent<GameRunUI>().AddCountDown();
-			}
-			else
-			{
-				GameObject.Find("UI Root").GetComponent<UIManageScene>().OpenMoneyShopUI();
 			}
 		}
 		else if(num>=1)

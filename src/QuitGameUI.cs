@@ -53,8 +53,13 @@ public class QuitGameUI : MonoBehaviour {
 	
 		PlayMainTweenScale();
 		
-		uiManage.previousState = uiManage.currentState;
-		uiManage.currentState = UIState.GameQuitUI;
+		// The level map (scene 2) keeps its screens on a stack; the main menu has a state field.
+		if (Application.loadedLevel == 2) {
+			UIManageSelectLevel.stateStack.Push(UIState.GameQuitUI);
+		} else {
+			uiManage.previousState = uiManage.currentState;
+			uiManage.currentState = UIState.GameQuitUI;
+		}
 		
 		SoundManage.Instance.PlayOneShot( clip );
 		
@@ -98,8 +103,12 @@ public class QuitGameUI : MonoBehaviour {
 		myTweenScale.PlayForward();
 		Invoke( "CloseTweenScale" , myTweenScale.duration );
 		
-		uiManage.previousState = uiManage.currentState;
-		uiManage.currentState = UIState.MainPage;
+		if (Application.loadedLevel == 2) {
+			UIManageSelectLevel.stateStack.Pop();
+		} else {
+			uiManage.previousState = uiManage.currentState;
+			uiManage.currentState = UIState.MainPage;
+		}
 				
 		// Hides the exit ad before the feature view is shown again for users who still get ads.
 		Platform.HideFullScreenSmall();

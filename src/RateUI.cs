@@ -51,6 +51,7 @@ public class RateUI : MonoBehaviour {
     /// Close the RateUI,call back delegate
     /// </summary>
     public void CloseRateUI() {
+        uiManage.currentState = uiManage.previousState;
         CancelInvoke();
         SetMainTweenScale(Vector3.one, Vector3.one * scaleMul, secMainDur, delayTime);
         myTweenScale.PlayForward();

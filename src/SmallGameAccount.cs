@@ -107,7 +107,7 @@ public class SmallGameAccount : MonoBehaviour
         CancelInvoke();
         PlayMainTweenScale();
 
-        // Sets the label now, and RevMainTweenScale sets it again after the settle animation.
+        // Sets the label and credits the reward once, now.
         SetCoinLabel();
         if (Application.loadedLevel == 5)
         {
@@ -187,8 +187,6 @@ public class SmallGameAccount : MonoBehaviour
     {
         SetMainTweenScale(Vector3.one, Vector3.one * scaleMul, secMainDur, delayTime);
         myTweenScale.PlayReverse();
-
-        Invoke("SetCoinLabel", secMainDur + 0.14f);
     }
 
 

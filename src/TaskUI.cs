@@ -374,8 +374,10 @@ public class TaskUI : MonoBehaviour {
 	{
 		int multiNum=GameVar.GetMultiScr();
 		int id=ReadConfigTable.MultiInfoDict[multiNum].reward;
-			// Pays the current level's reward before the level advances below, so the old level's
-			// reward is given.
+		if(arriveNeedStar)
+		{
+			// Pays the current level's reward only on the rollover that reaches needStar, before the
+			// level advances below, so the old level's reward is given.
 			if(id>=2001 && id<=REWARD_BOUND)
 			{
 				WeaponVar.SetUnlockWeapon(id);
@@ -388,6 +390,7 @@ public class TaskUI : MonoBehaviour {
 				spriteName=coinName;
 				weaponName=id.ToString();
 			}
+		}
 
 		int index=0;
 		for(int i=0;i<taskItems.Length;i++)

@@ -33,9 +33,6 @@ public class TipUIManage : MonoBehaviour
 	public void OpenTipUI()
 	{
 		Invoke("DelayShowBg",delayBgTime);
-		// Pausing with timeScale 0 halts gameplay; the tween and the Invoke here still need to run
-		// while paused.
-		Time.timeScale=0;
 		// Saves the state so ContinueBtn can return to it.
 		uiManage.previousState=uiManage.currentState;
 		uiManage.currentState=UIState.GameTipUI;
@@ -45,6 +42,9 @@ public class TipUIManage : MonoBehaviour
 	void DelayShowBg()
 	{
 		NGUITools.SetActive(bg.gameObject,true);
+		// Pausing with timeScale 0 halts gameplay; it starts once the panel is shown, since the
+		// Invoke above waits on scaled time.
+		Time.timeScale=0;
 	}
 	
 	public void CloseTipUI()

@@ -83,6 +83,10 @@ public class TopContainerUIManage : MonoBehaviour, IClearInterface {
             GameVar.SetEnergy(currEnergy);
             yield return null;
         } else {
+            // The whole intervals are added and the stored time moves on by them, so that they are
+            // not counted again.
+            GameVar.SetEnergy(currEnergy);
+            GameVar.SetCurrentTime(GameVar.GetCurrentTime() + energy * COOL_TIME * TimeSpan.TicksPerSecond);
             while(GameVar.GetEnergy() < 15f) {
                 long remainTime = COOL_TIME - timeSpan % COOL_TIME;
                 timeSpan -= (timeSpan % COOL_TIME);
@@ -132,9 +136,13 @@ public class TopContainerUIManage : MonoBehaviour, IClearInterface {
         energySprite.fillAmount = 1 - GameVar.GetEnergy() / 15f;
         energyCountLabel.text = GameVar.GetEnergy().ToString();
         if(GameVar.GetEnergy() == 15f) {
-            // Assumes the level-menu instance exists. When it has been cleared this throws.
-            GameSelectLevelUIMag.Instance.StopEnergyTime();
-            GameSelectLevelUIMag.Instance.energyTimeLabel.text = null;
+            // Scene 7 runs its own countdown here; the other scenes stop the level menu's.
+            if(Application.loadedLevel == 7) {
+                energyTimeLabel.text = null;
+            } else {
+                GameSelectLevelUIMag.Instance.StopEnergyTime();
+                GameSelectLevelUIMag.Instance.energyTimeLabel.text = null;
+            }
             energyFullLabel.enabled = true;
         }
     }

@@ -123,10 +123,14 @@ public class WeaponInfoUI : MonoBehaviour {
 	/// weapon id<see cref="System.Int32"/>
 	/// </param>
 	public void IniWeaponInfoUI(int id) {
-		// Anchors are reset because the COMBINE layout shifts them by 12, and the panel is reused
-		// between weapons.
+		// Anchors, the price and the button are reset because the COMBINE layout shifts the anchors
+		// by 12 and hides the price, level 4 hides the button, and the panel is reused between
+		// weapons.
 		descLabel.bottomAnchor.absolute = 0;
 		descLabel.topAnchor.absolute = 0;
+		priceSprite.gameObject.active = true;
+		coinLabel.gameObject.active = true;
+		NGUITools.SetActive(btn.gameObject, true);
 		weaponID = id;
 		int weaponLevel = WeaponVar.GetWeaponLevel(id);
 		string name = ReadConfigTable.WeaponInfoDict[id].name;

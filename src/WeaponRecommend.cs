@@ -76,15 +76,12 @@ public class WeaponRecommend : MonoBehaviour {
 		bool ifCoin=coinPrice>0?true:false;
 		if(ifCoin)
 		{
-			// On a false result the money shop opens instead and the weapon is not unlocked.
+			// On a false result SetCoins (or SetGems) has opened the money shop and the weapon is
+			// not unlocked.
 			if(GameVar.SetCoins(-coinPrice))
 			{
 				WeaponVar.SetUnlockWeapon(weaponID);
 				CloseWeaponRecomUI();
-			}
-			else
-			{
-				uiManage.OpenMoneyShopUI();
 			}
 		}
 		else
@@ -93,10 +90,6 @@ public class WeaponRecommend : MonoBehaviour {
 			{
 				WeaponVar.SetUnlockWeapon(weaponID);
 				CloseWeaponRecomUI();
-			}
-			else
-			{
-				uiManage.OpenMoneyShopUI();
 			}
 		}
 	}

@@ -157,11 +157,19 @@ public class UISlider : MonoBehaviour
             mValue = v;
             UISprite s = foregroundWidget as UISprite;
             if (s != null) s.fillAmount = v;
-            if (current != null) return;
-            current = this;
-            try { EventDelegate.Execute(onChange); }
-            finally { current = null; }
+            Notify();
         }
+    }
+
+    // As NGUI's slider does when it starts, onChange runs once with the starting value.
+    void Start() { Notify(); }
+
+    void Notify()
+    {
+        if (current != null) return;
+        current = this;
+        try { EventDelegate.Execute(onChange); }
+        finally { current = null; }
     }
 
     public float alpha

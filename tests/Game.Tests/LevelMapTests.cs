@@ -31,7 +31,13 @@ public class LevelMapTests : GameTest
         Assert.Equal(new[] { "90s", "100", "40", "1004", "1005", "1006", "981" },
             new[] { b.timeLimit.text, b.coinLabel.text, b.expLabel.text, b.firstDrop.spriteName, b.secondDrop.spriteName, b.thirdDrop.spriteName, b.thirdScore.text });
         Assert.Equal(new[] { false, false, true }, new[] { b.firstScore, b.secondScore, b.thirdScore }.Select(l => l.gameObject.activeSelf));
+        Assert.Equal(new[] { 0f, 0f, 1f }, new[] { b.firstStar, b.secondStar, b.thirdStar }.Select(l => l.fillAmount));
         Assert.Equal(UIState.GameMissionUI, UIManageSelectLevel.stateStack.Peek());
+        // The briefing is reused: a level with no star shows all three thresholds and full stars.
+        Assert.True(Click(m.Btn("MissionUI/MainMission/CloseBtn")));
+        m.Pick(3);
+        Assert.Equal(new[] { true, true, true }, new[] { b.firstScore, b.secondScore, b.thirdScore }.Select(l => l.gameObject.activeSelf));
+        Assert.Equal(new[] { 1f, 1f, 1f }, new[] { b.firstStar, b.secondStar, b.thirdStar }.Select(l => l.fillAmount));
         Assert.Empty(Engine.Errors);
     }
 
@@ -115,9 +121,12 @@ public class LevelMapTests : GameTest
     [Fact]
     public void S5_EnergyComesBackAfterTwentyMinutes()
     {
-        GameVar.SetEnergy(14);
-        GameVar.SetCurrentTime(DateTime.Now.Ticks - 1190 * TimeSpan.TicksPerSecond);
+        // One whole interval away is added at once, and only the part-interval is left to count.
+        GameVar.SetEnergy(13);
+        GameVar.SetCurrentTime(DateTime.Now.Ticks - 2390 * TimeSpan.TicksPerSecond);
         Open();
+        Assert.Equal(14f, PlayerPrefs.GetFloat("PlayerEnergy"));
+        Assert.InRange(GameVar.EnergyTimeSpan() / TimeSpan.TicksPerSecond, 1190, 1191);
         Assert.Equal("00:09", m.gsl.energyTimeLabel.text);
         Engine.Run(10);
         Assert.Equal(15f, PlayerPrefs.GetFloat("PlayerEnergy"));
@@ -177,15 +186,25 @@ public class LevelMapTests : GameTest
         d.noBtn = Button(q, "No", d.BackBtn).transform;
         d.moreGameBtn = Child(q, "More").transform;
         d.exitLabel = Child(q, "Label").transform;
-        // The dialog's owner field is typed MainPageSceneManage: scene 2 must hold one (inactive) for it.
-        d.uiManage = Add<MainPageSceneManage>(q, "Owner");
-        d.uiManage.gameObject.SetActive(false);
         m.usl._quitGameUI = q;
-        Assert.True(Click(Button(m.bottom, "Quit", m.gsl.QuitGame)));
+        UIButton quit = Button(m.bottom, "Quit", m.gsl.QuitGame);
+        Assert.True(Click(quit));
         Engine.Run(0.5f);
         Assert.True(q.activeSelf);
-        Assert.Equal(UIState.GameQuitUI, d.uiManage.currentState);
+        Assert.Equal(UIState.GameQuitUI, UIManageSelectLevel.stateStack.Peek());
         Assert.Equal(-320f, d.yesBtn.localPosition.y);
+        Assert.True(Click(d.noBtn));
+        Engine.Run(1f);
+        Assert.False(q.activeSelf);
+        Assert.Equal(UIState.SelectLevelUI, UIManageSelectLevel.stateStack.Peek());
+        // Reopened, Escape closes it (and stays on the map).
+        Assert.True(Click(quit));
+        MainMenuTests.Escape();
+        Engine.Run(1f);
+        Assert.False(q.activeSelf);
+        Assert.Equal(UIState.SelectLevelUI, UIManageSelectLevel.stateStack.Peek());
+        Assert.Equal(new[] { 2 }, m.loads);
+        Assert.True(Click(quit));
         Assert.True(Click(d.yesBtn));
         Assert.True(Application.QuitRequested);
         Assert.Empty(Engine.Errors);
@@ -218,6 +237,12 @@ public class LevelMapTests : GameTest
         Assert.Equal("Daily Bonus", daily.descLabel.text);
         Assert.Equal("1500 2500 3000 3500 4000 5000 20", string.Join(" ", main.GetComponentsInChildren<UILabel>().Where(l => l.transform.parent.name == "Bg").Select(l => l.text)));
         Assert.All(main.GetComponentsInChildren<UIButton>(), b => Assert.False(b.enabled));
+        Assert.Equal(UIState.DailyBonus, UIManageSelectLevel.stateStack.Peek());
+        MainMenuTests.Escape();
+        Engine.Run(1f);
+        Assert.False(dl.activeSelf);
+        Assert.Equal(UIState.SelectLevelUI, UIManageSelectLevel.stateStack.Peek());
+        Assert.Equal(new[] { 2 }, m.loads);
 
         GameObject gift = Child(m.root, "GiftShopping");
         var gs = gift.AddComponent<GiftShoppingUIManage>();

@@ -40,7 +40,7 @@ public class MainMenuTests : GameTest
         UICamera.Click(b.gameObject);
     }
 
-    static void Escape()
+    internal static void Escape()
     {
         Input.SetKey(KeyCode.Escape, true);
         Engine.Step();

@@ -200,17 +200,18 @@ public class RewardTests : GameTest
         Assert.Equal("100", Label(t.taskItems[2], "BtnBg/Btn/Label"));
         Assert.Equal("x500", Label(t, "MainContent/LevelUnlock/rewardNum"));
 
-        Assert.True(Click(t.taskItems[2], "BtnBg/Btn")); // third star: the three missions roll over (and pay)
+        Assert.True(Click(t.taskItems[2], "BtnBg/Btn")); // third star: the three missions roll over, paying nothing
         Assert.Equal(coins - 100, PlayerPrefs.GetInt("PlayerCoins"));
         Assert.Equal(1, PlayerPrefs.GetInt("finishMissionCount2"));
         Assert.Equal(Color.white, t.stars[2].color);
         Engine.Run(0.5f);
         Assert.Equal(new[] { "4", "5", "6" }, t.taskItems.Select(i => i.name));
-        Assert.Equal(coins + 400, GameVar.GetCoins());
+        Assert.Equal(coins - 100, GameVar.GetCoins());
+        Assert.Equal(1, GameVar.GetMultiScr());
 
-        Assert.True(Click(t.taskItems[0], "BtnBg/Btn")); // fourth star: the level's target
+        Assert.True(Click(t.taskItems[0], "BtnBg/Btn")); // fourth star: the level's target pays its 500 once
         Engine.Run(1);
-        Assert.Equal(coins + 800, PlayerPrefs.GetInt("PlayerCoins"));
+        Assert.Equal(coins + 300, PlayerPrefs.GetInt("PlayerCoins"));
         Assert.Equal(2, PlayerPrefs.GetInt("multiScore"));
         Assert.Equal(0, PlayerPrefs.GetInt("missionStarCount"));
         Assert.Equal(new[] { 5, 6, 7 }, Enumerable.Range(0, 3).Select(i => PlayerPrefs.GetInt("currMission" + i)));
