@@ -69,8 +69,17 @@ public class WeaponShopTests : GameTest
     public void S7_TappingAWeaponShowsItsDetails()
     {
         Open();
+        // A combine-only weapon first: the reused panel hides its price, and must show it again next.
+        Tap("WeaponShopAndBg(Clone)/WeaponShopUI/Tabs/Tab2/Btn");
+        Tap(Icon("Bulldog"));
+        Assert.Equal("COMBINE", Info.descLabel.text);
+        Assert.False(Info.coinLabel.gameObject.activeSelf);
+        Tap("UI Root/WeaponInfo(Clone)/CloseBtn");
+        Tap("WeaponShopAndBg(Clone)/WeaponShopUI/Tabs/Tab1/Btn");
         Tap(Icon("Hammer"));
         WeaponInfoUI info = Info;
+        Assert.True(info.coinLabel.gameObject.activeSelf);
+        Assert.True(info.priceSprite.gameObject.activeSelf);
         Assert.Equal(UIState.WeaponInfoUI, UIManageSelectLevel.stateStack.Peek());
         Assert.Equal(new[] { "Hammer", "10", "1", "x300", "BUY" },
             new[] { info.weaponNameLabel.text, info.attackLabel.text, info.rangeLabel.text, info.coinLabel.text, info.descLabel.text });
@@ -102,6 +111,11 @@ public class WeaponShopTests : GameTest
         Assert.Equal(4, PlayerPrefs.GetInt("Hammerlevel"));
         Assert.Equal("Lv.4", Info.weaponLevelLabel.text);
         Assert.False(Info.btn.gameObject.activeSelf);
+        // The next weapon in the reused panel can be bought again.
+        Tap("UI Root/WeaponInfo(Clone)/CloseBtn");
+        Tap(Icon("Chopper"));
+        Assert.True(Info.btn.gameObject.activeInHierarchy);
+        Assert.Equal("BUY", Info.descLabel.text);
         Assert.Empty(Engine.Errors);
     }
 
