@@ -272,6 +272,9 @@ public class BattleBarTests : GameTest
         Assert.Equal(UIState.MoneyShopUI, Ui.currentState);
         Assert.True(GameObject.Find("MoneyShop(Clone)").activeInHierarchy);
         Assert.Equal(0, GameVar.GetGems());
+        // Opened once, its Back returns to the battle.
+        Click("MoneyShop(Clone)/BackBtn");
+        Assert.Equal(UIState.GameRunUI, Ui.currentState);
         Assert.Empty(Engine.Errors);
     }
 

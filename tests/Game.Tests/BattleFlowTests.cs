@@ -196,6 +196,23 @@ public class BattleFlowTests : GameTest
         Engine.Run(1f);
         Assert.Equal("87", BattleScene.Run.timeShowLabel.text);
 
+        // The tip panel (opened from a scene button) shows, then stops time; Continue gives the battle back.
+        TipUIManage tip = GameObject.Find("TipUI").GetComponent<TipUIManage>();
+        Transform tipBg = tip.transform.Find("Bg");
+        tipBg.gameObject.SetActive(false);
+        tip.OpenTipUI();
+        Assert.Equal(UIState.GameTipUI, BattleScene.Ui.currentState);
+        Engine.Run(0.5f);
+        Assert.True(tipBg.gameObject.activeSelf);
+        Assert.Equal(0f, Time.timeScale);
+        Click("TipUI/Bg/ContinueBtn");
+        Assert.Equal(1f, Time.timeScale);
+        Assert.Equal(UIState.GameRunUI, BattleScene.Ui.currentState);
+        Engine.Run(1f);
+        Assert.Equal("86", BattleScene.Run.timeShowLabel.text);
+
+        tip.OpenTipUI();
+        Engine.Run(0.5f);
         Click("TipUI/Bg/ResetBtn");
         Assert.Equal(1f, Time.timeScale);
         Assert.IsType<NullWeaponState<Weapon>>(((Weapon)EntityManager.Instance().GetGameEntityByID(1)).GetFSM().GetCurrentState());
@@ -244,6 +261,16 @@ public class BattleFlowTests : GameTest
         Assert.False(GameObject.Find("LevelUp(Clone)")?.activeSelf ?? false);
         Assert.Equal("100", Label("GameWin(Clone)/Gold"));
         Assert.IsType<GameEndState<Player>>(BossState());
+        BackLeavesTheWinScreen(4);
+    }
+
+    // After a popup over the win screen closes, Back on the win screen goes to the map.
+    static void BackLeavesTheWinScreen(int scene)
+    {
+        Assert.Equal(UIState.GameWinUI, BattleScene.Ui.currentState);
+        MainMenuTests.Escape();
+        Engine.Step(2);
+        Assert.Equal(new List<int> { scene, 0, 2 }, BattleScene.Loaded);
         Assert.Empty(Engine.Errors);
     }
 
@@ -261,7 +288,7 @@ public class BattleFlowTests : GameTest
         Assert.False(GameObject.Find("Rate(Clone)")?.activeSelf ?? false);
         Assert.Equal("50", Label("GameWin(Clone)/Gold"));
         Assert.IsType<GameEndState<Player>>(BossState());
-        Assert.Empty(Engine.Errors);
+        BackLeavesTheWinScreen(3);
     }
 
     [Fact]
