@@ -151,7 +151,7 @@ public class SmallGameTests : GameTest
         TimeUp();
         Assert.Equal("200", result.coinLabel.text);
         Assert.Equal("exp", result.reward.spriteName);
-        Assert.True(GameVar.GetLevels() >= 3f);
+        Assert.Equal(3f, GameVar.GetLevels(), 3); // the 200 exp shown, credited once
         Assert.True(UICamera.Click(result.transform.Find("Bg/MenuBtn").gameObject));
         Engine.Step(3);
         Assert.Equal(new List<int> { 4, 0, 2 }, Loaded);

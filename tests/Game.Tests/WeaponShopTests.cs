@@ -168,6 +168,13 @@ public class WeaponShopTests : GameTest
         var rec = GameObject.Find("UI Root/WeaponRecom(Clone)");
         Assert.Equal("Bow", rec.GetComponent<WeaponRecommend>().weaponName.text);
         Assert.Equal("300", rec.GetComponent<WeaponRecommend>().priceLabel.text);
+        // Too few coins: the money shop opens once, and one Back closes it.
+        GameVar.SetCoins(-1300);
+        Tap("UI Root/WeaponRecom(Clone)/BuyBtn");
+        Assert.Single(UIManageSelectLevel.stateStack, s => s == UIState.MoneyShopUI);
+        MainMenuTests.Escape();
+        Assert.DoesNotContain(UIState.MoneyShopUI, UIManageSelectLevel.stateStack);
+        GameVar.SetCoins(1300);
         Tap("UI Root/WeaponRecom(Clone)/BuyBtn");
         Assert.Equal(1200, PlayerPrefs.GetInt("PlayerCoins"));
         Assert.Equal(1, PlayerPrefs.GetInt("Bow"));
