@@ -71,6 +71,7 @@ public class FittingRoomTests : GameTest
         shop.coinBtn = Add<UISprite>(st, "CoinBtn").gameObject.AddComponent<UIButton>();
         shop.gemBtn = Add<UISprite>(st, "GemBtn").gameObject.AddComponent<UIButton>();
         shop.giftBtn = Add<UISprite>(st, "GiftBtn").gameObject.AddComponent<UIButton>();
+        shop.giftBtn.onClick.Add(new EventDelegate(shop.GiftBtn));
         shop.scrollView = Add<UIScrollView>(st, "Center/ShopBg/Scroll View");
         for (int i = 1; i <= 7; i++)
         {
@@ -353,6 +354,38 @@ public class FittingRoomTests : GameTest
         Assert.False(shop.gameObject.activeSelf);
         Assert.Equal(1f, Time.timeScale);
         Assert.Equal(7, Application.loadedLevel);
+        // Gifts: refused without gems (the shop is already open), then gift 3 (Over Time) is bought.
+        Click(topShop);
+        Engine.Run(0.5f);
+        Click(shop.giftBtn.gameObject);
+        GameObject overTime = shop.scrollView.transform.Find("Grid/3/BuyBtn").gameObject;
+        GameVar.SetGems(-GameVar.GetGems());
+        Click(overTime);
+        Assert.Equal(0, PlayerPrefs.GetInt("OverTime"));
+        GameVar.SetGems(ReadConfigTable.PayPropInfoDict[12003].price);
+        Click(overTime);
+        Assert.Equal(0, GameVar.GetGems());
+        Assert.Equal(1, PlayerPrefs.GetInt("OverTime"));
+        Assert.Equal(UIState.MoneyShopUI, sceneMag.currentState);
+        Assert.Empty(Engine.Errors);
+    }
+
+    // The top bar's own energy countdown in this room: whole intervals away are added at once, and
+    // the last point due shows the bar full.
+    [Fact]
+    public void TopBarEnergyCatchesUpCountsDownAndShowsFull()
+    {
+        GameVar.SetEnergy(13);
+        GameVar.SetCurrentTime(System.DateTime.Now.Ticks - 2390 * System.TimeSpan.TicksPerSecond);
+        Enter();
+        Assert.Equal(14f, PlayerPrefs.GetFloat("PlayerEnergy"));
+        Assert.InRange(GameVar.EnergyTimeSpan() / System.TimeSpan.TicksPerSecond, 1190, 1191);
+        Assert.Equal("00:09", top.energyTimeLabel.text);
+        Engine.Run(10);
+        Assert.Equal(15f, PlayerPrefs.GetFloat("PlayerEnergy"));
+        Assert.Equal("15", top.energyCountLabel.text);
+        Assert.Null(top.energyTimeLabel.text);
+        Assert.True(top.energyFullLabel.enabled);
         Assert.Empty(Engine.Errors);
     }
 }

@@ -329,7 +329,7 @@ public class MainMenuTests : GameTest
         Assert.Equal(1, PlayerPrefs.GetInt("ADFree"));
     }
 
-    // $3: gift 4 (cold weapons, 300 gems) is refused with 10 gems, then bought, saved and greyed out.
+    // $3: gift 4 (cold weapons, 300 gems) is refused with 10 gems, then bought, saved and greyed out; then gift 2.
     [Fact]
     public void AGiftIsBoughtWithGemsAndRefusedWithoutEnough()
     {
@@ -346,6 +346,11 @@ public class MainMenuTests : GameTest
         Assert.True(WeaponVar.WeaponIsUnlock(2002));
         Assert.False(WeaponVar.WeaponIsUnlock(2001));
         Assert.False(buy.GetComponent<UIButton>().isEnabled);
+        // Gift 2 (One Shot) is counted for the battles; the menu has no battle bar to refresh.
+        GameVar.SetGems(ReadConfigTable.PayPropInfoDict[12002].price);
+        UICamera.Click(shop.scrollView.transform.Find("Grid/2/BuyBtn").gameObject);
+        Assert.Equal(0, GameVar.GetGems());
+        Assert.Equal(1, PlayerPrefs.GetInt("OneShot"));
         Assert.Empty(Engine.Errors);
     }
 
