@@ -240,6 +240,11 @@ public class FittingRoomTests : GameTest
         Assert.Equal(string.Format("{0},{1},{2}", 63f / 255f, 35f / 255f, 27f / 255f), Key("skinColorStr0"));
         Assert.True(dress.tipsUI.activeSelf);
         Assert.Equal("Save successful", dress.tipsUI.GetComponentInChildren<UILabel>().text);
+        // Entering the room again shows the saved skin at once.
+        Enter();
+        Engine.Step();
+        Assert.Equal(0.6f, body[0].materials[1].GetFloat("_LerpMul"), 4);
+        Assert.Equal(new Color(63f / 255f, 35f / 255f, 27f / 255f), face[0].material.GetColor("_MainColor"));
         Assert.Empty(Engine.Errors);
     }
 

@@ -249,6 +249,51 @@ public class MainMenuTests : GameTest
         Assert.Empty(Engine.Errors);
     }
 
+    // M5 on a device: the test does the Android activity's part, answering the Java methods the bonus asks.
+    [Fact]
+    public void DailyBonusOpensFromTheSecondLaunchAndPaysEachDayOnce()
+    {
+        int bonus = 0, sets = 0;
+        var device = new AndroidJavaObject("activity");
+        device.answers["isNetworkAccess"] = a => true;
+        device.answers["internalGetBonusCount"] = a => bonus;
+        device.answers["internalSetBonusCount"] = a => { sets++; bonus = -1; return null; };
+        Platform.currentActivity = device;
+        DailyLandUIManage d = null;
+        Application.SceneLoader = i =>
+        {
+            Scenes.Build(i);
+            if (i != 1) return;
+            ui = GameObject.Find("UI Root");
+            menu = ui.GetComponent<MainPageSceneManage>();
+            d = Daily();
+        };
+        Application.LoadLevel(0);
+        Engine.Step(2);
+        Assert.False(d.gameObject.activeSelf); // the first launch only sets the flag
+        Action launch = () => { MainPageSceneManage.land = true; Application.LoadLevel(1); Engine.Step(); };
+        launch();
+        Assert.True(d.gameObject.activeSelf);
+        Assert.Equal(UIState.DailyBonus, menu.currentState);
+        GameObject day1 = d.transform.Find("Main/Day1").gameObject;
+        UICamera.Click(day1);
+        UICamera.Click(day1);
+        Assert.Equal(3000, PlayerPrefs.GetInt("PlayerCoins"));
+        Assert.Equal(1, PlayerPrefs.GetInt("dailyLandCount"));
+        Assert.Equal(0, PlayerPrefs.GetInt("dailyLand", -1));
+        Assert.Equal(1, sets);
+        launch(); // the same day: nothing more to claim
+        Assert.False(d.gameObject.activeSelf);
+        bonus = 6;
+        launch();
+        UICamera.Click(d.transform.Find("Main/Day7").gameObject);
+        Assert.Equal(30, PlayerPrefs.GetInt("PlayerGems"));
+        Assert.Equal(2, PlayerPrefs.GetInt("dailyLandCount"));
+        Assert.Equal(6, PlayerPrefs.GetInt("dailyLand"));
+        Assert.Equal(2, sets);
+        Assert.Empty(Engine.Errors);
+    }
+
     // M6: closing the bonus dialog that Start opened goes on to the 48-hour shop.
     [Fact]
     public void ClosingTheDailyBonusOpensTheTimeShop()
