@@ -1,5 +1,4 @@
-// Stand-in for UnityEngine.AndroidJavaObject and AndroidJavaClass (Unity's Java bridge): there is no Java here, so a call returns
-// the default unless whoever does the device's part has said in `answers` what that named Java method does.
+// Stand-in for UnityEngine.AndroidJavaObject and AndroidJavaClass (Unity's Java bridge): there is no Java here, so a call returns the default unless whoever does the device's part has put in `answers` what that named Java method does.
 using System;
 using System.Collections.Generic;
 

@@ -126,6 +126,7 @@ public class LevelMapTests : GameTest
         GameVar.SetCurrentTime(DateTime.Now.Ticks - 2390 * TimeSpan.TicksPerSecond);
         Open();
         Assert.Equal(14f, PlayerPrefs.GetFloat("PlayerEnergy"));
+        Assert.Equal("14", m.gsl.energyCountLabel.text);
         Assert.InRange(GameVar.EnergyTimeSpan() / TimeSpan.TicksPerSecond, 1190, 1191);
         Assert.Equal("00:09", m.gsl.energyTimeLabel.text);
         Engine.Run(10);
