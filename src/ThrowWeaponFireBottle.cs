@@ -227,10 +227,9 @@ public class ThrowWeaponFireBottle : ThrowWeaponControlBase {
 				//切换到空状态
 				HelpStand.instance.StandHandle(1F,null,0);
 				
-				// Damage is taken from the selected weapon at impact, overwriting the default of 1
-				// set in Awake.
+				// Bomb has already taken the damage from life; it is read again here for the damage
+				// number, overwriting the default of 1 set in Awake.
 				GetDamage();
-				GameVar.ChangeLife(-this.Damage);
 				if( (int)GlobalInf.CurrentQuality >= 200 ) {
 					sceneUIManage.ShowDamage(other.transform,(int)this.Damage,realAttack);
 					sceneUIManage.ShowComboCount(1);
@@ -346,7 +345,6 @@ public class ThrowWeaponFireBottle : ThrowWeaponControlBase {
 			HelpStand.instance.StandHandle(1F,null,0);
 			
 			GetDamage();
-			GameVar.ChangeLife(-this.Damage);
 			
 			if( (int)GlobalInf.CurrentQuality >= 200 ) {
 				sceneUIManage.ShowDamage(other.transform,(int)this.Damage,realAttack);

@@ -431,9 +431,11 @@ public class UIManageScene : MonoBehaviour {
 		}
 
 		// The state is saved before it is replaced so closing the shop can return to whatever
-		// screen opened it; opening the shop twice would overwrite the saved state with the shop
-		// itself.
-		previousState = currentState;
+		// screen opened it; opening the shop again keeps that saved state.
+		if (currentState != UIState.MoneyShopUI)
+		{
+			previousState = currentState;
+		}
 		currentState = UIState.MoneyShopUI;
 
 		_moneyShopUI.gameObject.GetComponent<MoneyShopUIManage>().OpenMoneyShopUI();

@@ -235,6 +235,12 @@ public class BattleFlowTests : GameTest
         Engine.Step(3);
         Assert.True(GameObject.Find("Mission(Clone)/Energy(Clone)").activeSelf);
         Assert.Equal(new List<int> { 4 }, BattleScene.Loaded);
+        // A refill refused for lack of gems opens the shop, whose Back returns to the mission popup.
+        GameVar.SetGems(5 - GameVar.GetGems());
+        Click("Mission(Clone)/Energy(Clone)/Bg/BuyBtn");
+        Assert.Equal(UIState.MoneyShopUI, BattleScene.Ui.currentState);
+        Click("MoneyShop(Clone)/BackBtn");
+        Assert.Equal(UIState.GameMissionUI, BattleScene.Ui.currentState);
 
         GameVar.SetEnergy(15);
         Click("Mission(Clone)/MainMission/GoBtn");
@@ -305,10 +311,17 @@ public class BattleFlowTests : GameTest
         Engine.Run(2f);
         Assert.Equal(frozen, BattleScene.Run.timeShowLabel.text);
 
+        // A gift refused for lack of gems opens the shop over itself; its Back still returns to the battle.
+        GameVar.SetGems(5 - GameVar.GetGems());
+        Click("MoneyShop(Clone)/GiftBtn");
+        Click("MoneyShop(Clone)/MoneyShopUI/Center/ShopBg/Scroll View/Grid/2/BuyBtn");
+        Assert.Equal(5, GameVar.GetGems());
         Click("MoneyShop(Clone)/BackBtn");
         Assert.Equal(1f, Time.timeScale);
         Assert.Equal(UIState.GameRunUI, BattleScene.Ui.currentState);
         Assert.False(GameObject.Find("MoneyShop(Clone)")?.activeSelf ?? false);
+        MainMenuTests.Escape();
+        Assert.Equal(UIState.GameTipUI, BattleScene.Ui.currentState);
         Assert.Empty(Engine.Errors);
     }
 

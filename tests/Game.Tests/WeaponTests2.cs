@@ -47,7 +47,8 @@ public class WeaponTests2 : GameTest
 
         float life = GameVar.playerCurrentLife;
         bottle.SendMessage("OnTriggerEnter", Sd.head.collider);
-        Assert.Equal(life - 100, GameVar.playerCurrentLife); // Bomb and the bottle each take its damage (50)
+        Assert.Equal(life - 50, GameVar.playerCurrentLife); // the attack (50) is taken once
+        Assert.Equal(50f, bottle.Damage);
         Assert.IsType<PlayerInAttackState<Player>>(ExecuteEnter.Instance.GetCurrentState());
         Assert.False(bottle.gameObject.activeSelf);
         Assert.Equal(0, ThrowWeaponFireBottle.FireBottleNum);
