@@ -135,6 +135,7 @@ public class Arrow : MonoBehaviour
     public void SetTarget(Vector3 target, bool recycle = false)
     {
         this.recycle = recycle;
+        hit = new RaycastHit();
         myTransform.parent = null;
         this.target = target;
         firstStageMove = true;
