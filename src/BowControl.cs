@@ -124,7 +124,7 @@ public class BowControl : BowTypeBaseControl
 
     void FirstPersonControl()
     {
-        if (Input.GetMouseButtonDown(0))
+        if (Input.GetMouseButtonDown(0) && shot)
         {
             arrow.animation["NewArrow"].speed = animationSpeed;
             arrow.animation.Play("NewArrow");
@@ -173,10 +173,11 @@ public class BowControl : BowTypeBaseControl
 
                 normalTime = 0;
                 down = false;
+                shot = false;
                 SetArrowTarget();
                 bowAnimation.Play("BowShake");
-                // A new arrow is taken after 0.5 s, so the next click in that gap affects the
-                // arrow already fired.
+                // A new arrow is taken after 0.5 s; clicks in that gap are ignored until it
+                // arrives.
                 Invoke("GetArrow", duration);
 
                 SoundManage.Instance.PlaySingle(arrowClip);
@@ -222,12 +223,11 @@ public class BowControl : BowTypeBaseControl
 
             SoundManage.Instance.PlaySingle(bowClip);
 
-            StartCoroutine(ShotArrow());
+            StartCoroutine("ShotArrow");
         }
         else if (Input.GetMouseButtonUp(0))
         {
-            // The coroutine was started from an IEnumerator, not by name, so stopping it by name
-            // has no effect on it.
+            // The coroutine is started by name, so stopping it by name ends it here.
             StopCoroutine("ShotArrow");
             CancelInvoke();
             DispatchMessage.Instance().MessageDispatch(1, 1, Message.TO_NULL_WEAPON);
