@@ -73,9 +73,9 @@ public class BowTypePool {
         weapon.parent = null;
         NGUITools.SetActive(weapon.gameObject , false);
         
-        // Moving the stored object to the end delays its reuse behind the others.
+        // Moving the stored object to the front makes it the next one to be reused.
         pool[id].Remove(weapon);
-        pool[id].Add(weapon);
+        pool[id].Insert(0, weapon);
     }
     /// <summary>
     /// 将对象池中子弹全部回收
