@@ -148,6 +148,11 @@ public class CarManage : MonoBehaviour
         diffuseShader = Shader.Find("Diffuse");
     }
 
+    void OnDestroy()
+    {
+        GameVar.resetEnvirEvent -= new GameVar.ResetEnvirHandler(ResetCar);
+    }
+
     void Update()
     {
         if (startTime)
