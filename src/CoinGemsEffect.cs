@@ -30,6 +30,7 @@ public class CoinGemsEffect : MonoBehaviour
 
     private UILabel label;
     private int startNumber, endNumber;
+    private Coroutine numberJumpRoutine;
 
     void Awake()
     {
@@ -142,15 +143,22 @@ public class CoinGemsEffect : MonoBehaviour
         this.startNumber = startNum;
         this.endNumber = endNum;
         GameVar.coinGemEff = false;
-        // StopCoroutine by name only stops coroutines started by name, and NumberJump is started
-        // by reference.
-        StopCoroutine("NumberJump");
+        // The running count-up is stopped through the handle it was started with.
+        if (numberJumpRoutine != null)
+        {
+            StopCoroutine(numberJumpRoutine);
+            numberJumpRoutine = null;
+        }
         Invoke("StartNumberJump", 0.5f);
     }
 
     void StartNumberJump()
     {
-        StartCoroutine(NumberJump(label, startNumber, endNumber));
+        if (numberJumpRoutine != null)
+        {
+            StopCoroutine(numberJumpRoutine);
+        }
+        numberJumpRoutine = StartCoroutine(NumberJump(label, startNumber, endNumber));
     }
     IEnumerator NumberJump(UILabel label, int startNum, int endNum)
     {
