@@ -150,10 +150,13 @@ public class CreateDotLine : MonoBehaviour {
 	private void CreateLine(Vector3 target){
 		float dist = Vector3.Distance ( target , Camera.main.transform.position );
 		// Dot count grows with distance. For example, with dist 4 and radius 8 you get 10 dots,
-		// capped at 20. Below 2 dots, the lineDotNum - 2 index below goes out of range.
+		// capped at 20 and kept at no fewer than 2, which the lineDotNum - 2 index below needs.
 		lineDotNum = (int)(BaseLineNum * dist / radius);
 		if(lineDotNum > BaseLineNum){
 			lineDotNum = BaseLineNum;
+		}
+		if(lineDotNum < 2){
+			lineDotNum = 2;
 		}
 		
 		SetLineObjs ( lineDotNum );
