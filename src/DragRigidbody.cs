@@ -183,7 +183,7 @@ public class DragRigidbody : MonoBehaviour, IClearInterface
         shouldStandTime = 0;
         isStartCompare = true;
         inGround = false; //玩家自动站起走，结束二次触发，下面的循环
-        StartCoroutine(PlayerStandUp());
+        StartCoroutine("PlayerStandUp");
     }
 
     void SendMessage() 
