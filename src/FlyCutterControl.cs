@@ -119,6 +119,7 @@ public class FlyCutterControl : MonoBehaviour
 
         first = false;
         this.dir = dir.normalized;
+        hit = default(RaycastHit);
         move = true;
 
         SoundManage.Instance.PlaySingle(clip);
