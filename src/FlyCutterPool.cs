@@ -91,12 +91,13 @@ public class FlyCutterPool
     }
 
     /// <summary>
-    /// Every object ever created is pushed again, so objects already in a stack end up there twice.
+    /// Every object ever created is pushed again; each stack is emptied first so no object is held twice.
     /// </summary>
     public void RecycleAll()
     {
         for (int i = 0; i < weaponID.Length; i++)
         {
+            flyWeaponStack[weaponID[i]].Clear();
             for (int j = 0; j < flyWeaponList[weaponID[i]].Count; j++)
             {
                 Store(weaponID[i], flyWeaponList[weaponID[i]][j]);
