@@ -215,13 +215,13 @@ public class FlyCutterState<entity_type> : State<entity_type>
                     // hit then holds the point the cutter spawns from.
                     if (Physics.Raycast(Camera.main.ScreenPointToRay(tempTouch.position), out hit, dis, layer) || Physics.Raycast(Camera.main.ScreenPointToRay(tempTouch.position), out hit, dis, GROUNDLAYER))
                     {
+                        commonOriPos = hit.point;
                         //点中player
                         if (Physics.Raycast(Camera.main.ScreenPointToRay(tempTouch.position), out hit, dis, 1 << 9))
                         {
                             touchPlayer = true;
                             return;
                         }
-                        commonOriPos = hit.point;
 
                         originalPos = tempTouch.position;
                         dirGlo = Vector3.zero;
@@ -266,6 +266,7 @@ public class FlyCutterState<entity_type> : State<entity_type>
                             float angle2 = Vector3.Angle(Vector3.up, dir);
                             flyCutterTrans.eulerAngles = new Vector3(-angle1, -angle2, flyCutterTrans.eulerAngles.z);
                             startTime = true;
+                            startTouch = false;
                             rotateSpeed = 0;
                         }
                     }
