@@ -171,10 +171,12 @@ public class GameRunUIManage : MonoBehaviour,IClearInterface
 			}
 		}
 
+#if UNITY_EDITOR
         if (Input.GetKey(KeyCode.W))
         {
             uiManage.OpenGameWin();
         }
+#endif
 	}
 	
 	private bool flag=true;
