@@ -36,6 +36,7 @@ public class GameTopUIManage : MonoBehaviour {
         // Started by name so that this string-based StopCoroutine can find it. A plain
         // StartCoroutine call could not be stopped this way.
         StopCoroutine("UpdateEnergyRecoverTime");//停止更新能量倒计时函数--》为了第一次启动时能量条能走动作而设置；
+        CancelInvoke("StartEnergyTime");
         Invoke("StartEnergyTime", 0.1f);
     }
 
@@ -60,6 +61,8 @@ public class GameTopUIManage : MonoBehaviour {
             GameVar.SetEnergy(currEnergy);//重新设置player的能量；
             yield return null;
         } else {
+            GameVar.SetEnergy(currEnergy);
+            GameVar.SetCurrentTime(GameVar.GetCurrentTime() + energy * COOL_TIME * TimeSpan.TicksPerSecond);
             while(GameVar.GetEnergy() < 15f) {
                 long remainTime = COOL_TIME - timeSpan % COOL_TIME;
                 timeSpan -= (timeSpan % COOL_TIME);
@@ -84,6 +87,7 @@ public class GameTopUIManage : MonoBehaviour {
                 }
                 GameVar.SetEnergy(GameVar.GetEnergy() + 1);
                 GameVar.SetCurrentTime(DateTime.Now.Ticks);
+                UpdateEnergyUI();
             }
         }
     }

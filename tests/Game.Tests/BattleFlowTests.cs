@@ -65,6 +65,8 @@ public class BattleFlowTests : GameTest
     [Fact]
     public void J03_KillingTheBossShowsTheDropThenTheWinScreenSavesTheResultAndNextGoesToTheMap()
     {
+        GameVar.SetEnergy(5);
+        GameVar.SetCurrentTime(System.DateTime.Now.Ticks - 2390 * System.TimeSpan.TicksPerSecond);
         BattleScene.Build(2);
         Engine.Run(5f);
         int coins = GameVar.GetCoins();
@@ -85,6 +87,7 @@ public class BattleFlowTests : GameTest
         Assert.Equal(coins + 100, PlayerPrefs.GetInt("PlayerCoins"));
         Assert.Equal(1, PlayerPrefs.GetInt("firstWinLevel2"));
         Assert.Equal("100", Label("GameWin(Clone)/Gold"));
+        Assert.Equal(6f, PlayerPrefs.GetFloat("PlayerEnergy")); // the top bar adds the whole interval away
         Assert.IsType<GameEndState<Player>>(BossState());
 
         Assert.Equal(2, PropVar.GetPropNum(1004) + PropVar.GetPropNum(1005) + PropVar.GetPropNum(1006));
