@@ -517,7 +517,7 @@ public class GameVar
 	public static void SetTaskBossDress(int val)
 	{
 		taskBossDress = val;
-		PlayerPrefs.SetInt(str[31], 0);
+		PlayerPrefs.SetInt(str[31], taskBossDress);
 	}
 
 	/// <summary>
@@ -653,14 +653,15 @@ public class GameVar
 	{
 		if (unlockedEndlessMode) return;
 		unlockedEndlessMode = true;
-		endlessModeEvent();
+		if (endlessModeEvent != null)
+			endlessModeEvent();
 		PlayerPrefs.SetInt(str[20], 1);
 	}
 
 	public static void UpdateCoverCount(int val = 1)
 	{
 		coverCount += val;
-		if (coverCount == 100)
+		if (coverCount == 100 && coverEvent != null)
 		{
 			coverEvent();
 		}
@@ -686,7 +687,8 @@ public class GameVar
 	public static void UpdateCarHitCount(int val = 1)
 	{
 		carHitCount += val;
-		carHitEvent();
+		if (carHitEvent != null)
+			carHitEvent();
 		PlayerPrefs.SetInt(str[16], carHitCount);
 	}
 
@@ -704,11 +706,13 @@ public class GameVar
 		int i = DEFAULT_PAY_ULIMATE_NUM;
 		if (payUltimateCount == i)
 		{
-			payUltimateEvent();
+			if (payUltimateEvent != null)
+				payUltimateEvent();
 		}
 		else if (payUltimateCount == DEFAULT_PLAYER_GEM)
 		{
-			payUltimateEvent();
+			if (payUltimateEvent != null)
+				payUltimateEvent();
 		}
 		PlayerPrefs.SetInt(str[13], payUltimateCount);
 	}
@@ -723,7 +727,7 @@ public class GameVar
 			if (gainBossCount == tarBoss)
 				SetFshMis(id-1);
 		}
-		if (gainBossCount == 100) 
+		if (gainBossCount == 100 && gainBossEvent != null) 
 		{
 			gainBossEvent();
 		}
@@ -1192,7 +1196,8 @@ public class GameVar
 			// On a refused change, the attempted value is kept for listeners. For example, 2 - 5
 			// leaves the flag at -3 and energy at 2.
 			recoverEnergyFlag = temp;
-			energyNumberEvent();
+			if (energyNumberEvent != null)
+				energyNumberEvent();
 			return false;
 		}
 		
