@@ -312,6 +312,7 @@ public class GlobalCameraManage : MonoBehaviour, IClearInterface
         playerRootRig = senceData.root.rigidbody;
 
         forwardBound = sceneBound[index, 4];
+        tmpForwardBound = sceneBound[index, 4];
 
         relativeY = uniqueModeY - senceData.root.position.y;
 
