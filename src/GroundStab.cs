@@ -27,12 +27,11 @@ public class GroundStab : MonoBehaviour
 	
 	private void OnCollisionEnter(Collision collision)
 	{
-        // The stand-up state check is not tied to the PlayerExtra tag, so any collision during
-        // stand-up counts.
+        // The stand-up state check is tied to the PlayerExtra tag like the stand and walk checks.
         if ((collision.transform.CompareTag("PlayerExtra")&&
             (ExecuteEnter.Instance.GetCurrentState() is StandState<Player>||
-            ExecuteEnter.Instance.GetCurrentState() is PlayerWalkState<Player>)) ||
-            ExecuteEnter.Instance.GetCurrentState() is PlayerStandUpState<Player> ||
+            ExecuteEnter.Instance.GetCurrentState() is PlayerWalkState<Player> ||
+            ExecuteEnter.Instance.GetCurrentState() is PlayerStandUpState<Player>)) ||
             collision.transform.CompareTag("root") || collision.transform.CompareTag( "collision" ))
         {
             
