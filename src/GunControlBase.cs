@@ -389,8 +389,10 @@ public class GunControlBase : MonoBehaviour
 					if (!Physics.Raycast(Camera.main.ScreenPointToRay(uiManage.ShotStarScreenPos), out hit, 100.0f, mask))
 						return returnVal;
 				
-					if (Physics.Raycast(Camera.main.ScreenPointToRay(uiManage.ShotStarScreenPos), out hit, 100.0f, playerLayer))
+					RaycastHit playerHit;
+					if (Physics.Raycast(Camera.main.ScreenPointToRay(uiManage.ShotStarScreenPos), out playerHit, 100.0f, playerLayer))
 					{
+						hit = playerHit;
 						uiManage.SetShotStarColor(Color.red);
 					}
 					else
@@ -431,11 +433,12 @@ public class GunControlBase : MonoBehaviour
 
 					rocketInstance.position = rocketPos.position;
 					NGUITools.SetActive(rocketInstance.gameObject, true);
+					Vector3 aimPoint = hit.point;
 					SetArrowTarget();
 					
 					if(ExecuteEnter.inSGameFPS)
 					{
-						rocketInstance.LookAt(hit.point);
+						rocketInstance.LookAt(aimPoint);
 					}
 					rocketInstance.parent = null;
 				}
