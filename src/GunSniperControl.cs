@@ -143,8 +143,10 @@ public class GunSniperControl : GunControlBase {
         }
         // The crosshair turns red when the same ray also hits the second mask, and green
         // otherwise.
-        if (Physics.Raycast(Camera.main.ScreenPointToRay(this.uiManage.ShotStarScreenPos), out hit, 100f,512))
+        RaycastHit maskHit;
+        if (Physics.Raycast(Camera.main.ScreenPointToRay(this.uiManage.ShotStarScreenPos), out maskHit, 100f,512))
         {
+            hit = maskHit;
             this.uiManage.SetShotStarColor(Color.red);
         }
         else
