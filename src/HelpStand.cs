@@ -43,7 +43,7 @@ public class HelpStand : MonoBehaviour, IClearInterface {
 		//注册单例
 		SwitchToSelectSceneMag.Instance.RegisterStaticReference(instance);
         player = senceData.player;
-        // Sampled once; RootIsStatic compares against this value, not the live root position.
+        // Initial sample; RootIsStatic refreshes this from the live root position.
         rootPos = senceData.root.position;
 	}
 
@@ -75,7 +75,7 @@ public class HelpStand : MonoBehaviour, IClearInterface {
 		
 		isEstimateStatic = true;
 		
-		StartCoroutine(PlayerStandUp());
+		StartCoroutine("PlayerStandUp");
 		
 		m_timer = 3;
 		count = 0;
@@ -230,6 +230,7 @@ public class HelpStand : MonoBehaviour, IClearInterface {
 
     public bool RootIsStatic()
     {
+        rootPos = playerRoot.position;
         // Root higher than 0.8 is never static.
         if (rootPos.y >= 0.8f)
         {
