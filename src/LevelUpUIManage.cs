@@ -60,6 +60,8 @@ public class LevelUpUIManage : MonoBehaviour {
             NGUITools.SetActive(secondRewardLabel.gameObject, false);
         }
         else {
+            NGUITools.SetActive(secondRewardSprite.gameObject, true);
+            NGUITools.SetActive(secondRewardLabel.gameObject, true);
             int weaponID = ReadConfigTable.PlayerLevelInfoDict[playerLevelInfoID].unlock;
             secondRewardSprite.spriteName = WeaponVar.GetWeaponSpriteName(weaponID);
             // Opening the popup is what grants the weapon unlock.
