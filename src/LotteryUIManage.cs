@@ -338,7 +338,7 @@ public class LotteryUIManage : MonoBehaviour, IClearInterface {
 				int price = ReadConfigTable.WeaponInfoDict[tmpInfo.itemid].price;
 				GameVar.SetCoins(price); // 装备被解锁时为获得金币
 				WinLotteryUIManage.Instance.OpenWinLotteryUI(this, GameVar.prizeSpriteName[0], 
-					GameVar.prizeName[0], UIState.LotteryReward, tmpInfo.itemNumber); // 反馈给玩家数字
+					GameVar.prizeName[0], UIState.LotteryReward, price); // 反馈给玩家数字
 			}
 			else
 			{
@@ -350,9 +350,9 @@ public class LotteryUIManage : MonoBehaviour, IClearInterface {
 		else if (tmpInfo.itemid > 6000 && tmpInfo.itemid < 7000)
 		{
 			Dictionary<int, CoinInfo> coinInfo = ReadConfigTable.CoinInfoDict;
-			GameVar.SetCoins(coinInfo[tmpInfo.itemid].number);
+			GameVar.SetCoins(coinInfo[tmpInfo.itemid].number * tmpInfo.itemNumber);
 			WinLotteryUIManage.Instance.OpenWinLotteryUI(this, GameVar.prizeSpriteName[0], 
-				GameVar.prizeName[0], UIState.LotteryReward, coinInfo[tmpInfo.itemid].number);
+				GameVar.prizeName[0], UIState.LotteryReward, coinInfo[tmpInfo.itemid].number * tmpInfo.itemNumber);
 		}
 		
 		// The luck meter resets only when the spin lands on the big prize slot, whether by chance

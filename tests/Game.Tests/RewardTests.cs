@@ -133,8 +133,9 @@ public class RewardTests : GameTest
         LotteryUIManage l = Lottery();
         Click(l, "StartBtn");
         Engine.Run(10);
-        Assert.Equal(coins + ReadConfigTable.WeaponInfoDict[weapon].price, PlayerPrefs.GetInt("PlayerCoins"));
-        Assert.Equal("coins * 1", Popup());
+        int price = ReadConfigTable.WeaponInfoDict[weapon].price;
+        Assert.Equal(coins + price, PlayerPrefs.GetInt("PlayerCoins"));
+        Assert.Equal("coins * " + price, Popup());
         Assert.True(Click(m.usl.winLotteryUI, "MenuBtn"));
         Engine.Run(1);
         Assert.False(l.gameObject.activeSelf);
