@@ -103,8 +103,7 @@ public class MissionManage : MonoBehaviour
             FinishDailyLand();
         }       
 
-        // These are static events with no matching unsubscribe, so every Start adds one more set
-        // of handlers.
+        // These are static events; OnDestroy removes the handlers again.
         GameVar.gainBossEvent += FinishGainBoss;              //完成得到Boss任务           
         WeaponVar.weaponUnlockEvent += FinishCollectColdWeapon;//完成收集冷兵器任务         
         WeaponVar.weaponUnlockEvent += FinishOwnWeapon;        //完成解锁统治的任务        
@@ -127,6 +126,32 @@ public class MissionManage : MonoBehaviour
         GameVar.playerLevelChangeEvent += FinishLevelUpMission;
         GameRunUIManage.changeOperateEvent += FinishChangeOperateMission;
         NullWeaponState<Weapon>.useWeaponEvent += FinishUseWeapon;
+    }
+
+    void OnDestroy()
+    {
+        GameVar.gainBossEvent -= FinishGainBoss;
+        WeaponVar.weaponUnlockEvent -= FinishCollectColdWeapon;
+        WeaponVar.weaponUnlockEvent -= FinishOwnWeapon;
+        GameVar.payUltimateEvent -= FinishPayUltimate;
+        GameVar.levelUnlockedEvent -= FinishSpecifyNumLevel;
+        GameVar.bossDressEvent -= FinishBossDressCount;
+        GameVar.comboEvent -= FinishComboCount;
+        GameVar.carHitEvent -= FinishCarHitMission;
+        GameVar.tornadoEvent -= FinishTornadoMission;
+        GameVar.coverEvent -= FinishCoverMission;
+        GameVar.endlessModeEvent -= FinishOpenEndlessMode;
+        GameVar.dailyLandEvent -= FinishDailyLand;
+        GameVar.lotteryCountEvent -= FinishLotteryCount;
+        GameVar.combinCountEvent -= FinishCombinCount;
+        GameVar.killEvent -= KillSpeNumBoss;
+        GameWinUIManage.gameWinEvent -= FinishUseWeaponKill;
+        GameWinUIManage.gameWinEvent -= SpeTimeFinish;
+        GameWinUIManage.gameWinEvent -= FinishScoreMission;
+        GameVar.buyPowerEvent -= FinishPayForPower;
+        GameVar.playerLevelChangeEvent -= FinishLevelUpMission;
+        GameRunUIManage.changeOperateEvent -= FinishChangeOperateMission;
+        NullWeaponState<Weapon>.useWeaponEvent -= FinishUseWeapon;
     }
 
     //完成杀死指定数量的BOSS
@@ -405,8 +430,8 @@ public class MissionManage : MonoBehaviour
         if (com)
         {
             int comNum = ReadConfigTable.TaskInfoDict[taskID].number;
-            // Exact match, so a count that goes past the target will not complete the task.
-            if (GameVar.combinCount == comNum)
+            // Reaching or passing the target completes the task.
+            if (GameVar.combinCount >= comNum)
             {
                 GameVar.SetFshMis(taskID - 1);
             }

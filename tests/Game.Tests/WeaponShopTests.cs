@@ -233,10 +233,13 @@ public class WeaponShopTests : GameTest
         PropVar.SetPropNum(1002, 2);
         PropVar.SetPropNum(1003, 3);
         OpenCombine();
+        GameVar.combinCount = 1;
+        GameVar.SetCurrMission(0, 8); // "Combine 1 weapon(s)", already passed: the next combine finishes it
         Tap(Grid(Rows + "/0").GetChild(3).gameObject);
         Assert.Equal(new[] { 0, 0, 0 }, new[] { PropVar.GetPropNum(1001), PropVar.GetPropNum(1002), PropVar.GetPropNum(1003) });
         Assert.Equal(2059, PlayerPrefs.GetInt("Aerolite"));
-        Assert.Equal(1, PlayerPrefs.GetInt("combinCount"));
+        Assert.Equal(2, PlayerPrefs.GetInt("combinCount"));
+        Assert.Equal(1, GameVar.GetFshMis(7));
         Assert.Equal("Aerolite", m.usl.winLotteryUI.weaponNameLabel.text);
         Assert.Equal("ui_img_jinbi", Grid(Rows + "/0").GetChild(3).GetComponent<UISprite>().spriteName);
         Assert.Equal("[D31B1B]0[-]/3", Have(0, 2));
