@@ -187,6 +187,14 @@ public class MoneyShopUIManage : MonoBehaviour
 	    Time.timeScale = 0;
     }
     
+	private System.Collections.IEnumerator DelayRealtime(Action action)
+	{
+		float end = Time.realtimeSinceStartup + 0.1f;
+		while (Time.realtimeSinceStartup < end)
+			yield return null;
+		action();
+	}
+    
 	private void MakePixelPrefect()
 	{
 		string item = "ItemBg";
@@ -201,8 +209,8 @@ public class MoneyShopUIManage : MonoBehaviour
     public void CloseMoneyShopUI()
     {
 		Time.timeScale = 1;
-	    // Cancels any pending ScaleBackUp, ScaleBackUpFinished or Delay*Btn calls, so a quick
-	    // close cannot reactivate the panel.
+	    // Cancels any pending ScaleBackUp or ScaleBackUpFinished calls, so a quick close cannot
+	    // reactivate the panel.
 	    CancelInvoke();
 
 		if(Application.loadedLevel > 2)
@@ -273,7 +281,7 @@ public class MoneyShopUIManage : MonoBehaviour
 		isCoin = true;
 		// The click handlers are rebound after 0.1 s, not during the current click. The handler
 		// being rebound is the one currently running.
-		Invoke("DelayCoinBtn", 0.1f);
+		StartCoroutine(DelayRealtime(DelayCoinBtn));
 		SoundManage.Instance.PlaySingle(AudioClipEnum.Btn);
 	}
 	
@@ -298,7 +306,7 @@ public class MoneyShopUIManage : MonoBehaviour
 		coinBtn.GetComponent<UISprite>().MakePixelPerfect();
 		gemBtn.GetComponent<UISprite>().MakePixelPerfect();
 		isCoin = false;
-		Invoke("DelayGemBtn", 0.1f);
+		StartCoroutine(DelayRealtime(DelayGemBtn));
 		SoundManage.Instance.PlaySingle(AudioClipEnum.Btn);
 	}
 	
@@ -322,7 +330,7 @@ public class MoneyShopUIManage : MonoBehaviour
 		giftBtn.normalSprite = coinSpriteName;
 		gemBtn.GetComponent<UISprite>().MakePixelPerfect();
 		giftBtn.GetComponent<UISprite>().MakePixelPerfect();
-		Invoke("DelayGiftBtn", 0.1f);
+		StartCoroutine(DelayRealtime(DelayGiftBtn));
 		SoundManage.Instance.PlaySingle(AudioClipEnum.Btn);
 		
 		// Only gift rows 3 to 6 are greyed out one by one. Row 0 is handled by DetectUI, and rows

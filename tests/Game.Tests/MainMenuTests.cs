@@ -350,6 +350,9 @@ public class MainMenuTests : GameTest
         Assert.Equal("x5000", Text(shop.shopCenter, "ItemBg1/CoinLabel"));
         UICamera.Click(shop.gemBtn.gameObject);
         Assert.Equal("x20", Text(shop.shopCenter, "ItemBg1/CoinLabel"));
+        Engine.Run(0.2f); // the tabs swap handlers while time stands still: the second now shows coins
+        UICamera.Click(shop.gemBtn.gameObject);
+        Assert.Equal("x5000", Text(shop.shopCenter, "ItemBg1/CoinLabel"));
         UICamera.Click(shop.giftBtn.gameObject);
         Assert.False(shop.items[0].gameObject.activeSelf);
         Assert.True(shop.scrollView.gameObject.activeSelf);
