@@ -212,16 +212,13 @@ public class MoveScreen : MonoBehaviour,IClearInterface
 			// Scaled to a 480-wide design screen. On a 1080 px screen, a swipe across the full
 			// width adds 480 degrees before clamping.
 			Vector3 endRotate = myCamera.transform.eulerAngles + deltaScreenPos * DEFAULT_WIDTH / Screen.width;
-			// eulerAngles come back in 0 to 360. Shifting values from 270 up makes them negative
-			// so the clamps work across the wrap, e.g. a pitch of 350 becomes -10.
+			// eulerAngles come back in 0 to 360. Shifting pitch values from 270 up makes them negative
+			// so the clamps work across the wrap, e.g. a pitch of 350 becomes -10. Yaw is wrapped around 180.
 			if (endRotate.x >= 270f)
 			{
 				endRotate.x -= 360f;
 			}
-			if (endRotate.y >= 270f)
-			{
-				endRotate.y -= 360f;
-			}
+			endRotate.y = 180f + Mathf.DeltaAngle(180f, endRotate.y);
 			// Pitch stays between 45 degrees up and 25 degrees down.
 			endRotate.x = Mathf.Clamp(endRotate.x,-45f,25f);
 
