@@ -178,7 +178,7 @@ public class SkinSetColor : MonoBehaviour
                 oldManRenders[i].material.SetFloat("_LerpMul", value);
                 if (i == 0)
                 {
-                    oldManRenders[i].material.SetColor("_AvgColor", oldSkinAvg);
+                    oldManRenders[i].material.SetColor("_AvgColor", oldFaceAvg);
                 }
                 else
                 {
@@ -198,7 +198,7 @@ public class SkinSetColor : MonoBehaviour
                 womanRenders[i].material.SetFloat("_LerpMul", value);
                 if (i == 0)
                 {
-                    womanRenders[i].material.SetColor("_AvgColor", womanSkinAvg);
+                    womanRenders[i].material.SetColor("_AvgColor", womanFaceAvg);
                 }
                 else
                 {
@@ -218,7 +218,7 @@ public class SkinSetColor : MonoBehaviour
                 fattyRenders[i].material.SetFloat("_LerpMul", value);
                 if (i == 0)
                 {
-                    fattyRenders[i].material.SetColor("_AvgColor", fattySkinAvg);
+                    fattyRenders[i].material.SetColor("_AvgColor", fattyFaceAvg);
                 }
                 else
                 {
