@@ -224,7 +224,7 @@ public class ThirdGuideUI : MonoBehaviour
         // This local hides the field of the same name; only the local is used here.
         bool firstAttack = true;
         float life = GameVar.GetLife();
-        // Waits until life has gone up by more than 0.5 from the value read on entry, which is
+        // Waits until life has dropped by at least 0.5 from the value read on entry, which is
         // then used as the starting life.
         while (life < GameVar.GetLife() + 0.5f)
         {
@@ -254,7 +254,7 @@ public class ThirdGuideUI : MonoBehaviour
         NGUITools.SetActive(myTrans.gameObject, true);
         NGUITools.SetActive(weaponShopCover.gameObject, false);
         touchDir.gameObject.SetActiveRecursively(false);
-        bottom.transform.position = new Vector3(-46f, -337f, 0f);
+        bottom.transform.localPosition = new Vector3(-46f, -337f, 0f);
         touch.localPosition = thirdTouch;
         descLabel.text = tapBtnStr;
         bg.transform.localPosition = new Vector3(-154f, 195f, 0f);
