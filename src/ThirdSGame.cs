@@ -47,6 +47,7 @@ public class ThirdSGame : MonoBehaviour {
     {
         // Clears gifts left over from an earlier round because the list is static.
         giftIDs.Clear();
+        runOver = true;
         playerList = new List<Transform>();
         GameObject sport = this.gameObject;
         firstPosArr = new List<Transform>();

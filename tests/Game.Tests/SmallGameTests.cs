@@ -192,6 +192,7 @@ public class SmallGameTests : GameTest
     [Fact]
     public void J31_ShootingARunnerDownWinsAPrizeOrCoinsAndTheResultListsThePrizes()
     {
+        ThirdSGame.runOver = false; // the range was last left while its runners were out
         PlayerPrefs.SetInt("smallGameFPS", 1);
         Build(3, Range);
         Engine.Step(2);
