@@ -91,7 +91,7 @@ public class ThrowWeaponCreateState<entity_type> : State<entity_type> where enti
 			if( null == throwWeapon ) {
 				return;
 			}
-			throwWeapon.parent = throwPos.transform;
+			throwWeapon.parent = firstPersonPos;
 			throwWeapon.localPosition = Vector3.zero;
 			throwWeapon.eulerAngles = Vector3.zero;
 			
@@ -311,7 +311,7 @@ public class ThrowWeaponCreateState<entity_type> : State<entity_type> where enti
 		myThrowWeaponPool.Recycle();
 		if( WeaponOperateMode.First_Person == WeaponVar.operateMode ) {
 			throwWeapon = myThrowWeaponPool.New();
-			throwWeapon.parent = throwPos.transform;
+			throwWeapon.parent = firstPersonPos;
 			throwWeapon.localPosition = Vector3.zero;
 			throwWeapon.eulerAngles = Vector3.zero;
 			//When it is a rocket, adjust rocket orientation
