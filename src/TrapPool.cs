@@ -54,7 +54,7 @@ public class TrapPool
     }
 
     /// <summary>
-    /// Deactivates the trap and moves it to the end of its list, so it becomes the last candidate
+    /// Deactivates the trap and moves it to the front of its list, so it becomes the first candidate
     /// for reuse. The weapon ID must be a pooled type or the dictionary lookup throws.
     /// </summary>
     public void RecycleTrap(PublicWeaponData.WeaponID weaponID, Transform weapon)
@@ -63,8 +63,8 @@ public class TrapPool
 
         //移除
         trapDict[weaponID].Remove(weapon);
-        //放回尾端
-        trapDict[weaponID].Add(weapon);
+        //放回前端
+        trapDict[weaponID].Insert(0, weapon);
     }
 
     public void RecycleAllHandle(PublicWeaponData.WeaponID weaponID, Transform weapon)
