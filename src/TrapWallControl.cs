@@ -277,7 +277,10 @@ public class TrapWallControl : MonoBehaviour,IClearInterface
 		int stabCount=stabList.Count;
 		for(int i=0;i<stabCount;i++)
 		{
-			PushStab(stabList[i]);
+			if(!stabStack.Contains(stabList[i]))
+			{
+				PushStab(stabList[i]);
+			}
 		}
 		stabList.Clear();
 		myTransform.gameObject.active=false;
