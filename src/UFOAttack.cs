@@ -78,6 +78,7 @@ public class UFOAttack : MonoBehaviour
             {
                 senceData.root.rigidbody.AddForce(Vector3.down * 200, ForceMode.VelocityChange);
                 HelpStand.instance.StandHandle(1f, null, 0);
+                senceData.player.parent = null;
                 attack = false;
             }       
         }
