@@ -225,10 +225,9 @@ public class UIManageScene : MonoBehaviour {
 
 		indexEffect++;
 
-		// Runs once more after the last element: with 3 effects, calls 0,1,2 show them and only
-		// the fourth call (index 3, skipped by the range check) ends the run, so a new combo
-		// cannot restart until every scheduled call has fired.
-		if (indexEffect > boxingEffect.Length)
+		// Ends with the last element: with 3 effects, calls 0,1,2 show them and the third call
+		// ends the run, so a new combo cannot restart until every scheduled call has fired.
+		if (indexEffect >= boxingEffect.Length)
 		{
 			indexEffectFinished = true;
 		}

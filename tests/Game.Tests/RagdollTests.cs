@@ -84,6 +84,26 @@ public class RagdollTests : GameTest
         Assert.Empty(Engine.Errors);
     }
 
+    // J25: every attack of the boss lights the combo effects again, one after another.
+    [Fact]
+    public void J25_EachBossAttackLightsTheComboEffectsAgain()
+    {
+        UISprite[] fx = new UISprite[2];
+        Level(s =>
+        {
+            for (int i = 0; i < fx.Length; i++) { fx[i] = W<UISprite>(UiRoot, "Boxing" + i); fx[i].gameObject.A<TweenAlpha>().to = 0; fx[i].gameObject.A<TweenScale>(); }
+            Ui.boxingEffect = new[] { fx[0].gameObject, fx[1].gameObject };
+        });
+        Engine.Run(2.1f);
+        Assert.IsType<PlayerWalkState<Player>>(BossState());
+        Assert.All(fx, f => Assert.True(f.gameObject.activeSelf && f.alpha < 0.1f));
+        DispatchMessage.Instance().MessageDispatch(0, (int)EntityName.m_boss, Message.StartAttack);
+        Engine.Step(2);
+        Assert.IsType<StartAttackState<Player>>(BossState());
+        Assert.True(fx[0].alpha > 0.5f);
+        Assert.Empty(Engine.Errors);
+    }
+
     [Theory]
     [InlineData("standing")]
     [InlineData("walking")]
