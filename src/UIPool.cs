@@ -92,6 +92,7 @@ public class UIPool : MonoBehaviour
 		// caller has to handle it.
 		if (ui != null)
 	    {
+	    	uiDict[type].Remove(ui);
 	    	uiDict[type].Add(ui);
 	    	NGUITools.SetActive(ui.gameObject, true);
 	    }
