@@ -74,8 +74,10 @@ public class WeaponBluntState<entity_type> : State<entity_type> where entity_typ
                 isIn = true;
             }
 
-            if (Physics.Raycast(Camera.main.ScreenPointToRay(Input.mousePosition), out hitInfo, distance, 8192))
+            RaycastHit secondHit;
+            if (Physics.Raycast(Camera.main.ScreenPointToRay(Input.mousePosition), out secondHit, distance, 8192))
             {
+                hitInfo = secondHit;
                 isIn = true;
             }
 
