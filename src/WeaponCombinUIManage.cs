@@ -214,6 +214,7 @@ public class WeaponCombinUIManage : MonoBehaviour,IClearInterface {
 			{
 				//需要统一子单元的label位置，并且要让图片适应背景图中心位置
 				itemInstance.FindChild("Label").localPosition = posOfLable1;
+				itemInstance.FindChild("Label").gameObject.active = true;
 				
 				if(i == 0)//首位道具需要有价格显示区；
 				{
