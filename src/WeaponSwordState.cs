@@ -136,7 +136,6 @@ where entity_type : Weapon
                             {
                                 return;
                             }
-                            else { return; }
                         }
 
                         sword = weaponData.GetWeapon();
