@@ -90,9 +90,8 @@ public class WeaponTimeBombState<entity_type> : State<entity_type> where entity_
 					
 					if(weaponData.selectWeapon == PublicWeaponData.WeaponID.TimeBomb_id)
 					{
-						// At the cap the oldest bomb goes back to the pool, and the check below
-						// still sees the cap. Example: with 4 placed, bomb 0 is stored, but the
-						// count is still 4, so no new bomb is placed on this touch.
+						// At the cap the oldest bomb goes back to the pool and the count drops,
+						// so the check below places a new bomb in its stead.
 						if(ObjectPoolTimeBombItem.TimeBomeCount == maxTimeBombNum)
 						{
 							timeBombPool.Store(new ObjectPoolTimeBombItem(timeBombList[0]));
@@ -139,9 +138,8 @@ public class WeaponTimeBombState<entity_type> : State<entity_type> where entity_
 				{
 					senceData.guideMagScp.SetGuide(WeaponVar.operateMode, weaponData.selectWeapon);
 					
-					// Here the oldest bomb is recycled before the weapon is checked, so a charge
-					// placement also stores it.
-					if(ObjectPoolTimeBombItem.TimeBomeCount == maxTimeBombNum)
+					// Here the oldest bomb is recycled only when a time bomb is being placed.
+					if(weaponData.selectWeapon == PublicWeaponData.WeaponID.TimeBomb_id && ObjectPoolTimeBombItem.TimeBomeCount == maxTimeBombNum)
 					{
 						timeBombPool.Store(new ObjectPoolTimeBombItem(timeBombList[0]));
 						timeBombList.RemoveAt(0);

@@ -219,6 +219,8 @@ public class WeaponTests : GameTest
         Vector3 at = c4.position;
         Tap(Sd.l_thigh.position);
         Assert.Equal(at, c4.position);
+        Tap(new Vector3(-2, 1.5f, 0)); // the wall, while the charge is selected: no time bomb goes back
+        Assert.Equal(4, FindAll<TimeBombControl>().Length);
         Assert.Empty(Engine.Errors);
     }
 }
