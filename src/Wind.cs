@@ -266,6 +266,15 @@ public class Wind : MonoBehaviour {
             timer = 0;
             genWind = false;
             isFirst = true;
+            if (playerOnWind)
+            {
+                if (player.parent == myTransform)
+                {
+                    player.parent = null;
+                }
+                playerOnWind = false;
+                GameVar.playerInWind = false;
+            }
             // Moved far away before deactivation, so it cannot trigger on re-enable before GenWind
             // places it.
             wind.position = new Vector3(1000, 1000, 0);
