@@ -177,7 +177,7 @@ public class RegisterWeapon : MonoBehaviour {
 
         if (!hasInit)
         {
-            InitialWeaponInfo();
+            Awake();
         }
 
         int id = weaponImgToID[imgName] - Base_Weapon_Id;
