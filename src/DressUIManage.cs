@@ -125,9 +125,9 @@ public class DressUIManage : MonoBehaviour {
                     // Stored as "r,g,b"; a string with fewer than three parts or a non-number
                     // throws here.
                     string[] faceC = faceRgb.Split(delimiterChars, 3, System.StringSplitOptions.RemoveEmptyEntries);
-                    playerColor[i].r = float.Parse(faceC[0]);
-                    playerColor[i].g = float.Parse(faceC[1]);
-                    playerColor[i].b = float.Parse(faceC[2]);
+                    playerColor[i].r = float.Parse(faceC[0], System.Globalization.CultureInfo.InvariantCulture);
+                    playerColor[i].g = float.Parse(faceC[1], System.Globalization.CultureInfo.InvariantCulture);
+                    playerColor[i].b = float.Parse(faceC[2], System.Globalization.CultureInfo.InvariantCulture);
                 }
             }
         }
@@ -381,7 +381,7 @@ public class DressUIManage : MonoBehaviour {
             
 			Color saveColor = GameObject.Find("Parent").GetComponent<SkinSetColor>().skinColor;
             
-			string saveStr = string.Format("{0},{1},{2}",saveColor.r,saveColor.g,saveColor.b);
+			string saveStr = string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0},{1},{2}",saveColor.r,saveColor.g,saveColor.b);
             
 			PlayerPrefs.SetString(skinColorStr + playerID, saveStr);
             // After a recover, the saved face photo flag is cleared so InitialFace skips it next

@@ -299,9 +299,9 @@ public class PublicSenceData :MonoBehaviour  ,IClearInterface{
 			// separators. With a limit of 3, any extra parts stay attached to the third value and
 			// make its Parse fail; fewer than three values throws.
 			string[] strArr = skinColorStr.Split(splitChar,3,System.StringSplitOptions.RemoveEmptyEntries);
-			setColor.r = float.Parse( strArr[0] );
-			setColor.g = float.Parse( strArr[1] );
-			setColor.b = float.Parse( strArr[2] );
+			setColor.r = float.Parse( strArr[0], System.Globalization.CultureInfo.InvariantCulture );
+			setColor.g = float.Parse( strArr[1], System.Globalization.CultureInfo.InvariantCulture );
+			setColor.b = float.Parse( strArr[2], System.Globalization.CultureInfo.InvariantCulture );
 		}
 		
 		//<4> changeTime:2012/10/13 加载贴图

@@ -128,9 +128,9 @@ public class SkinSetColor : MonoBehaviour
                 // Expects "r,g,b" with at least three parts; fewer throws on indexing, and a
                 // non-number throws in float.Parse.
                 string[] listStr = colorStr.Split(sep, 3, System.StringSplitOptions.RemoveEmptyEntries);
-                skinColor.r = float.Parse(listStr[0]);
-                skinColor.g = float.Parse(listStr[1]);
-                skinColor.b = float.Parse(listStr[2]);
+                skinColor.r = float.Parse(listStr[0], System.Globalization.CultureInfo.InvariantCulture);
+                skinColor.g = float.Parse(listStr[1], System.Globalization.CultureInfo.InvariantCulture);
+                skinColor.b = float.Parse(listStr[2], System.Globalization.CultureInfo.InvariantCulture);
             }
         }
 

@@ -229,6 +229,7 @@ public class FittingRoomTests : GameTest
     [Fact]
     public void D4_SaveStoresOutfitAndSkinForBattleScenes()
     {
+        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE"); // a comma decimal separator
         PlayerPrefs.SetInt("PlayerCloth1", 1);
         Enter();
         slider.value = 0.8f;
@@ -237,7 +238,7 @@ public class FittingRoomTests : GameTest
         Assert.Equal(2, PlayerPrefs.GetInt("clothIndex"));
         Assert.Equal(0, PlayerPrefs.GetInt("currentPlayer", -1));
         Assert.Equal(0.6f, PlayerPrefs.GetFloat("faceColorValue0"), 4);
-        Assert.Equal(string.Format("{0},{1},{2}", 63f / 255f, 35f / 255f, 27f / 255f), Key("skinColorStr0"));
+        Assert.Equal(string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0},{1},{2}", 63f / 255f, 35f / 255f, 27f / 255f), Key("skinColorStr0"));
         Assert.True(dress.tipsUI.activeSelf);
         Assert.Equal("Save successful", dress.tipsUI.GetComponentInChildren<UILabel>().text);
         // Entering the room again shows the saved skin at once.

@@ -20,6 +20,7 @@ public abstract class GameTest : IDisposable
     protected GameTest()
     {
         Engine.Reset();
+        System.Globalization.CultureInfo.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
         PlayerPrefs.DeleteAll();
         ReadConfigTable.ReadDataTable();
         var types = new List<Type>();
