@@ -5,7 +5,7 @@ using Xunit;
 using static BattleScene;
 using WID = PublicWeaponData.WeaponID;
 
-// Issue 13: G2 in-battle weapon bar and shop, G3/J10 view switch, G4/J28 unique skill and +30 s, S20/J27 endless mode.
+// The in-battle weapon bar and shop, the view switch, the unique skill and +30 s, and the endless mode.
 public class BattleBarTests : GameTest
 {
     static PublicWeaponData Wd { get { return Cam.GetComponent<PublicWeaponData>(); } }
@@ -64,7 +64,7 @@ public class BattleBarTests : GameTest
     }
 
     [Fact]
-    public void G2_TheBarOpensTheShopWhereAWeaponIsBoughtUpgradedAndEquippedAsTheSelectedOne()
+    public void TheBarOpensTheShopWhereAWeaponIsBoughtUpgradedAndEquippedAsTheSelectedOne()
     {
         Build(2, Shop);
         Engine.Run(1.5f);
@@ -108,7 +108,7 @@ public class BattleBarTests : GameTest
     }
 
     [Fact]
-    public void G3_TheViewButtonSwitchesToFirstPersonAndBackIsSavedAndPutsTheGunAway()
+    public void TheViewButtonSwitchesToFirstPersonAndBackIsSavedAndPutsTheGunAway()
     {
         PlayerPrefs.SetInt("firstGet", 1);
         PlayerPrefs.SetString("weaponStoreSprite0", "43");
@@ -198,7 +198,7 @@ public class BattleBarTests : GameTest
     }
 
     [Fact]
-    public void G4_TheOneShotSkillRunsDiscsSwordsGunsAndTheUfoThenWinsTheLevel()
+    public void TheOneShotSkillRunsDiscsSwordsGunsAndTheUfoThenWinsTheLevel()
     {
         PlayerPrefs.SetInt("OneShot", 1);
         Build(2, Skill);
@@ -257,7 +257,7 @@ public class BattleBarTests : GameTest
     }
 
     [Fact]
-    public void G4_OverTimeBuysThirtySecondsWithGems_ThenWithNoGemsLeftTheOneShotOpensTheShop()
+    public void OverTimeBuysThirtySecondsWithGems_ThenWithNoGemsLeftTheOneShotOpensTheShop()
     {
         Build(2, Skill);
         Engine.Run(1f);
@@ -278,9 +278,9 @@ public class BattleBarTests : GameTest
         Assert.Empty(Engine.Errors);
     }
 
-    // Also J27. The map's arcade button, then the battle scene the load brings up (scene 3).
+    // The map's arcade button, then the battle scene the load brings up (scene 3).
     [Fact]
-    public void S20_EndlessModeStartsWithoutEnergy_RenewsAndPaysForEachBossAndEndsOnlyOnDeath()
+    public void EndlessModeStartsWithoutEnergy_RenewsAndPaysForEachBossAndEndsOnlyOnDeath()
     {
         GameVar.SetUnlockedNum(5);
         GameVar.SetEnergy(0);

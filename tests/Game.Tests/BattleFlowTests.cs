@@ -28,7 +28,7 @@ public class BattleFlowTests : GameTest
     [InlineData(2, null, "89", false)]
     [InlineData(1, null, "90", false)]
     [InlineData(2, "smallGameFace", "59", true)]
-    public void J01_StartingALevelRegistersTheEntitiesAndStartsTheClock(int level, string flag, string clock, bool smallGame)
+    public void StartingALevelRegistersTheEntitiesAndStartsTheClock(int level, string flag, string clock, bool smallGame)
     {
         if (flag != null) PlayerPrefs.SetInt(flag, 1);
         BattleScene.Build(level);
@@ -46,7 +46,7 @@ public class BattleFlowTests : GameTest
     }
 
     [Fact]
-    public void J02_TheCountdownTicksAndRunningOutOpensTheLoseScreen()
+    public void TheCountdownTicksAndRunningOutOpensTheLoseScreen()
     {
         BattleScene.Build(2);
         BattleScene.Run.SetCountDown(3f);
@@ -63,7 +63,7 @@ public class BattleFlowTests : GameTest
     }
 
     [Fact]
-    public void J03_KillingTheBossShowsTheDropThenTheWinScreenSavesTheResultAndNextGoesToTheMap()
+    public void KillingTheBossShowsTheDropThenTheWinScreenSavesTheResultAndNextGoesToTheMap()
     {
         GameVar.SetEnergy(5);
         GameVar.SetCurrentTime(System.DateTime.Now.Ticks - 2390 * System.TimeSpan.TicksPerSecond);
@@ -101,7 +101,7 @@ public class BattleFlowTests : GameTest
     }
 
     [Fact]
-    public void J04_TheBossHitsBackUntilTheUserDiesThenLoseMenuGoesToTheMap()
+    public void TheBossHitsBackUntilTheUserDiesThenLoseMenuGoesToTheMap()
     {
         BattleScene.Build(2);
         BattleScene.Run.SetCountDown(600f);
@@ -126,7 +126,7 @@ public class BattleFlowTests : GameTest
     }
 
     [Fact]
-    public void J05_G1_PauseRetryClearsTheStaticsAndRestartsTheLevel()
+    public void G1_PauseRetryClearsTheStaticsAndRestartsTheLevel()
     {
         BattleScene.Build(2);
         Engine.Run(1f);
@@ -154,7 +154,7 @@ public class BattleFlowTests : GameTest
     }
 
     [Fact]
-    public void G1_J34_PauseResumesWithEscapeAndMenuLeavesForTheMap()
+    public void J34_PauseResumesWithEscapeAndMenuLeavesForTheMap()
     {
         BattleScene.Build(3);
         Engine.Run(1f);
@@ -187,7 +187,7 @@ public class BattleFlowTests : GameTest
     }
 
     [Fact]
-    public void G12_TheTimeButtonStopsTheClockAndTheTipPanelResetsTheBoss()
+    public void TheTimeButtonStopsTheClockAndTheTipPanelResetsTheBoss()
     {
         BattleScene.Build(2);
         Engine.Run(1f);
@@ -225,7 +225,7 @@ public class BattleFlowTests : GameTest
     }
 
     [Fact]
-    public void G7_AgainOpensTheMissionPopupWhoseGoCostsEnergyOrOffersEnergy()
+    public void AgainOpensTheMissionPopupWhoseGoCostsEnergyOrOffersEnergy()
     {
         WinLevel(2);
         Engine.Run(3f);
@@ -254,7 +254,7 @@ public class BattleFlowTests : GameTest
     }
 
     [Fact]
-    public void G8_ALevelUpAtTheWinShowsThePopupWhoseCloseFinishesTheWinScreen()
+    public void ALevelUpAtTheWinShowsThePopupWhoseCloseFinishesTheWinScreen()
     {
         GameVar.SetLevels(90);
         WinLevel(2);
@@ -284,7 +284,7 @@ public class BattleFlowTests : GameTest
     }
 
     [Fact]
-    public void G9_TheFirstWinOfLevelOneAsksForARatingThenFinishesTheWinScreen()
+    public void TheFirstWinOfLevelOneAsksForARatingThenFinishesTheWinScreen()
     {
         WinLevel(1);
         Engine.Run(1f);
@@ -301,7 +301,7 @@ public class BattleFlowTests : GameTest
     }
 
     [Fact]
-    public void G11_TheMoneyShopInBattleStopsTimeUntilItCloses()
+    public void TheMoneyShopInBattleStopsTimeUntilItCloses()
     {
         BattleScene.Build(2);
         Engine.Run(1f);

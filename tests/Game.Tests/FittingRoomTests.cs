@@ -4,7 +4,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// Scene 7 (fitting room): jobs D1-D10 of jobs-ui.md §7, on a scene built as the fitting room holds it.
+// Scene 7 (fitting room), on a scene built as the fitting room holds it.
 public class FittingRoomTests : GameTest
 {
     DressUIManage dress;
@@ -162,7 +162,7 @@ public class FittingRoomTests : GameTest
     static string Key(string k) { return PlayerPrefs.GetString(k, ""); }
 
     [Fact]
-    public void D1_SwitchCharacterWrapsAndShowsItsOutfits()
+    public void SwitchCharacterWrapsAndShowsItsOutfits()
     {
         Enter();
         Click(left);
@@ -180,7 +180,7 @@ public class FittingRoomTests : GameTest
     }
 
     [Fact]
-    public void D2_PreviewOutfitShowsSaveIfOwnedElsePrice()
+    public void PreviewOutfitShowsSaveIfOwnedElsePrice()
     {
         PlayerPrefs.SetInt("PlayerCloth1", 1);
         Enter();
@@ -197,7 +197,7 @@ public class FittingRoomTests : GameTest
     }
 
     [Fact]
-    public void D3_BuyOutfitTakesCoinsAndSavesIt()
+    public void BuyOutfitTakesCoinsAndSavesIt()
     {
         GameVar.SetCoins(5000);
         Enter();
@@ -212,7 +212,7 @@ public class FittingRoomTests : GameTest
     }
 
     [Fact]
-    public void D3_NotEnoughCoinsOpensMoneyShop()
+    public void NotEnoughCoinsOpensMoneyShop()
     {
         Enter();
         Click(Outfit(2));
@@ -227,7 +227,7 @@ public class FittingRoomTests : GameTest
     }
 
     [Fact]
-    public void D4_SaveStoresOutfitAndSkinForBattleScenes()
+    public void SaveStoresOutfitAndSkinForBattleScenes()
     {
         System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE"); // a comma decimal separator
         PlayerPrefs.SetInt("PlayerCloth1", 1);
@@ -250,7 +250,7 @@ public class FittingRoomTests : GameTest
     }
 
     [Fact]
-    public void D5_TabsSwitchPagesAndSliderTintsSkin()
+    public void TabsSwitchPagesAndSliderTintsSkin()
     {
         Enter();
         Engine.Step();
@@ -282,7 +282,7 @@ public class FittingRoomTests : GameTest
     }
 
     [Fact]
-    public void D6_FacePhotoGoesOnHeadAndGivesSkinColour()
+    public void FacePhotoGoesOnHeadAndGivesSkinColour()
     {
         Enter();
         slider.value = 0.1f;
@@ -301,7 +301,7 @@ public class FittingRoomTests : GameTest
     }
 
     [Fact]
-    public void D7_RecoverRestoresDefaultFaceAndSaveForgetsPhoto()
+    public void RecoverRestoresDefaultFaceAndSaveForgetsPhoto()
     {
         PlayerPrefs.SetInt("playerFaceStr0", 1);
         WritePhoto("0");
@@ -318,7 +318,7 @@ public class FittingRoomTests : GameTest
     }
 
     [Fact]
-    public void D8_InfoPanelOpensOnFirstVisitAndOnRequest()
+    public void InfoPanelOpensOnFirstVisitAndOnRequest()
     {
         Enter();
         Assert.True(dress.desc.activeSelf);
@@ -331,7 +331,7 @@ public class FittingRoomTests : GameTest
     }
 
     [Fact]
-    public void D9_BackGoesThroughLoaderToLevelMap()
+    public void BackGoesThroughLoaderToLevelMap()
     {
         Enter();
         Click(back);
@@ -344,7 +344,7 @@ public class FittingRoomTests : GameTest
     }
 
     [Fact]
-    public void D10_MoneyShopOpensFromTopBarAndEscapeClosesIt()
+    public void MoneyShopOpensFromTopBarAndEscapeClosesIt()
     {
         Enter();
         Click(topShop);

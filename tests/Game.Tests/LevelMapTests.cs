@@ -19,7 +19,7 @@ public class LevelMapTests : GameTest
     static bool Click(Component c) { return UICamera.Click(c.gameObject); }
 
     [Fact]
-    public void S1_PickingALevelShowsItsBriefing()
+    public void PickingALevelShowsItsBriefing()
     {
         GameVar.SetLevelStarCount(2, 2);
         Open(3);
@@ -42,7 +42,7 @@ public class LevelMapTests : GameTest
     }
 
     [Fact]
-    public void S2_GoSpendsOneEnergyAndLoadsTheLevelThroughTheLoader()
+    public void GoSpendsOneEnergyAndLoadsTheLevelThroughTheLoader()
     {
         Open();
         m.Pick(1);
@@ -57,7 +57,7 @@ public class LevelMapTests : GameTest
     }
 
     [Fact]
-    public void S3_CloseHidesTheBriefing()
+    public void CloseHidesTheBriefing()
     {
         Open();
         m.Pick(1);
@@ -68,7 +68,7 @@ public class LevelMapTests : GameTest
     }
 
     [Fact]
-    public void S4_WithoutEnergyGoOpensTheRefillWhichBuysAFullBarWithGems()
+    public void WithoutEnergyGoOpensTheRefillWhichBuysAFullBarWithGems()
     {
         PlayerPrefs.SetInt("recoverEnergyGuide", 1);
         GameVar.SetEnergy(0);
@@ -101,7 +101,7 @@ public class LevelMapTests : GameTest
     }
 
     [Fact]
-    public void S4_RefillWithTooFewGemsOpensTheMoneyShopInstead()
+    public void RefillWithTooFewGemsOpensTheMoneyShopInstead()
     {
         PlayerPrefs.SetInt("recoverEnergyGuide", 1);
         GameVar.SetEnergy(0);
@@ -119,7 +119,7 @@ public class LevelMapTests : GameTest
     }
 
     [Fact]
-    public void S5_EnergyComesBackAfterTwentyMinutes()
+    public void EnergyComesBackAfterTwentyMinutes()
     {
         // One whole interval away is added at once, and only the part-interval is left to count.
         GameVar.SetEnergy(13);
@@ -160,7 +160,7 @@ public class LevelMapTests : GameTest
     }
 
     [Fact]
-    public void S23_BackAndEscapeReturnToTheMainMenu()
+    public void BackAndEscapeReturnToTheMainMenu()
     {
         Open();
         Assert.True(Click(m.Btn("SelectLevelUIWidget/Back")));
@@ -175,7 +175,7 @@ public class LevelMapTests : GameTest
     }
 
     [Fact]
-    public void S23_QuitDialogConfirmQuitsTheGame()
+    public void QuitDialogConfirmQuitsTheGame()
     {
         Open();
         GameObject q = Child(m.root, "QuitGame");
@@ -212,7 +212,7 @@ public class LevelMapTests : GameTest
     }
 
     [Fact]
-    public void S24_DailyBonusGiftShopAndTopMoneyShop()
+    public void DailyBonusGiftShopAndTopMoneyShop()
     {
         Open();
         GameObject dl = Child(m.root, "DailyLand");

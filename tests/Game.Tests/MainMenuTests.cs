@@ -3,7 +3,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// Issue 8: the main menu (scene 1) and the money shop, started as the host starts the game.
+// The main menu (scene 1) and the money shop, started as the host starts the game.
 public class MainMenuTests : GameTest
 {
     MainPageSceneManage menu;
@@ -170,7 +170,7 @@ public class MainMenuTests : GameTest
 
     static string Text(Component root, string path) { return root.transform.Find(path).GetComponent<UILabel>().text; }
 
-    // M1, M12: both set the map as the next scene and go there through the loading scene.
+    // Both set the map as the next scene and go there through the loading scene.
     [Theory]
     [InlineData("PlayGame")]
     [InlineData("Loading")]
@@ -188,7 +188,7 @@ public class MainMenuTests : GameTest
         Assert.Empty(Engine.Errors);
     }
 
-    // M2: a saved mute is applied at the start and shown as a toggle off.
+    // A saved mute is applied at the start and shown as a toggle off.
     [Fact]
     public void SettingsOpenWithTheSavedMuteAndClose()
     {
@@ -207,7 +207,7 @@ public class MainMenuTests : GameTest
         Assert.Equal(UIState.MainPage, menu.currentState);
     }
 
-    // M3, M4: a toggle switched off mutes its sources and is saved (1 = muted).
+    // A toggle switched off mutes its sources and is saved (1 = muted).
     [Fact]
     public void SoundAndMusicTogglesMuteTheirSourcesAndAreSaved()
     {
@@ -227,7 +227,7 @@ public class MainMenuTests : GameTest
         Assert.False(sm.myAudio.mute);
     }
 
-    // M5: off a device the platform gives no bonus count, so Start opens nothing; opened, the dialog shows the
+    // Off a device the platform gives no bonus count, so Start opens nothing; opened, the dialog shows the
     // saved days as claimed and has no day to claim.
     [Fact]
     public void DailyBonusOffDeviceShowsSavedDaysAndNothingToClaim()
@@ -249,7 +249,7 @@ public class MainMenuTests : GameTest
         Assert.Empty(Engine.Errors);
     }
 
-    // M5 on a device: the test does the Android activity's part, answering the Java methods the bonus asks.
+    // On a device, the test does the Android activity's part, answering the Java methods the bonus asks.
     [Fact]
     public void DailyBonusOpensFromTheSecondLaunchAndPaysEachDayOnce()
     {
@@ -294,7 +294,7 @@ public class MainMenuTests : GameTest
         Assert.Empty(Engine.Errors);
     }
 
-    // M6: closing the bonus dialog that Start opened goes on to the 48-hour shop.
+    // Closing the bonus dialog that Start opened goes on to the 48-hour shop.
     [Fact]
     public void ClosingTheDailyBonusOpensTheTimeShop()
     {
@@ -311,7 +311,7 @@ public class MainMenuTests : GameTest
         Assert.Equal(UIState.TimeShopping, menu.currentState);
     }
 
-    // M7: 48 hours from the first visit; the button's label and the opened shop count down.
+    // 48 hours from the first visit; the button's label and the opened shop count down.
     [Fact]
     public void TimeShopCountsDownAndOpensAndCloses()
     {
@@ -340,7 +340,7 @@ public class MainMenuTests : GameTest
         Assert.True(MainPageSceneManage.overTime);
     }
 
-    // M8, $1: the shop opens over the menu (time paused), shows the packs of each tab and closes.
+    // The shop opens over the menu (time paused), shows the packs of each tab and closes.
     [Fact]
     public void MoneyShopOpensShowsEachTabAndCloses()
     {
@@ -364,7 +364,7 @@ public class MainMenuTests : GameTest
         Assert.Empty(Engine.Errors);
     }
 
-    // $2: the button only asks the store; the pack is credited by the store's answer alone, which a test gives here.
+    // The button only asks the store; the pack is credited by the store's answer alone, which a test gives here.
     [Fact]
     public void APackIsCreditedOnlyOnThePurchaseAnswer()
     {
@@ -377,7 +377,7 @@ public class MainMenuTests : GameTest
         Assert.Equal(1, PlayerPrefs.GetInt("ADFree"));
     }
 
-    // $3: gift 4 (cold weapons, 300 gems) is refused with 10 gems, then bought, saved and greyed out; then gift 2.
+    // Gift 4 (cold weapons, 300 gems) is refused with 10 gems, then bought, saved and greyed out; then gift 2.
     [Fact]
     public void AGiftIsBoughtWithGemsAndRefusedWithoutEnough()
     {
@@ -402,7 +402,6 @@ public class MainMenuTests : GameTest
         Assert.Empty(Engine.Errors);
     }
 
-    // M9
     [Fact]
     public void MoreGamesHidesTheRedDotForGood()
     {
@@ -414,7 +413,7 @@ public class MainMenuTests : GameTest
         Assert.Equal(2, PlayerPrefs.GetInt("firstLogin"));
     }
 
-    // M10: under 3 unlocked levels the button shows a tip; with 3, back on the menu, it loads the fitting room.
+    // Under 3 unlocked levels the button shows a tip; with 3, back on the menu, it loads the fitting room.
     [Fact]
     public void FittingRoomIsLockedUnderThreeLevelsThenLoadsScene7()
     {
@@ -439,7 +438,7 @@ public class MainMenuTests : GameTest
         Assert.Empty(Engine.Errors);
     }
 
-    // M11: Escape opens the dialog with room for the exit ad; the first back drops it, the second closes; Yes quits.
+    // Escape opens the dialog with room for the exit ad; the first back drops it, the second closes; Yes quits.
     [Fact]
     public void QuitDialogOpensOnEscapeClosesOnBackAndConfirmQuits()
     {

@@ -6,7 +6,7 @@ using Xunit;
 using static BattleScene;
 using WID = PublicWeaponData.WeaponID;
 
-// Issue 5: the pools' rules (cap, reuse of the oldest, store/new), through the game's own pool classes.
+// The pools' rules (cap, reuse of the oldest, store/new), through the game's own pool classes.
 public class PoolTests : GameTest
 {
     // Each gun pool with the wrapper its shots use to store themselves back (Rocket, BombRocket, LaserRocket, FlyBomb).

@@ -3,8 +3,8 @@ using UnityEngine;
 using Xunit;
 using static BattleScene;
 
-// Issue 14: the ragdoll boss (J06 idle/walk, J07 drag, J08 stand up), damage/score/stars (J24), combo and
-// damage labels (J25), coins earned in battle (J26). Scene: BattleScene; weapons: WeaponPrefabs.
+// The ragdoll boss (idle/walk, drag, stand up), damage/score/stars, combo and damage labels, coins earned
+// in battle. Scene: BattleScene; weapons: WeaponPrefabs.
 public class RagdollTests : GameTest
 {
     static State<Player> BossState() { return ExecuteEnter.Instance.GetCurrentState(); }
@@ -61,7 +61,7 @@ public class RagdollTests : GameTest
     static void Fall() { Root.transform.position = new Vector3(0, 0.3f, 0); }
 
     [Fact]
-    public void J06_TheBossPunchesIdlesThenWalksTheWaypointsAndComesBackAfterSevenSeconds()
+    public void TheBossPunchesIdlesThenWalksTheWaypointsAndComesBackAfterSevenSeconds()
     {
         Level();
         Assert.IsType<StartAttackState<Player>>(BossState());
@@ -84,9 +84,9 @@ public class RagdollTests : GameTest
         Assert.Empty(Engine.Errors);
     }
 
-    // J25: every attack of the boss lights the combo effects again, one after another.
+    // Every attack of the boss lights the combo effects again, one after another.
     [Fact]
-    public void J25_EachBossAttackLightsTheComboEffectsAgain()
+    public void EachBossAttackLightsTheComboEffectsAgain()
     {
         UISprite[] fx = new UISprite[2];
         Level(s =>
@@ -108,7 +108,7 @@ public class RagdollTests : GameTest
     [InlineData("standing")]
     [InlineData("walking")]
     [InlineData("knocked down")]
-    public void J07_AFingerOnTheBossDragsTheRagdollUntilReleasedThenItLandsAndGetsUp(string from)
+    public void AFingerOnTheBossDragsTheRagdollUntilReleasedThenItLandsAndGetsUp(string from)
     {
         Level();
         Engine.Run(from == "walking" ? 2.1f : 1.1f);
@@ -140,7 +140,7 @@ public class RagdollTests : GameTest
     }
 
     [Fact]
-    public void J08_AKnockedDownBossGetsUpOnlyOnceItLiesOnTheGroundThenBlendsBackOnItsFeet()
+    public void AKnockedDownBossGetsUpOnlyOnceItLiesOnTheGroundThenBlendsBackOnItsFeet()
     {
         Level();
         Engine.Run(1.1f);
@@ -164,7 +164,7 @@ public class RagdollTests : GameTest
     }
 
     [Fact]
-    public void J24_SwordHitsAtItsSavedLevelTakeBossLifeAndScoreAndThreeStarsAreSaved()
+    public void SwordHitsAtItsSavedLevelTakeBossLifeAndScoreAndThreeStarsAreSaved()
     {
         SwordLevel(4);
         for (int i = 0; i < 4; i++) Slash();
@@ -182,7 +182,7 @@ public class RagdollTests : GameTest
     }
 
     [Fact]
-    public void J25_EachHitAddsToTheComboAndFloatsItsDamageAndTheComboEndsAfterASecondIdle()
+    public void EachHitAddsToTheComboAndFloatsItsDamageAndTheComboEndsAfterASecondIdle()
     {
         SwordLevel(1);
         Slash(0.1f);
@@ -202,7 +202,7 @@ public class RagdollTests : GameTest
     }
 
     [Fact]
-    public void J26_AnEndlessKillBurstsCoinsThatFlyToTheCounterThenAFifthOfTheBossLifeIsCredited()
+    public void AnEndlessKillBurstsCoinsThatFlyToTheCounterThenAFifthOfTheBossLifeIsCredited()
     {
         GameVar.inEndlessMode = true;
         SwordLevel(4);

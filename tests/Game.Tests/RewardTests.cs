@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 using static LevelMapScene;
 
-// Scene 2's reward jobs: lottery (S13-S15), level milestones (S16), achievements (S17), daily tasks (S18).
+// Scene 2's rewards: lottery, level milestones, achievements, daily tasks.
 public class RewardTests : GameTest
 {
     LevelMap m;
@@ -31,7 +31,7 @@ public class RewardTests : GameTest
     }
 
     [Fact]
-    public void S13_TheLotteryShowsTheFreeSpinAndTheLuckAndCloses()
+    public void TheLotteryShowsTheFreeSpinAndTheLuckAndCloses()
     {
         GameVar.SetFreeLotteryCount(1);
         GameVar.SetLuckyValue(10);
@@ -52,7 +52,7 @@ public class RewardTests : GameTest
     }
 
     [Fact]
-    public void S14_AFreeSpinRaisesLuckAndPaysThePrizeTheHighlightStopsOn()
+    public void AFreeSpinRaisesLuckAndPaysThePrizeTheHighlightStopsOn()
     {
         GameVar.SetFreeLotteryCount(1);
         Open();
@@ -78,7 +78,7 @@ public class RewardTests : GameTest
     }
 
     [Fact]
-    public void S14_APaidSpinAtFullLuckGivesTheBigPrizeAndEmptiesTheLuck()
+    public void APaidSpinAtFullLuckGivesTheBigPrizeAndEmptiesTheLuck()
     {
         GameVar.SetFreeLotteryCount(0);
         GameVar.SetLuckyValue(49);
@@ -101,7 +101,7 @@ public class RewardTests : GameTest
     }
 
     [Fact]
-    public void S14_WithoutFiveGemsTheSpinOpensTheMoneyShop()
+    public void WithoutFiveGemsTheSpinOpensTheMoneyShop()
     {
         GameVar.SetFreeLotteryCount(0);
         GameVar.SetGems(3 - GameVar.GetGems());
@@ -122,7 +122,7 @@ public class RewardTests : GameTest
     }
 
     [Fact]
-    public void S15_TheRewardPopupsMenuButtonLeavesTheLottery()
+    public void TheRewardPopupsMenuButtonLeavesTheLottery()
     {
         GameVar.SetFreeLotteryCount(1);
         GameVar.SetLuckyValue(49);
@@ -144,7 +144,7 @@ public class RewardTests : GameTest
     }
 
     [Fact]
-    public void S16_AReachedMilestonePaysOnceAndATakenOneNothing()
+    public void AReachedMilestonePaysOnceAndATakenOneNothing()
     {
         GameVar.playerLevels = 20; // milestones 1-4 reached
         GameVar.SetLevelRewardFlag(0); // the first was taken before
@@ -168,7 +168,7 @@ public class RewardTests : GameTest
     }
 
     [Fact]
-    public void S17_AFinishedAchievementPaysItsGemsAndIsMarkedTaken()
+    public void AFinishedAchievementPaysItsGemsAndIsMarkedTaken()
     {
         GameVar.FinishAchv(5);
         int gems = GameVar.GetGems(), reward = ReadConfigTable.AchvInfoDict[6].reward;
@@ -187,7 +187,7 @@ public class RewardTests : GameTest
     }
 
     [Fact]
-    public void S18_SkippedTasksGiveStarsNewMissionsAndTheRewardAtTheStarTarget()
+    public void SkippedTasksGiveStarsNewMissionsAndTheRewardAtTheStarTarget()
     {
         GameVar.SetFshMis(0);
         GameVar.SetFshMis(1); // two missions done: 2 stars

@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 using static BattleScene;
 
-// Issue 13: S19 mini-games menu, J29 archery, J30 face slap, J31 FPS, J32/G10 the result screen.
+// The mini-games menu, archery, face slap, FPS and the result screen.
 public class SmallGameTests : GameTest
 {
     static PublicSenceData Sd { get { return Cam.GetComponent<PublicSenceData>(); } }
@@ -39,7 +39,7 @@ public class SmallGameTests : GameTest
     }
 
     [Fact]
-    public void S19_TheMenuShowsPlaysLeftAndCooldownsAndLaunchesAGameWithoutEnergy()
+    public void TheMenuShowsPlaysLeftAndCooldownsAndLaunchesAGameWithoutEnergy()
     {
         GameVar.SetUnlockedNum(2);
         GameVar.SetEnergy(0);
@@ -78,9 +78,9 @@ public class SmallGameTests : GameTest
         Assert.Empty(Engine.Errors);
     }
 
-    // Also J32/G10 (the result and its Ok button).
+    // Also the result and its Ok button.
     [Fact]
-    public void J29_ArcheryPaysForEachArrowThatHitsAndAfterAMinuteTheResultShowsTheCoins_OkGoesToTheMap()
+    public void ArcheryPaysForEachArrowThatHitsAndAfterAMinuteTheResultShowsTheCoins_OkGoesToTheMap()
     {
         PlayerPrefs.SetInt("smallGameArchery", 1);
         Build(1, s =>
@@ -125,9 +125,9 @@ public class SmallGameTests : GameTest
         Engine.Step();
     }
 
-    // Also J32/G10 (the experience result and its Menu button).
+    // Also the experience result and its Menu button.
     [Fact]
-    public void J30_SwipesSlapAlternateCheeksAndCountAndTheResultPaysExperience_MenuGoesToTheMap()
+    public void SwipesSlapAlternateCheeksAndCountAndTheResultPaysExperience_MenuGoesToTheMap()
     {
         PlayerPrefs.SetInt("smallGameFace", 1);
         Build(2, Result);
@@ -190,7 +190,7 @@ public class SmallGameTests : GameTest
     }
 
     [Fact]
-    public void J31_ShootingARunnerDownWinsAPrizeOrCoinsAndTheResultListsThePrizes()
+    public void ShootingARunnerDownWinsAPrizeOrCoinsAndTheResultListsThePrizes()
     {
         ThirdSGame.runOver = false; // the range was last left while its runners were out
         PlayerPrefs.SetInt("smallGameFPS", 1);

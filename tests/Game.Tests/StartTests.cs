@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Issue 7: the start, scene 0 -> scene 1, as host/ does it.
+// The start, scene 0 -> scene 1, as host/ does it.
 public class StartTests : GameTest
 {
     [Fact]

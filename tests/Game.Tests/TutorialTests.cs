@@ -4,7 +4,7 @@ using Xunit;
 using static LevelMapScene;
 using B = BattleScene;
 
-// Issue 18: the level map's first-run guides and the battle guides (jobs-play.md J33).
+// The level map's first-run guides and the battle guides.
 public class TutorialTests : GameTest
 {
     LevelMap m;
@@ -54,7 +54,7 @@ public class TutorialTests : GameTest
         Assert.Empty(Engine.Errors);
     }
 
-    // Also S21 (to the fitting room).
+    // Also the way to the fitting room.
     [Fact]
     public void FittingRoomGuidePointsAtTheButtonAndEndsWhenTheRoomIsEntered()
     {

@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using static BattleScene;
 
-// Weapon assets as shared/resources.md §2.1 says they are made: built out of the scene, registered as
+// Weapon assets as the game loads them: built out of the scene, registered as
 // "WeaponPrefab/<prefab column>" (or set on the scene's inspector fields by Arm).
 public static class WeaponPrefabs
 {

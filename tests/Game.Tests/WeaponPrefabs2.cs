@@ -2,8 +2,8 @@ using System;
 using UnityEngine;
 using static BattleScene;
 
-// Issue 16: the scene pieces and weapon assets the throwables, bows, flying blades, traps, vehicles and
-// weather weapons read (shared/resources.md §2.1), built as the scene and prefabs would hold them.
+// The scene pieces and weapon assets the throwables, bows, flying blades, traps, vehicles and weather
+// weapons read, built as the scene and prefabs would hold them.
 public static class WeaponPrefabs2
 {
     static T Trigger<T>(GameObject go) where T : Collider { T c = go.A<T>(); c.isTrigger = true; return c; }

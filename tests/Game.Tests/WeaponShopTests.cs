@@ -40,7 +40,7 @@ public class WeaponShopTests : GameTest
     }
 
     [Fact]
-    public void S6_ShopListsEachTabsWeaponsAndCloses()
+    public void ShopListsEachTabsWeaponsAndCloses()
     {
         Open();
         Assert.Equal(UIState.WeaponShopUI, UIManageSelectLevel.stateStack.Peek());
@@ -66,7 +66,7 @@ public class WeaponShopTests : GameTest
     }
 
     [Fact]
-    public void S7_TappingAWeaponShowsItsDetails()
+    public void TappingAWeaponShowsItsDetails()
     {
         Open();
         // A combine-only weapon first: the reused panel hides its price, and must show it again next.
@@ -92,7 +92,7 @@ public class WeaponShopTests : GameTest
     }
 
     [Fact]
-    public void S8_BuyThenUpgradeToLevel4_CoinsThenGemsForTheLast()
+    public void BuyThenUpgradeToLevel4_CoinsThenGemsForTheLast()
     {
         Open();
         Tap(Icon("Hammer"));
@@ -120,7 +120,7 @@ public class WeaponShopTests : GameTest
     }
 
     [Fact]
-    public void S8_TooFewCoinsBuysNothingAndOpensTheMoneyShop()
+    public void TooFewCoinsBuysNothingAndOpensTheMoneyShop()
     {
         GameVar.SetCoins(-1300);
         Open();
@@ -134,7 +134,7 @@ public class WeaponShopTests : GameTest
     }
 
     [Fact]
-    public void S9_EquipAndDragOwnedWeaponsToTheBar_LockedOnesDoNotMove()
+    public void EquipAndDragOwnedWeaponsToTheBar_LockedOnesDoNotMove()
     {
         Open();
         Assert.Equal(new[] { "17", "-", "-", "-" }, Bar());
@@ -158,7 +158,7 @@ public class WeaponShopTests : GameTest
     }
 
     [Fact]
-    public void S9_BuyTheWeaponRecommendedAfterAWin()
+    public void BuyTheWeaponRecommendedAfterAWin()
     {
         GameVar.SetUnlockedNum(5);
         GameVar.SetUnlockFunc(7);
@@ -193,7 +193,7 @@ public class WeaponShopTests : GameTest
     }
 
     [Fact]
-    public void S10_CombineScreenListsTheRecipesWithHaveAndNeed()
+    public void CombineScreenListsTheRecipesWithHaveAndNeed()
     {
         PropVar.SetPropNum(1004, 1);
         OpenCombine();
@@ -208,7 +208,7 @@ public class WeaponShopTests : GameTest
     }
 
     [Fact]
-    public void S11_BuyMissingPartsWithGems_TooFewGemsOpensTheShop()
+    public void BuyMissingPartsWithGems_TooFewGemsOpensTheShop()
     {
         OpenCombine();
         Tap(Grid(Rows + "/0").GetChild(1).gameObject);
@@ -227,7 +227,7 @@ public class WeaponShopTests : GameTest
     }
 
     [Fact]
-    public void S12_CombineAWeaponFromItsParts()
+    public void CombineAWeaponFromItsParts()
     {
         PropVar.SetPropNum(1001, 1);
         PropVar.SetPropNum(1002, 2);

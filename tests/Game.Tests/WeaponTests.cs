@@ -5,7 +5,7 @@ using Xunit;
 using static BattleScene;
 using WID = PublicWeaponData.WeaponID;
 
-// Issue 15: J09 select a weapon, J11 guns, J12 blades, J13 blunt weapons, J14 bombs (jobs-play.md §2).
+// Selecting a weapon, guns, blades, blunt weapons and bombs.
 public class WeaponTests : GameTest
 {
     static PublicWeaponData Wd { get { return Cam.GetComponent<PublicWeaponData>(); } }
@@ -32,7 +32,7 @@ public class WeaponTests : GameTest
         Input.SetTouches(new Touch { position = s, phase = phase });
     }
 
-    // J09: the bar keeps its saved slots (the first run seeds slot 1 with weapon 2048, "17", and selects it); a click on
+    // The bar keeps its saved slots (the first run seeds slot 1 with weapon 2048, "17", and selects it); a click on
     // an icon selects that weapon, circles its slot and readies the weapon state for its message.
     [Fact]
     public void PickingAWeaponOnTheBarSelectsItAndKeepsTheSlots()
@@ -56,7 +56,7 @@ public class WeaponTests : GameTest
         Assert.Empty(Engine.Errors);
     }
 
-    // J11: in the third-person mode the gun stands where the ground was touched and fires while the finger is down;
+    // In the third-person mode the gun stands where the ground was touched and fires while the finger is down;
     // in first person it is held before the camera and fires while the button is down. A shot that hits damages the boss.
     [Theory]
     [InlineData(false)]
@@ -95,7 +95,7 @@ public class WeaponTests : GameTest
         Assert.Empty(Engine.Errors);
     }
 
-    // J12: the blade is put where the finger lands beside the boss; while it touches the boss, a hit is dealt on the
+    // The blade is put where the finger lands beside the boss; while it touches the boss, a hit is dealt on the
     // next 0.2 s tick; lifting the finger puts it away.
     [Fact]
     public void ABladePutBesideTheBossCutsItEveryTickItTouches()
@@ -120,7 +120,7 @@ public class WeaponTests : GameTest
         Assert.Empty(Engine.Errors);
     }
 
-    // J13: a click shows the weapon there and swings it; past 70% of the swing a contact knocks the boss down, once
+    // A click shows the weapon there and swings it; past 70% of the swing a contact knocks the boss down, once
     // per swing; the weapon hides when the swing ends.
     [Fact]
     public void ABluntWeaponSwingsWhereClickedAndKnocksTheBossDown()
@@ -158,7 +158,7 @@ public class WeaponTests : GameTest
         Engine.Step(2);
     }
 
-    // J14: a bomb put down with a tap (the time bomb and C4 on the boss, the land mine and N-bomb beside it)
+    // A bomb put down with a tap (the time bomb and C4 on the boss, the land mine and N-bomb beside it)
     // blows the boss away and takes the weapon's damage: by timer, or when the boss meets it.
     [Theory]
     [InlineData("63", 2063, 5.1f)]

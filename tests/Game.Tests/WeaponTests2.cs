@@ -3,8 +3,8 @@ using UnityEngine;
 using Xunit;
 using static BattleScene;
 
-// Issue 16: J15 throwables, J16 bows, J17 flying blades, J18 traps, J19 vehicles, J20 tornado, J21 aerolite and
-// thunder, J22 force awakening, J23 scene hazards (jobs-play.md §2), in battle scenes 3-6.
+// Throwables, bows, flying blades, traps, vehicles, tornado, aerolite and thunder, force awakening and scene
+// hazards, in battle scenes 3-6.
 public class WeaponTests2 : GameTest
 {
     static PublicSenceData Sd { get { return Cam.GetComponent<PublicSenceData>(); } }
@@ -284,7 +284,7 @@ public class WeaponTests2 : GameTest
         Assert.Empty(Engine.Errors);
     }
 
-    // J22. The scene's "BindJoint" (UniqueSkill): a bind point with a spring for each foot, hand and the head.
+    // Force awakening. The scene's "BindJoint" (UniqueSkill): a bind point with a spring for each foot, hand and the head.
     static void Force(int scene)
     {
         RunUi.transform.Find("BottomScrollView").gameObject.A<UIWidget>();
