@@ -136,7 +136,7 @@ public class BattleBarTests : GameTest
     // (UI colliders on layer 12) and the skill rig (joints, six discs on layer 14, four swords, gun slots, slider, UFO).
     static void Skill(int scene)
     {
-        WeaponPrefabs2.Arm(scene);
+        ThrownAndSummonedWeaponPrefabs.Arm(scene);
         WeaponPrefabs.Gun<GunAKControl>(2043);
         RunUi.transform.Find("BottomScrollView").gameObject.A<UIWidget>();
         GameObject right = RunUi.transform.Find("RightContent").gameObject;

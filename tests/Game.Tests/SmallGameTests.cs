@@ -85,8 +85,8 @@ public class SmallGameTests : GameTest
         PlayerPrefs.SetInt("smallGameArchery", 1);
         Build(1, s =>
         {
-            WeaponPrefabs2.Arm(s);
-            WeaponPrefabs2.Bow();
+            ThrownAndSummonedWeaponPrefabs.Arm(s);
+            ThrownAndSummonedWeaponPrefabs.Bow();
             Result(s);
         });
         Engine.Step();

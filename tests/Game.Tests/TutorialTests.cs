@@ -134,7 +134,7 @@ public class TutorialTests : GameTest
     public void FirstLevelGuideTakesThePlayerFromTheWeaponBarThroughTheShopToAThrowAndIsSaved()
     {
         ThirdGuideUI t = null;
-        B.Build(1, s => { WeaponPrefabs.Arm(s); WeaponPrefabs2.Blade(2012); t = BattleGuide(s); });
+        B.Build(1, s => { WeaponPrefabs.Arm(s); ThrownAndSummonedWeaponPrefabs.Blade(2012); t = BattleGuide(s); });
         Engine.Run(0.6f);
         Assert.True(ThirdGuideUI.inGuide);
         Assert.False(t.shopTop.activeSelf);

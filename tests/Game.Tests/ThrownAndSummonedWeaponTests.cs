@@ -5,7 +5,7 @@ using static BattleScene;
 
 // Throwables, bows, flying blades, traps, vehicles, tornado, aerolite and thunder, force awakening and scene
 // hazards, in battle scenes 3-6.
-public class WeaponTests2 : GameTest
+public class ThrownAndSummonedWeaponTests : GameTest
 {
     static PublicSenceData Sd { get { return Cam.GetComponent<PublicSenceData>(); } }
     static State<Weapon> WeaponState { get { return ((Weapon)EntityManager.Instance().GetGameEntityByID(1)).GetFSM().GetCurrentState(); } }
@@ -15,7 +15,7 @@ public class WeaponTests2 : GameTest
     {
         PlayerPrefs.SetInt("firstGet", 1);
         PlayerPrefs.SetString("weaponStoreSprite0", img);
-        Build(level, s => { WeaponPrefabs2.Arm(s); more?.Invoke(s); });
+        Build(level, s => { ThrownAndSummonedWeaponPrefabs.Arm(s); more?.Invoke(s); });
         Engine.Step();
     }
 
@@ -36,7 +36,7 @@ public class WeaponTests2 : GameTest
     [Fact]
     public void AFireBottleThrownAtTheWallFliesToTheHeadAndBurns()
     {
-        Level(2, "33", s => WeaponPrefabs2.Throwable(2033));
+        Level(2, "33", s => ThrownAndSummonedWeaponPrefabs.Throwable(2033));
         Touch(new Vector3(2, 1, 0));
         Engine.Run(1);
         Assert.IsType<ThrowWeaponCreateState<Weapon>>(WeaponState);
@@ -67,7 +67,7 @@ public class WeaponTests2 : GameTest
     [Fact]
     public void ABowHeldOnTheGroundShootsArrowsThatStickInTheBoss()
     {
-        Level(3, "1", s => WeaponPrefabs2.Bow());
+        Level(3, "1", s => ThrownAndSummonedWeaponPrefabs.Bow());
         Touch(new Vector3(1.5f, 0, 1.5f));
         Engine.Step(3);
         Assert.IsType<BowArrowState<Weapon>>(WeaponState);
@@ -95,7 +95,7 @@ public class WeaponTests2 : GameTest
     [Fact]
     public void ASwipeOnTheWallThrowsADartThatSticksInTheBoss()
     {
-        Level(4, "58", s => WeaponPrefabs2.Blade(2012));
+        Level(4, "58", s => ThrownAndSummonedWeaponPrefabs.Blade(2012));
         Assert.IsType<FlyCutterState<Weapon>>(WeaponState);
         Vector3 s0 = Camera.main.WorldToScreenPoint(new Vector3(2, 1.3f, 0));
         Input.SetTouches(new Touch { position = s0, phase = TouchPhase.Began });
@@ -126,7 +126,7 @@ public class WeaponTests2 : GameTest
     [Fact]
     public void AChainsawDraggedFromTheBarOntoTheGroundCutsTheBossOncePerSecondForTenSeconds()
     {
-        Level(4, "67", s => WeaponPrefabs2.Saw());
+        Level(4, "67", s => ThrownAndSummonedWeaponPrefabs.Saw());
         Engine.Run(1);
         Assert.True(NullWeaponState<Weapon>.inTrapWall);
         Transform icon = GameObject.Find("Grid/67").transform;
@@ -156,7 +156,7 @@ public class WeaponTests2 : GameTest
     [Fact]
     public void TheUfoFiredFromTheRemoteLiftsTheBossThenFliesOff()
     {
-        Level(5, "51", s => WeaponPrefabs2.Ufo());
+        Level(5, "51", s => ThrownAndSummonedWeaponPrefabs.Ufo());
         Engine.Step();
         Assert.IsType<AutoState<Weapon>>(WeaponState);
         UFOControl ufo = UnityEngine.Object.FindObjectOfType<UFOControl>();
@@ -193,7 +193,7 @@ public class WeaponTests2 : GameTest
     [Fact]
     public void ATornadoCalledByATapSpinsTheBossForSixSecondsThenThrowsIt()
     {
-        Level(2, "61", s => WeaponPrefabs2.Tornado());
+        Level(2, "61", s => ThrownAndSummonedWeaponPrefabs.Tornado());
         Assert.IsType<WeaponWindState<Weapon>>(WeaponState);
         Wind wind = UnityEngine.Object.FindObjectOfType<Wind>();
         Assert.Equal(new Vector3(1000, 1000, 0), wind.transform.position);
@@ -218,7 +218,7 @@ public class WeaponTests2 : GameTest
     [Fact]
     public void AnAeroliteCalledByATapFallsOnTheBoss()
     {
-        Level(3, "59", s => WeaponPrefabs2.Sky());
+        Level(3, "59", s => ThrownAndSummonedWeaponPrefabs.Sky());
         Assert.IsType<WeaponAeroliteState<Weapon>>(WeaponState);
         float life = GameVar.playerCurrentLife;
         Tap();
@@ -234,7 +234,7 @@ public class WeaponTests2 : GameTest
     [Fact]
     public void ThunderShowsAtMostTwoCloudsOverTheBoss()
     {
-        Level(4, "12", s => WeaponPrefabs2.Sky());
+        Level(4, "12", s => ThrownAndSummonedWeaponPrefabs.Sky());
         Assert.IsType<WeaponThunderState<Weapon>>(WeaponState);
         for (int i = 0; i < 3; i++) Tap();
         Transform parent = GameObject.Find("ThunderParent(Clone)").transform;
@@ -247,7 +247,7 @@ public class WeaponTests2 : GameTest
     [Fact]
     public void TheStreetsCarsMeteoritesAndCoverKnockTheBossAndAreCounted()
     {
-        Level(3, "33", s => { WeaponPrefabs2.Throwable(2033); WeaponPrefabs2.Street(); });
+        Level(3, "33", s => { ThrownAndSummonedWeaponPrefabs.Throwable(2033); ThrownAndSummonedWeaponPrefabs.Street(); });
         Engine.Run(10.2f);
         CarBase[] cars = UnityEngine.Object.FindObjectsOfType<CarBase>();
         Assert.Equal(2, cars.Length);
@@ -275,7 +275,7 @@ public class WeaponTests2 : GameTest
     [Fact]
     public void ABossStandingOnARoofFallsOff()
     {
-        Level(3, "33", s => { WeaponPrefabs2.Throwable(2033); GameObject f = N("Fall"); f.A<PlayerFall>(); f.SetActive(true); });
+        Level(3, "33", s => { ThrownAndSummonedWeaponPrefabs.Throwable(2033); GameObject f = N("Fall"); f.A<PlayerFall>(); f.SetActive(true); });
         Assert.IsNotType<PlayerInAttackState<Player>>(ExecuteEnter.Instance.GetCurrentState());
         Sd.root.position = new Vector3(0, 3, -6); // on the third roof of PlayerPosition.roofs, over the street
         Engine.Run(0.3f);

@@ -4,7 +4,7 @@ using static BattleScene;
 
 // The scene pieces and weapon assets the throwables, bows, flying blades, traps, vehicles and weather
 // weapons read, built as the scene and prefabs would hold them.
-public static class WeaponPrefabs2
+public static class ThrownAndSummonedWeaponPrefabs
 {
     static T Trigger<T>(GameObject go) where T : Collider { T c = go.A<T>(); c.isTrigger = true; return c; }
     static GameObject Fx(string name) { return Prefab(name, g => g.A<ParticleSystem>()); }
