@@ -151,7 +151,6 @@ public class UIManageSelectLevel : MonoBehaviour
 		if (!GameGuideManage.guideEnergy)
 		{
             UnlockFunc();
-			// Mantis bug 0000410
 			if(GameVar.nextLevel){
 				// The flag is cleared before the delayed call so that OpenMission runs only once
 				// per win.
