@@ -123,7 +123,7 @@ public class AndroidAPI : MonoBehaviour
 		faceColor =  GetSkinColor(texture);
 		DressUIManage.playerColor[DressUIManage.playerID] = faceColor;
 		// Stored as "r,g,b" text per player id; alpha is dropped.
-		string color = string.Format("{0},{1},{2}",faceColor.r.ToString(System.Globalization.CultureInfo.InvariantCulture),faceColor.g.ToString(System.Globalization.CultureInfo.InvariantCulture),faceColor.b.ToString(System.Globalization.CultureInfo.InvariantCulture));
+		string color = string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0},{1},{2}",faceColor.r,faceColor.g,faceColor.b);
 		PlayerPrefs.SetString(faceColorStr + DressUIManage.playerID,color);
 		getTex = true;
 		SaveTexture(texture);

@@ -138,15 +138,15 @@ public class WeaponTimeBombState<entity_type> : State<entity_type> where entity_
 				{
 					senceData.guideMagScp.SetGuide(WeaponVar.operateMode, weaponData.selectWeapon);
 					
-					// Here the oldest bomb is recycled only when a time bomb is being placed.
-					if(weaponData.selectWeapon == PublicWeaponData.WeaponID.TimeBomb_id && ObjectPoolTimeBombItem.TimeBomeCount == maxTimeBombNum)
-					{
-						timeBombPool.Store(new ObjectPoolTimeBombItem(timeBombList[0]));
-						timeBombList.RemoveAt(0);
-					}
-					
 					if(weaponData.selectWeapon == PublicWeaponData.WeaponID.TimeBomb_id)
 					{
+						// As above, the oldest bomb is recycled only when a time bomb is placed.
+						if(ObjectPoolTimeBombItem.TimeBomeCount == maxTimeBombNum)
+						{
+							timeBombPool.Store(new ObjectPoolTimeBombItem(timeBombList[0]));
+							timeBombList.RemoveAt(0);
+						}
+					
 						if(ObjectPoolTimeBombItem.TimeBomeCount < maxTimeBombNum)
 						{
 							weapon = timeBombPool.New().TimeBomb;
