@@ -131,6 +131,10 @@ public class GameSelectLevelUIMag : MonoBehaviour, IClearInterface {
         instance = null;
     }
 
+    private void OnDestroy() {
+        GameVar.energyNumberEvent -= SetEnergyCountLabel;
+    }
+
     /// <summary>
     /// Switchs to daily land ui. --> 切换至每日挑战ui界面
     /// </summary>

@@ -462,11 +462,12 @@ public class GunControlBase : MonoBehaviour
 			
 				if(HelpStand.instance != null)
 					HelpStand.instance.StandHandle(1.0f,null,0);
-				// Flame-type weapons only hide their effect on release and keep the looped sound.
+				// Flame-type weapons hide their effect and stop the looped sound on release.
 				if(weaponData.selectWeapon == PublicWeaponData.WeaponID.FireGun_id
 					|| weaponData.selectWeapon == PublicWeaponData.WeaponID.Extinguisher_ID)
 				{
 					NGUITools.SetActive(childRocket.gameObject, false);
+					SoundManage.Instance.StopLongClip();
 					return returnVal;
 				}
 				if( GlobalInf.CurrentQuality >= Quality.Medium

@@ -413,9 +413,10 @@ public class TaskUI : MonoBehaviour {
 				else
 				{
 					index++;
-					// If index reaches 75 through finished missions, all are marked done and the
-					// panel switches to the finished view.
-					if(index==75)
+					// If index reaches 75 through finished missions before any slot got an
+					// unfinished one, all are marked done and the panel switches to the finished
+					// view; later slots keep their finished missions.
+					if(index==75 && i==0)
 					{
 						PlayerPrefs.SetInt(finishAll,1);
 						InitalFinishAll();

@@ -63,11 +63,18 @@ public class TopContainerUIManage : MonoBehaviour, IClearInterface {
         }
 
         UpdateUI();
-        // Handlers are added without removal, so each Start adds another subscription.
+        // These are static events; OnDestroy removes the handlers again.
         GameVar.energyNumberEvent += UpdateEnergy;
         GameVar.coinNumberEvent += UpdateCoin;
         GameVar.gemsNumberEvent += UpdateGems;
         GameVar.playerLevelEvent += UpdatePlayerLevel;
+    }
+
+    void OnDestroy() {
+        GameVar.energyNumberEvent -= UpdateEnergy;
+        GameVar.coinNumberEvent -= UpdateCoin;
+        GameVar.gemsNumberEvent -= UpdateGems;
+        GameVar.playerLevelEvent -= UpdatePlayerLevel;
     }
 
     /// <summary>

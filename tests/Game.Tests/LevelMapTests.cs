@@ -167,6 +167,10 @@ public class LevelMapTests : GameTest
         Engine.Step(3);
         Assert.Equal(new[] { 2, 0, 1 }, m.loads);
         Assert.Empty(UIManageSelectLevel.stateStack);
+        GameVar.SetCoins(100); // the unloaded map's bar and energy label no longer listen
+        GameVar.SetEnergy(5);
+        Assert.Equal("1500", m.top.moneyLabel.text);
+        Assert.Equal("15", m.gsl.energyCountLabel.text);
         Open();
         Input.SetKey(KeyCode.Escape, true);
         Engine.Step(3);

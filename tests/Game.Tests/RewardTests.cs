@@ -222,6 +222,28 @@ public class RewardTests : GameTest
         Assert.Empty(Engine.Errors);
     }
 
+    [Fact]
+    public void TheLastUnfinishedTaskStaysShownUntilItIsDone()
+    {
+        for (int i = 0; i < 75; i++) if (i != 72 && i != 73) GameVar.SetFshMis(i);
+        GameVar.SetMisStarNum(2);
+        for (int i = 0; i < 3; i++) GameVar.SetCurrMission(i, 73 + i);
+        Open();
+        Assert.True(Click(RewardPanels.taskBtn));
+        Engine.Run(0.5f);
+        TaskUI t = Find<TaskUI>();
+        Assert.True(Click(t.taskItems[1], "BtnBg/Btn")); // third star: the roll-over finds mission 73 left
+        Engine.Run(0.5f);
+        Assert.Equal(0, PlayerPrefs.GetInt("finishAllTask"));
+        Assert.Equal(new[] { "73", "74", "75" }, t.taskItems.Select(i => i.name));
+        Assert.True(t.taskItems[0].Find("BtnBg/Btn").gameObject.activeInHierarchy);
+        Assert.True(Click(t.taskItems[0], "BtnBg/Btn")); // the last one done: the finished view
+        Engine.Run(0.5f);
+        Assert.Equal(1, PlayerPrefs.GetInt("finishAllTask"));
+        Assert.True(t.finishBg.gameObject.activeSelf);
+        Assert.Empty(Engine.Errors);
+    }
+
     // The lottery reader's daily rule: on a new calendar day a new prize set (not yesterday's, and kept for the
     // rest of the day), a free spin, luck 0 and full mini-game plays; the same day or a clock set back keep them.
     [Theory]

@@ -95,6 +95,30 @@ public class WeaponTests : GameTest
         Assert.Empty(Engine.Errors);
     }
 
+    // The flame gun held in first person burns with its looped sound while the button is down; both stop on release.
+    [Fact]
+    public void AFlameGunInFirstPersonBurnsWhileHeldAndFallsSilentOnRelease()
+    {
+        Level("35", s =>
+        {
+            var c = WeaponPrefabs.Gun<GunFireControl>(2035).GetComponent<GunFireControl>();
+            c.childRocket = c.firePar = N("Fire", c.gameObject).transform;
+            c.clip = new AudioClip();
+        });
+        RunMag.ChangeOperateMode();
+        Input.SetMouseButton(0, true);
+        Engine.Run(0.5f);
+        GunFireControl gun = Find<GunFireControl>();
+        AudioSource sound = SoundManage.Instance.longAudio;
+        Assert.True(gun.childRocket.gameObject.activeSelf);
+        Assert.True(sound.isPlaying && sound.loop);
+        Input.SetMouseButton(0, false);
+        Engine.Step(2);
+        Assert.False(gun.childRocket.gameObject.activeSelf);
+        Assert.False(sound.isPlaying);
+        Assert.Empty(Engine.Errors);
+    }
+
     // The blade is put where the finger lands beside the boss; while it touches the boss, a hit is dealt on the
     // next 0.2 s tick; lifting the finger puts it away.
     [Fact]
